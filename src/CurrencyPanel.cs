@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class CurrencyPanel : MonoBehaviour
+{
+    public Text _AmountText;
+}

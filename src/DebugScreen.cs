@@ -1,0 +1,16 @@
+using UnityEngine;
+using Newtonsoft.Json;
+
+public class DebugScreen : SMScreen {
+    DebugScreenView _DebugScreenView;
+
+    public override void Awake() {
+        base.Awake();
+        _DebugScreenView = _View as DebugScreenView;
+    }
+
+	public override void onBackPressed()
+	{
+		ScreenManager.GetInstance().PopScreen();
+	}
+}

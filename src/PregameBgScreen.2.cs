@@ -1,0 +1,5 @@
+using UnityEngine;
+using I2.Loc;
+
+public class PregameBgScreen : SMScreen {
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PregameBgScreen : SMScreen
+{
+	public PregameBgScreen() : base()
+	{
+
+	}
+}
