@@ -6,7 +6,8 @@ public class AdConfig
 	{
 		MobilePhone,
 		SpeechBubble,
-		ForcePopup
+		ForcePopup,
+		ShowOfferButton
 	}
 	public static AgentOfferStyle _AgentOfferStyle = AgentOfferStyle.ForcePopup;
 

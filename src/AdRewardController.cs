@@ -28,7 +28,7 @@ public class AdRewardController : Singleton<AdRewardController> {
 				timeSinceLastDisplay >= AdConfig.AGENT_AD_OFFER_TIME_DELAY_SECS;
 	}
 
-	public RewardData showAdRewardPopup(ShowAdData showAdData, System.Action onAdRewardStartedCallback) {
+	public RewardData showAdRewardPopup(ShowAdData showAdData, System.Action onAdRewardStartedCallback = null) {
 		RewardData postRaceReward = Singleton<AdRewardController>.Instance.getPostRaceReward(showAdData);
 		Analytics.getInstance().promoAdOfferButtonClicked(showAdData._LevelId, postRaceReward._Type);
 		Hashtable data = new Hashtable();

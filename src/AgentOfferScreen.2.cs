@@ -4,7 +4,6 @@ using UnityEngine;
 
 using SimpleJSON;
 
-using WelnoRo.Multiplayer;
 
 public class AgentOfferScreen : SMScreen
 {

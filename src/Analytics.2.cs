@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// AnalyticsService. Lazily created singleton with no locking, so it is meant to be used from the
 /// main thread.
 /// </summary>
-public class Analytics {
+public partial class Analytics {
 	/// <summary>
 	/// Caps the per-level funnel events in levelStart: only levels whose index is below this get a
 	/// level-specific event name.

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine.UI;
 
 using SimpleJSON;
-using WelnoRo.Multiplayer;
 
 public class AreaSelectScreen : SMScreen
 {

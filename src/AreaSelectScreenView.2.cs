@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 
 using SimpleJSON;
-using WelnoRo.Multiplayer;
 
 public class AreaSelectScreenView : SMScreenView
 {

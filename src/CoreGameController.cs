@@ -497,7 +497,7 @@ private void OnApplicationPause(bool pauseState)
 private void gotoMainMenuClearData()
 {
     _LevelStartData = null;
-    AudioManager.getInstance().StopAllMusic(stopPersistentMusic:true);
+    AudioManager.getInstance().StopAllMusic(true);
     ToastyController.GetInstance().ClearToasties();
     destroyCar();
     Destroy(gameObject);

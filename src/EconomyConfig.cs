@@ -8,7 +8,7 @@ using WelnoRo;
 /// </summary>
 public class EconomyConfig {
 
-    public enum RewardType { Coins, Upgrade, Car, Skin }
+    public enum RewardType { Coins, Upgrade, Car, Skin, NoAds }
 
     public enum SpecialOfferType { ItemsAtDiscount, FullCarUpgrade, SkinsPack, UnlockNextCar, CoinDoubler, CoinRetainer, BecomeVIP, ShopSale, FreeCoins }
 

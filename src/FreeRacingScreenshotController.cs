@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class FreeRacingScreenshotController : MonoBehaviour 
+public class FreeRacingScreenshotController : ScreenshotController 
 {
     public const string EVENT_NONE = "EVENT_NONE";
     public const string EVENT_FINISH_LINE = "EVENT_FINISH_LINE";
@@ -33,7 +33,7 @@ public class FreeRacingScreenshotController : MonoBehaviour
         reset();
     }
 
-    public void ScreenshotEvent(string screenshotEvent, GameObject obj1, GameObject obj2)
+    public override void ScreenshotEvent(string screenshotEvent, GameObject obj1, GameObject obj2)
     {
         double currentTimeSecs = SMUtils.getTimeSinceEpochSecs();
         if (_ScreenshotsEnabled && !ScreenshotSingleton.GetInstance()._TakingScreenhot && 

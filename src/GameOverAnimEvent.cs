@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using SimpleJSON;
-using SubjectNerd.Utilities;
 
 public class GameOverAnimEvent : MonoBehaviour
 {

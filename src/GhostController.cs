@@ -19,6 +19,7 @@ public class GhostController
         /// This type gets no shadow updates, fading or visibility toggles.
         /// </summary>
         Retarded,
+        Player = Me,
     }
 
     public const float SHADOW_ALPHA = 0.5f;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using I2.Loc;
 
 public class PauseScreen : SMScreen {
 	public override void onBackPressed() {
@@ -18,7 +17,7 @@ public class PauseScreen : SMScreen {
         AudioManager.getInstance().ToggleMusicEnabled();
 
         if (AudioManager.getInstance().isMusicEnabled()) {
-			AudioManager.getInstance().PlayMusic("ID_INGAME_MUSIC", loop: false, track: true, volume: Config.INGAME_MUSIC_VOLUME);
+			AudioManager.getInstance().PlayMusic("ID_INGAME_MUSIC", loop: false, volume: Config.INGAME_MUSIC_VOLUME);
         }
     }
 

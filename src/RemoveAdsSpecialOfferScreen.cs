@@ -74,7 +74,7 @@ public class RemoveAdsSpecialOfferScreen : SMScreen
         else
         {
             Analytics.getInstance().iapFail(_OfferData, false);
-            ScreenManager.GetInstance().createErrorPopupScreen(MasterText.GetText("PURCHASE_FAILED_TITLE"), MasterText.GetText("PURCHASE_FAILED_BODY"), MasterText.GetText("OK"),
+            ScreenManager.GetInstance().createErrorPopupScreen(MasterText.GetText("ERROR_POPUP_IAP_TITLE"), MasterText.GetText("ERROR_POPUP_IAP_BODY"), MasterText.GetText("OK"),
                 () =>
                 {
                     // The popup's OK button closes only the popup, leaving the offer screen

@@ -202,7 +202,7 @@ public class SMScreen : MonoBehaviour  {
         _ID = id;
     }
 
-    public void ChangeScene(string sceneId, bool popCurrent, bool showLoadingTips, bool keepCurrentScreens = false)
+    public void ChangeScene(string sceneId, bool popCurrent = true, bool showLoadingTips = true, bool keepCurrentScreens = false)
     {
        
         // The scene change is deferred until this screen's off transition completes. Without

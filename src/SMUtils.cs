@@ -1,6 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization.Formatters.Binary;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using MarsSDK;
 
@@ -171,6 +179,271 @@ public class SMUtils
         }
         return returnList;
     }
+
+#region numbers, serialisation and general helpers
+    /// <summary>
+    /// Whole number for UI text; with useThousandsSeparator, grouped in thousands ("12,345").
+    /// </summary>
+    public static string formatNumber(int value, bool useThousandsSeparator = true)
+    {
+        return value.ToString(useThousandsSeparator ? "#,0" : "0", CultureInfo.InvariantCulture);
+    }
+
+    public static string formatNumber(float value, bool useThousandsSeparator = true)
+    {
+        return formatNumber((int)Math.Round(value), useThousandsSeparator);
+    }
+
+    public static string SerializeToString(object value)
+    {
+        return JsonConvert.SerializeObject(value);
+    }
+
+    public static string SerializeToString<T>(T value)
+    {
+        return JsonConvert.SerializeObject(value, typeof(T), null);
+    }
+
+    /// <summary>
+    /// No text (nothing stored) gives the type's default.
+    /// </summary>
+    public static T DeserializeFromString<T>(string json)
+    {
+        return string.IsNullOrEmpty(json) ? default(T) : JsonConvert.DeserializeObject<T>(json);
+    }
+
+    /// <summary>
+    /// Gives a value of the given type (callers set it into a field of that type); no text gives
+    /// null.
+    /// </summary>
+    public static object DeserializeFromString(string json, Type type)
+    {
+        return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type);
+    }
+
+    /// <summary>
+    /// Nested objects come back as Dictionary&lt;string, object&gt;, arrays as List&lt;object&gt;.
+    /// </summary>
+    public static Dictionary<string, object> DeserializeToDictionary(string json)
+    {
+        return toPlainObject(JToken.Parse(json)) as Dictionary<string, object>;
+    }
+
+    private static object toPlainObject(JToken token)
+    {
+        if (token is JObject)
+        {
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            foreach (JProperty property in ((JObject)token).Properties())
+            {
+                dictionary[property.Name] = toPlainObject(property.Value);
+            }
+            return dictionary;
+        }
+        if (token is JArray)
+        {
+            return token.Select(toPlainObject).ToList();
+        }
+        return ((JValue)token).Value;
+    }
+
+    public static T DeserializeJSONStreamToT<T>(Stream stream)
+    {
+        using (StreamReader reader = new StreamReader(stream))
+        {
+            return DeserializeFromString<T>(reader.ReadToEnd());
+        }
+    }
+
+    public static object DeserializeFromByteArray(byte[] bytes)
+    {
+        using (MemoryStream stream = new MemoryStream(bytes))
+        {
+            return new BinaryFormatter().Deserialize(stream);
+        }
+    }
+
+    /// <summary>
+    /// As the engine reports it (Application.internetReachability); the stand-in has no device
+    /// network state and reports it reachable.
+    /// </summary>
+    public static bool hasInternetConnection()
+    {
+        return Application.internetReachability != NetworkReachability.NotReachable;
+    }
+
+    public static T ConvertValue<T>(object value)
+    {
+        if (value is T)
+        {
+            return (T)value;
+        }
+        return (T)Convert.ChangeType(value, typeof(T));
+    }
+
+    /// <summary>
+    /// Deep copy: objects, arrays and lists are copied field by field; engine objects (sprites,
+    /// prefabs...) stay shared references, as in an inspector copy.
+    /// </summary>
+    public static T Clone<T>(T value)
+    {
+        return (T)cloneObject(value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
+    }
+
+    private static object cloneObject(object value, Dictionary<object, object> copies)
+    {
+        if (value == null || value is string || value is UnityEngine.Object || value is Delegate || value is MemberInfo || value.GetType().IsPrimitive || value.GetType().IsEnum)
+        {
+            return value;
+        }
+        object copy;
+        if (copies.TryGetValue(value, out copy))
+        {
+            return copy;
+        }
+        Type type = value.GetType();
+        if (value is Array)
+        {
+            Array array = (Array)((Array)value).Clone();
+            copies[value] = array;
+            if (array.Rank == 1)
+            {
+                for (int i = 0; i < array.Length; i++)
+                {
+                    array.SetValue(cloneObject(array.GetValue(i), copies), i);
+                }
+            }
+            return array;
+        }
+        copy = RuntimeHelpers.GetUninitializedObject(type);
+        copies[value] = copy;
+        for (Type t = type; t != null; t = t.BaseType)
+        {
+            foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                field.SetValue(copy, cloneObject(field.GetValue(value), copies));
+            }
+        }
+        return copy;
+    }
+
+    /// <summary>
+    /// Runs the callback once if set, and clears it.
+    /// </summary>
+    public static void CallCallback<T>(ref Action<T> callback, T arg)
+    {
+        Action<T> toCall = callback;
+        callback = null;
+        if (toCall != null)
+        {
+            toCall(arg);
+        }
+    }
+
+    public static void CallCallback(ref Action callback)
+    {
+        Action toCall = callback;
+        callback = null;
+        if (toCall != null)
+        {
+            toCall();
+        }
+    }
+
+    /// <summary>
+    /// Hidden object that runs coroutines for code that is not a MonoBehaviour.
+    /// </summary>
+    public class CoroutineHost : MonoBehaviour
+    {
+    }
+
+    private static CoroutineHost _CoroutineHost;
+
+    public static Coroutine StartCoroutine(IEnumerator routine)
+    {
+        if (_CoroutineHost == null)
+        {
+            GameObject hostObject = new GameObject("SMUtilsCoroutineHost");
+            hostObject.hideFlags = HideFlags.HideAndDontSave;
+            UnityEngine.Object.DontDestroyOnLoad(hostObject);
+            _CoroutineHost = hostObject.AddComponent<CoroutineHost>();
+        }
+        return _CoroutineHost.StartCoroutine(routine);
+    }
+
+    public static IEnumerable<T> GetEnumValues<T>()
+    {
+        return Enum.GetValues(typeof(T)).Cast<T>();
+    }
+
+    public static string GetEnumName<T>(T value)
+    {
+        return Enum.GetName(typeof(T), value);
+    }
+
+    /// <summary>
+    /// Moves a value from 'from' to 'to' over duration seconds, calling setter each frame and
+    /// last with 'to'.
+    /// </summary>
+    public static IEnumerator IncrementOverTime(Action<float> setter, float from, float to, float duration)
+    {
+        for (float time = 0f; time < duration; time += Time.deltaTime)
+        {
+            setter(Mathf.Lerp(from, to, time / duration));
+            yield return null;
+        }
+        setter(to);
+    }
+
+    /// <summary>
+    /// Runs the action; an exception is logged, not thrown.
+    /// </summary>
+    public static void TryCatch(Action action)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception exception)
+        {
+            Debug.LogException(exception);
+        }
+    }
+
+    /// <summary>
+    /// Adds a T to target with the template's values (its fields below Component).
+    /// </summary>
+    public static T AddComponent<T>(GameObject target, T template) where T : Component
+    {
+        T component = target.AddComponent<T>();
+        for (Type t = typeof(T); t != typeof(Component) && t != null; t = t.BaseType)
+        {
+            foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                field.SetValue(component, field.GetValue(template));
+            }
+        }
+        return component;
+    }
+
+    /// <summary>
+    /// Sets field from create when it holds its default value, and returns it. The two flags'
+    /// meaning is not known from the caller; they are unused.
+    /// </summary>
+    public static T IfNull<T>(ref T field, Func<T> create, bool flag1, bool flag2)
+    {
+        if (EqualityComparer<T>.Default.Equals(field, default(T)))
+        {
+            field = create();
+        }
+        return field;
+    }
+
+    public static string Join(string separator, params object[] parts)
+    {
+        return string.Join(separator, parts);
+    }
+#endregion
 
     #region recursive clean log output
     //

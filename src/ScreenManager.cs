@@ -27,6 +27,7 @@ public class ScreenManager
 
 	#region Public static members
 	public static bool _FromPreloader = false;
+	public const string ID_REWARD_COMPLETE = ScreenPrefabs.ID_REWARD_COMPLETE;
 	#endregion
 
 	#region Public regular members

@@ -1,5 +1,4 @@
 using UnityEngine;
-using I2.Loc;
 
 public class ShareScreen : SMScreen {
 	public override void onBackPressed() {

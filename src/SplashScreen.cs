@@ -181,7 +181,7 @@ public class SplashScreen : SMScreen
 			        // menu.
 			        if(forceVersion != null && SMApplicationHelper.BundleVersion() != forceVersion)
 			        {
-				        ScreenManager.GetInstance().createErrorPopupScreen(MasterText.GetText("UPDATE_AVAILABLE_TITLE"), MasterText.GetText("UPDATE_AVAILABLE_BODY"), MasterText.GetText("UPDATE"), 
+				        ScreenManager.GetInstance().createErrorPopupScreen(MasterText.GetText("FORCE_VERSION_TITLE"), MasterText.GetText("FORCE_VERSION_CONTENT"), MasterText.GetText("UPDATE"), 
 					        () => 
 					        {
 						        Application.OpenURL(ConfigFramework.getAppstoreLink());

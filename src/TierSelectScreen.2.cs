@@ -40,8 +40,8 @@ public class TierSelectScreen : SMScreen
         if (isTierLocked(tier))
 		{
             ScreenManager.GetInstance().createPopupScreen(PopupScreen.PopupType.OneButton,
-                                                                                            MasterText.GetText("TIER_LOCKED_UH_OH"),
-                                                                                            MasterText.GetText("TIER_LOCKED_UNLOCK_FIRST_TIER"),
+                                                                                            MasterText.GetText("TIER_LOCKED_TITLE"),
+                                                                                            MasterText.GetText("TIER_LOCKED_CONTENT"),
                                                                                             null, null, null, null, null,
                                                                                             () => { ScreenManager.GetInstance().PopScreen(); });
         }

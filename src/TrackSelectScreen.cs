@@ -177,7 +177,7 @@ public class TrackSelectScreen : SMScreen
 
 				// A ghost that fails or times out after 2 seconds starts the level without row or
 				// ghost rather than hanging.
-				Singleton<NetworkController>.Instance.RunUnderTimeout(CHALLENGE_GHOST_LOAD_TIMEOUT, (onFinished)=>{ Singleton<SMGhostLoader>.Instance.loadGhost(row, false, onFinished);}, (ghost)=>{onGhostLoaded.Invoke(ghost);}, ()=>{onGhostLoaded(null);});
+				Singleton<NetworkController>.Instance.RunUnderTimeout<Ghost>(CHALLENGE_GHOST_LOAD_TIMEOUT, (onFinished)=>{ Singleton<SMGhostLoader>.Instance.loadGhost(row, false, onFinished);}, (ghost)=>{onGhostLoaded.Invoke(ghost);}, ()=>{onGhostLoaded(null);});
 
 			}
 			else

@@ -1,0 +1,50 @@
+using System.Collections;
+using System.Threading;
+
+namespace UnityThreading
+{
+    /// <summary>
+    /// A worker thread running Do(); an IEnumerator it returns is stepped through on the thread
+    /// until it ends or the thread is told to exit.
+    /// </summary>
+    public abstract class ThreadBase
+    {
+        protected Dispatcher targetDispatcher;
+        protected ManualResetEvent exitEvent = new ManualResetEvent(false);
+        private Thread thread;
+        private string threadName;
+
+        public ThreadBase(string threadName, Dispatcher targetDispatcher, bool autoStartThread)
+        {
+            this.threadName = threadName;
+            this.targetDispatcher = targetDispatcher;
+            if (autoStartThread)
+            {
+                Start();
+            }
+        }
+
+        public void Start()
+        {
+            thread = new Thread(DoInternal);
+            thread.Name = threadName;
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void Exit()
+        {
+            exitEvent.Set();
+        }
+
+        private void DoInternal()
+        {
+            IEnumerator enumerator = Do();
+            while (enumerator != null && !exitEvent.InterWaitOne(0) && enumerator.MoveNext())
+            {
+            }
+        }
+
+        protected abstract IEnumerator Do();
+    }
+}

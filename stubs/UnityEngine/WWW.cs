@@ -1,0 +1,47 @@
+// Part of the stand-in for the Unity engine (UnityEngine), written for this project: WWW reads local file:// URLs;
+// there is no network, so any other request fails with an error after a frame.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable
+    {
+        readonly int m_Frame;
+        byte[] m_Bytes;
+        string m_Error;
+
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, null) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            m_Frame = Time.frameCount;
+            if (url != null && url.StartsWith("file://"))
+            {
+                string path = Uri.UnescapeDataString(url.Substring(7));
+                if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path); else m_Error = "Couldn't open file " + path;
+            }
+            else m_Error = "Cannot connect to destination host";
+        }
+        public string url { get; private set; }
+        public bool isDone { get { return Time.frameCount > m_Frame; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        public string error { get { return isDone ? m_Error : null; } }
+        public byte[] bytes { get { return isDone && m_Bytes != null ? m_Bytes : new byte[0]; } }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+        public Texture2D texture { get { return new Texture2D(4, 4); } }
+        public void Dispose() { }
+    }
+
+    public class WWWForm
+    {
+        readonly List<string> m_Fields = new List<string>();
+        public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
+        public void AddField(string name, string value) { m_Fields.Add(Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value ?? "")); }
+        public void AddField(string name, int value) { AddField(name, value.ToString()); }
+        public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", m_Fields)); } }
+    }
+}
