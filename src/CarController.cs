@@ -465,7 +465,7 @@ public class CarController : MonoBehaviour
         // The reset deadline is armed or cleared only when its presence disagrees with the
         // bad-driving flag, so a driver who stays bad keeps the first deadline instead of
         // restarting it every step.
-        if( _TimeForReset == null != _IsDrivingBadly )
+        if( _TimeForReset != null != _IsDrivingBadly )
         {
             if( _IsDrivingBadly )
             {

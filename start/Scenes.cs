@@ -10,7 +10,7 @@ using WelnoRo;
 /// Builders of the scenes the code loads, doing what Unity's scene files would: the objects each
 /// scene holds, with the inspector values the code needs.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public const string FIRST_SCENE = "Preloader";
 
@@ -72,6 +72,12 @@ public static class Scenes
         { ScreenPrefabs.ID_CAR_UPGRADE_INFO, "_ScreenCarUpgradeInfo" }, { ScreenPrefabs.ID_CARD_SELECT, "_ScreenCardSelect" },
         { ScreenPrefabs.ID_SHARE, "_ScreenShare" }, { ScreenPrefabs.ID_CHEATS, "_ScreenCheat" },
     };
+
+    // What a screen's prefab holds beyond its screen and view, by the jobs that need it (start/Screens.*.cs).
+    static partial void SetUpRaceScreen(string id, GameObject prefab);
+    static partial void SetUpMenuScreen(string id, GameObject prefab);
+    static partial void SetUpShopScreen(string id, GameObject prefab);
+    static partial void SetUpSocialScreen(string id, GameObject prefab);
 
     private static Dictionary<string, SMScreen> _Prefabs;
     private static GameObject _LoadingWidgetPrefab;
@@ -148,6 +154,10 @@ public static class Scenes
                 {
                     prefab.AddComponent((Type)screen[2]);
                 }
+                SetUpRaceScreen((string)screen[0], prefab);
+                SetUpMenuScreen((string)screen[0], prefab);
+                SetUpShopScreen((string)screen[0], prefab);
+                SetUpSocialScreen((string)screen[0], prefab);
             }
             _LoadingWidgetPrefab = Engine.CreatePrefab("LoadingWidget");
             _LoadingWidgetPrefab.AddComponent<LoadingWidget>();

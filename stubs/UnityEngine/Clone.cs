@@ -191,9 +191,21 @@ namespace UnityEngine.StandIn
                 foreach (FieldInfo f in t.GetFields(Serial.Fields))
                 {
                     if (f.FieldType.IsValueType || !Serial.IsSerialized(f) || f.GetValue(o) != null) continue;
-                    object v = Make(f.FieldType, f.Name, host);
+                    object v = Existing(o, f.FieldType, host) ?? Make(f.FieldType, f.Name, host);
                     if (v != null) f.SetValue(o, v);
                 }
+        }
+        // A field typed as one of the game's components points, as the prefab's inspector did, at the
+        // one already in the object's tree that no other field of the same object holds.
+        static object Existing(object o, Type t, GameObject host)
+        {
+            if (!typeof(Component).IsAssignableFrom(t) || t.Assembly == Serial.Stubs) return null;
+            List<object> held = new List<object>();
+            for (Type b = o.GetType(); b != null && b != typeof(object); b = b.BaseType)
+                foreach (FieldInfo f in b.GetFields(Serial.Fields)) if (!f.FieldType.IsValueType) held.Add(f.GetValue(o));
+            foreach (Component c in host.m_Transform.root.gameObject.GetComponentsInChildren(t, true))
+                if (c != o && !held.Contains(c)) return c;
+            return null;
         }
         static object Make(Type t, string name, GameObject host)
         {
