@@ -95,8 +95,9 @@ public class GameOverScreenView : SMScreenView
 		_CurrencyText.text = SMUtils.formatNumber(_CurrencyValue);
 	}
 	
-	private void setCurrencyText(int value)
+	private void setCurrencyText(float tweenValue)
 	{
+		int value = (int)tweenValue;
 		// Skips the text rebuild when the tweened value has not changed since the last frame.
 		if(_CurrencyValue != value)
 		{
@@ -159,8 +160,8 @@ public class GameOverScreenView : SMScreenView
 			iTween.StopByName(gameObject, CURRENCY_TWEEN_NAME);
 			iTween.ValueTo(gameObject, iTween.Hash(
 				"name", CURRENCY_TWEEN_NAME,
-				"from", _CurrencyValue,
-				"to", _GameOverScreen.getCoinsEarned(true),
+				"from", (float)_CurrencyValue,
+				"to", (float)_GameOverScreen.getCoinsEarned(true),
 				"time", CURRENCY_TWEEN_TIME,
 				"onupdate", "setCurrencyText",
 				"oncomplete", "onCoinBonusTallyComplete",
@@ -229,8 +230,8 @@ public class GameOverScreenView : SMScreenView
 			
 			iTween.ValueTo(gameObject, iTween.Hash(
 				"name", CURRENCY_TWEEN_NAME,
-				"from", 0,
-				"to", coinsEarned,
+				"from", 0f,
+				"to", (float)coinsEarned,
 				"time", CURRENCY_TWEEN_TIME,
 				"onupdate", "setCurrencyText",
 				"oncomplete", "onCoinTallyComplete",

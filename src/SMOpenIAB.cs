@@ -28,10 +28,14 @@ public class SMOpenIAB : Singleton<SMOpenIAB> {
 		OpenIABEventManager.consumePurchaseFailedEvent += (error) => { callConsumeCallback(false, error); };
 	}
 
-	/// <summary>The store lists the SKUs when asked (QueryInventory), so they need no setting up here.</summary>
+	/// <summary>
+	/// The store lists the SKUs when asked (QueryInventory), so they need no setting up here; the
+	/// shop's listing is asked for at once, as the upsell and the max-car offer show only with it.
+	/// </summary>
 	public void Init(List<string> skus)
 	{
 		OpenIAB.init();
+		ShopManager.getInstance().queryAppstoreInventory(null);
 	}
 
 	public void PurchaseProduct(string sku, Action<bool, Purchase, string> callback)

@@ -62,6 +62,7 @@ public static class Host
         {
             case "tap": Tap(arg, words.Length > 2 ? words[2] : null); break;
             case "key": Engine.PressKey(Key(arg)); Engine.Frame(); break;
+            case "click": Engine.Click(Seconds(arg), Seconds(words[2])); Engine.Frame(); break;
             case "hold":
                 Engine.SetKey(Key(arg), true);
                 Engine.Run(Seconds(words[2]));
@@ -95,19 +96,22 @@ public static class Host
     }
 
     /// <summary>
-    /// Clicks the active Button or Toggle named NAME on the top screen, else calls the public
-    /// method NAME of a component on it, as the prefab's button would.
+    /// Clicks the active Button or Toggle named NAME on the top screen (with a number ARG, the
+    /// ARG-th from 0, as in a list of rows made from one prefab), else calls the public method NAME
+    /// of a component on it, as the prefab's button would.
     /// </summary>
     public static void Tap(string name, string arg = null)
     {
         GameObject screen = TopScreen().gameObject;
+        int skip;
+        int.TryParse(arg, NumberStyles.None, CultureInfo.InvariantCulture, out skip);
         foreach (Selectable selectable in screen.GetComponentsInChildren<Selectable>())
         {
             if (selectable.gameObject.name != name || !selectable.gameObject.activeInHierarchy)
             {
                 continue;
             }
-            if (selectable is Button || selectable is Toggle)
+            if ((selectable is Button || selectable is Toggle) && skip-- == 0)
             {
                 // As a touch does: a button that is not interactable, or on a screen without focus, ignores it.
                 ((IPointerClickHandler)selectable).OnPointerClick(new PointerEventData(EventSystem.current));

@@ -10,7 +10,8 @@ using UnityEngine.StandIn;
 /// Builders of the level scenes (one per level id in LevelsConfig) and the car prefabs, doing what
 /// each level's scene file did: CoreGameController and the controllers it looks up on its own
 /// object, the level's LevelMetadata, cameras, cars and ghosts, and the plainest track: a straight
-/// road up the y axis with a Start line and a Goal line, and no scenery.
+/// road up the y axis with a Start line and a Goal line, a few pickups and a wall to crash into,
+/// and no scenery.
 /// </summary>
 public static class Levels
 {
@@ -20,6 +21,10 @@ public static class Levels
     /// <summary>The tutorial's track is longer: the race stops at each tutorial step.</summary>
     public const float TUTORIAL_GOAL_Y = 100f;
     public const float ROAD_HALF_WIDTH = 4f;
+    /// <summary>Pickups up the player's lane (x 0): coins, then a nitro; a wall off the road's left edge.</summary>
+    public static readonly float[] COIN_YS = { 12f, 14f, 16f };
+    public const float NITRO_Y = 20f;
+    public const float WALL_X = -7f;
 
     /// <summary>The level's ghosts: top speed and time to it (units/s, s).</summary>
     public const float EASY_GHOST_SPEED = 5f;
@@ -55,7 +60,7 @@ public static class Levels
     private static void BuildLevel(string levelId)
     {
         MakePrefabs();
-        HUDPrefab(Scenes.AddScreenPrefabs(false)._ScreenHUD.gameObject);
+        Scenes.AddScreenPrefabs(false);
         Scenes.Add<ScreenshotSingleton>("ScreenshotSingleton");
         Scenes.Add<InGameEffectsManager>("InGameEffectsManager")._MagnetEffectPrefab = _MagnetEffectPrefab;
 
@@ -65,7 +70,7 @@ public static class Levels
         GameObject game = new GameObject("CoreGameController");
         game.SetActive(false);
         game.AddComponent<DestructiblesController>();
-        game.AddComponent<BoosterController>();
+        game.AddComponent<BoosterController>()._CoinSprites = new List<Sprite> { _Blank };
         game.AddComponent<CheckpointController>();
         SkidTrailController skids = game.AddComponent<SkidTrailController>();
         skids._SkidTrailRoadObject = skids._SkidTrailDirtRoadObject = skids._SkidTrailOffroadObject = skids._SkidTrailIceObject = _SkidTrailPrefab;
@@ -89,8 +94,9 @@ public static class Levels
 
     /// <summary>
     /// The level object: LevelMetadata with the start position, level rect, respawn points and
-    /// ghosts, and the track under it: the road, off-road strips either side, the Start and Goal
-    /// lines (tagged as LevelMetadata.setCheckpoints finds them) and the tutorial triggers.
+    /// ghosts, and the track under it: the road, off-road strips either side, the Start, midway
+    /// Checkpoint and Goal lines (tagged as LevelMetadata.setCheckpoints finds them), the pickups,
+    /// the wall and the tutorial triggers.
     /// </summary>
     private static LevelMetadata BuildTrack(bool tutorial)
     {
@@ -100,7 +106,14 @@ public static class Levels
         Child(level, "TrackEdgeLeft", Tags.TRACK_EDGE, PhysicsLayers.TRACK_EDGE, -ROAD_HALF_WIDTH - 50f, goalY / 2, 100f, goalY + 80f);
         Child(level, "TrackEdgeRight", Tags.TRACK_EDGE, PhysicsLayers.TRACK_EDGE, ROAD_HALF_WIDTH + 50f, goalY / 2, 100f, goalY + 80f);
         Line(level, "Start", Tags.START, START_Y);
+        Line(level, "Checkpoint", Tags.CHECKPOINT, goalY / 2);
         Line(level, "Goal", Tags.GOAL, goalY);
+        foreach (float y in COIN_YS)
+        {
+            Pickup(level, BoosterController.BOOST_COIN, y);
+        }
+        Pickup(level, BoosterController.BOOST_NITRO, NITRO_Y);
+        Child(level, "Wall", Tags.NON_DESTRUCTIBLE, PhysicsLayers.DEFAULT, WALL_X, goalY / 2, 1f, goalY).isTrigger = false;
         if (tutorial)
         {
             foreach (object[] box in TUTORIAL_BOXES)
@@ -153,6 +166,14 @@ public static class Levels
         Child(parent, name, tag, PhysicsLayers.DEFAULT, 0f, y, 120f, 1f).gameObject.AddComponent<Checkpoint>()._CheckpointID = name;
     }
 
+    /// <summary>A pickup (BoosterItem, found by its tag) in the player's lane at y.</summary>
+    private static void Pickup(GameObject parent, string id, float y)
+    {
+        GameObject item = Child(parent, id, Tags.BOOSTER, PhysicsLayers.DEFAULT, 0f, y, 0.5f, 0.5f).gameObject;
+        item.AddComponent<SpriteRenderer>().sprite = _Blank;
+        item.AddComponent<BoosterItem>()._Id = id;
+    }
+
     /// <summary>
     /// A level ghost as the game saves one (Ghost, BinaryFormatter): a car driving straight up its
     /// grid slot, speeding up to a steady speed, a keyframe every 8 fixed frames, on past the goal.
@@ -183,21 +204,6 @@ public static class Levels
         new BinaryFormatter().Serialize(stream, ghost);
         // The engine stand-in makes a TextAsset of raw bytes (a .bytes file) only inside itself.
         return (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { stream.ToArray() }, null);
-    }
-
-    /// <summary>
-    /// What the HUD prefab holds for the race besides its screen and view: the animator its view
-    /// drives, the racer banners (RacerToastyController) and the countdown clip's events.
-    /// </summary>
-    private static void HUDPrefab(GameObject hud)
-    {
-        foreach (Type type in new[] { typeof(Animator), typeof(RacerToastyController), typeof(HUDCountdownClip) })
-        {
-            if (hud.GetComponent(type) == null)
-            {
-                hud.AddComponent(type);
-            }
-        }
     }
 
     /// <summary>The prefabs the level scenes share, made once: templates that survive scene loads.</summary>
@@ -352,42 +358,5 @@ public static class Levels
         child.transform.SetParent(parent.transform, false);
         child.transform.localPosition = new Vector3(x, y, 0f);
         return child;
-    }
-}
-
-/// <summary>
-/// Stands in for the HUD prefab's countdown animation: on HUDCountdownTrigger the clip plays one
-/// second per count, its events calling HUDScreen.onCountdownSecondStart at the start of each
-/// second and onCountdownSecondFinish at its end, until the view sets HUDIdleTrigger.
-/// </summary>
-public class HUDCountdownClip : MonoBehaviour
-{
-    private float _SecondTime = -1f;
-
-    private void Update()
-    {
-        Animator animator = GetComponent<Animator>();
-        HUDScreen hud = GetComponent<HUDScreen>();
-        if (animator.GetBool(HUDScreenView.ANIM_HUD_COUNTDOWN_TRIGGER))
-        {
-            animator.ResetTrigger(HUDScreenView.ANIM_HUD_COUNTDOWN_TRIGGER);
-            animator.ResetTrigger(HUDScreenView.ANIM_HUD_IDLE_TRIGGER);
-            _SecondTime = 0f;
-            hud.onCountdownSecondStart();
-        }
-        else if (_SecondTime >= 0f && (_SecondTime += Time.deltaTime) >= 1f)
-        {
-            hud.onCountdownSecondFinish();
-            _SecondTime = -1f;
-            if (animator.GetBool(HUDScreenView.ANIM_HUD_IDLE_TRIGGER))
-            {
-                animator.ResetTrigger(HUDScreenView.ANIM_HUD_IDLE_TRIGGER);
-            }
-            else
-            {
-                _SecondTime = 0f;
-                hud.onCountdownSecondStart();
-            }
-        }
     }
 }

@@ -109,6 +109,7 @@ public static partial class Scenes
         Add<LevelsConfig>("LevelsConfig").LEVELS_DATA = Data<List<LevelData>>("LevelsConfig.json");
         Add<CarConfig>("CarConfig").CARS_DATA = Data<List<CarData>>("CarConfig.json");
         Add<AudioHolder>("AudioManager").gameObject.AddComponent<AudioManager>();
+        Add<ToastyController>("ToastyController");
         Camera camera = Add<Camera>("UICamera");
         camera.gameObject.AddComponent<UICameraController>();
         AddScreenPrefabs(true);
@@ -127,6 +128,8 @@ public static partial class Scenes
         AudioHolder audioHolder = Add<AudioHolder>(preloader ? "PreloaderScreenPrefabs" : "ScreenPrefabs");
         ScreenPrefabs screenPrefabs = audioHolder.gameObject.AddComponent<ScreenPrefabs>();
         screenPrefabs._Preloader = preloader;
+        // The preloader's holder goes once the scene after it has registered the same clips.
+        screenPrefabs._DeregisterAudioOnDestroy = !preloader;
         screenPrefabs._AudioHolder = audioHolder;
         foreach (KeyValuePair<string, SMScreen> prefab in Prefabs())
         {

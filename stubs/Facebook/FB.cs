@@ -51,6 +51,9 @@ public static class FB
     public static string UserId { get { return s_Session == null ? "" : s_Session.userId; } }
     public static string AccessToken { get { return s_Session == null ? "" : s_Session.accessToken; } }
 
+    /// <summary>The name of the user a token stands for, as the Graph API gives it to a backend (null for another token).</summary>
+    internal static string NameFor(string accessToken) { return s_Session != null && s_Session.accessToken == accessToken ? s_Session.name : null; }
+
     public static void Init(InitDelegate onInitComplete)
     {
         s_Session = File.Exists(SessionPath) ? JsonConvert.DeserializeObject<Session>(File.ReadAllText(SessionPath)) : null;
@@ -84,7 +87,10 @@ public static class FB
     public static void Logout()
     {
         s_Session = null;
-        File.Delete(SessionPath);
+        if (File.Exists(SessionPath))
+        {
+            File.Delete(SessionPath);
+        }
     }
 
     /// <summary>

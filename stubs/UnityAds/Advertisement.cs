@@ -1,6 +1,6 @@
-// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements) as the game's AdService calls it: once
-// initialized it always has a video ready in every zone; showing one prints "Ad shown: <zone>" and reports
-// it watched (Finished) on the next frame. No network.
+// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements) as the game's AdService calls it: initializing
+// prints "Ads: initialized <game id>"; once initialized it always has a video ready in every zone; showing one
+// prints "Ad shown: <zone>" and reports it watched (Finished) on the next frame. No network.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -24,6 +24,7 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId, bool testMode = false)
         {
             isInitialized = true;
+            Console.WriteLine("Ads: initialized " + gameId);
         }
 
         public static bool IsReady(string zoneId = null)

@@ -17,7 +17,7 @@ namespace UnityEngine.StandIn
         static int s_Hold;
         static List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
         static Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
-        class LoadRequest { public string name; public bool additive; public AsyncOperation op; }
+        class LoadRequest { public string name; public bool additive; public AsyncOperation op; public int frame; }
         static List<LoadRequest> s_Loads = new List<LoadRequest>();
         static float s_FixedAcc;
         static bool s_QuitSent;
@@ -45,6 +45,7 @@ namespace UnityEngine.StandIn
         }
         public static void PressKey(KeyCode key) { Input.s_Pressed.Add(key); }
         public static void SetKey(KeyCode key, bool held) { if (held) Input.s_Held.Add(key); else Input.s_Held.Remove(key); }
+        public static void Click(float x, float y) { Input.mousePosition = new Vector3(x, y, 0f); Input.s_Pressed.Add(KeyCode.Mouse0); }
         public static GameObject CreatePrefab(string name) { GameObject go = new GameObject(name); go.m_Template = true; return go; }
         public static IEnumerable<GameObject> LiveObjects { get { return LiveObjectList(); } }
         public static void ApplicationPause(bool paused) { SendToAll("OnApplicationPause", paused); }
@@ -296,13 +297,14 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                 return null;
             }
-            LoadRequest r = new LoadRequest { name = name, additive = additive, op = new AsyncOperation { m_Progress = 0.9f } };
+            // An async load completes at the end of the frame after the one that asked for it, not within it.
+            LoadRequest r = new LoadRequest { name = name, additive = additive, op = new AsyncOperation { m_Progress = 0.9f }, frame = async ? Time.frameCount : int.MinValue };
             s_Loads.Add(r);
             return r.op;
         }
         static void ProcessLoads()
         {
-            while (s_Loads.Count > 0 && s_Loads[0].op.allowSceneActivation)
+            while (s_Loads.Count > 0 && s_Loads[0].op.allowSceneActivation && s_Loads[0].frame < Time.frameCount)
             {
                 LoadRequest r = s_Loads[0];
                 s_Loads.RemoveAt(0);

@@ -46,6 +46,10 @@ public static class Fresh
             throw new ArgumentException("the test body must capture nothing");
         }
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        // BinaryFormatter keeps the types it has read, by name, in a static cache of its shared
+        // assembly: emptied, so that this run's ghosts and saves are read as this run's types.
+        Type nameCache = typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter).Assembly.GetType("System.Runtime.Serialization.Formatters.Binary.NameCache");
+        ((System.Collections.IDictionary)nameCache.GetField("s_ht", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         Context context = new Context();
         using (context.EnterContextualReflection())
         {

@@ -142,6 +142,8 @@ namespace GameSparks.Server
                 player = newPlayer ? NewPlayer() : current;
                 player.externalIds[kind] = socialId;
             }
+            // The real server named the player from the provider's profile: Facebook's name, else the user's id.
+            if (player.displayName == null) player.displayName = (kind == "FB" ? FB.NameFor(token) : null) ?? socialId;
             return SignIn(player, newPlayer);
         }
 

@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>Jobs 19-25: the coin shop, the upsell, rewarded videos, the offers, sharing, rating and likes.</summary>
+public class ShopTests
+{
+    /// <summary>First launch: the tutorial's car select over the HUD, 225 coins, one level unlocked.</summary>
+    private const string TO_CAR_SELECT = "wait 3\ntap onPlayPressed\nwait 5\n";
+    /// <summary>From the car select: a race to the results.</summary>
+    private const string RACE = "tap HandleNextClicked\nwait 3\nhold UpArrow 20\nwait 5\n";
+
+    private static int Coins()
+    {
+        return CurrencyController.getInstance().getSoftCurrency();
+    }
+
+    /// <summary>Runs commands on the running program; gives what it printed and logged.</summary>
+    private static string Logged(string commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            return Play.Do(commands) + log;
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+    }
+
+    /// <summary>Job 19: the wallet opens the shop; an unpaid coin pack gives the error popup, a paid one the coins.</summary>
+    [Fact]
+    public void CoinShopPurchaseUnpaidGivesErrorPaidCreditsCoins()
+    {
+        Fresh.Run(() =>
+        {
+            string output = Play.Start(TO_CAR_SELECT + "tap gotoCurrencyShop\nwait 2\nscreens\ntap _Button\nwait 2\nscreens\nshow");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP\n", output);
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP ID_ERROR_POPUP", output);
+            Assert.Contains("You have not been charged", output);
+            Assert.Equal(225, Coins());
+
+            OnePF.OpenIAB.TestPaid = true;
+            output = Play.Do("tap onMiddleButtonPress\nwait 2\ntap _Button 2\nwait 2\nscreens\ntap onContinuePressed\nwait 2\nscreens");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_REWARD_COMPLETE\nscreens: ID_HUD ID_CAR_SELECT\n", output);
+            Assert.Equal(225 + 5000, Coins());
+            Assert.Equal(1, OnlineProfile.getInstance().getNumPurchases("coinpack3"));
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 20: short of coins for a car, the upsell offers the cheapest pack that covers the
+    /// shortfall (1500 - 225 -> the 2500 pack); unpaid -> error popup; "go to shop" opens the shop.
+    /// </summary>
+    [Fact]
+    public void UpsellOffersTheSmallestCoveringPackAndLeadsToTheShop()
+    {
+        Fresh.Run(() =>
+        {
+            string output = Play.Start(TO_CAR_SELECT + "tap moveToNextCar true\nwait 2\ntap OnBuyPressed\nwait 2\nscreens\n"
+                + "tap onCoinpackPurchase\nwait 2\nscreens\ntap onMiddleButtonPress\nwait 2\ntap onGotoShop\nwait 2\nscreens");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL\n", output);
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL ID_ERROR_POPUP", output);
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP", output);
+            Assert.Equal(225, Coins());
+
+            OnePF.OpenIAB.TestPaid = true;
+            output = Play.Do("key Escape\nwait 2\ntap OnBuyPressed\nwait 2\ntap onCoinpackPurchase\nwait 2\nscreens");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_REWARD_COMPLETE", output);
+            Assert.Equal(225 + 2500, Coins());
+            Assert.Equal(1, OnlineProfile.getInstance().getNumPurchases("coinpack2"));
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>Job 21: the shop's video item pays its coins, then stays shut for its delay.</summary>
+    [Fact]
+    public void ShopVideoPaysCoinsThenWaitsItsDelay()
+    {
+        Fresh.Run(() =>
+        {
+            // The video item is the last row, after the five coin packs.
+            string output = Play.Start(TO_CAR_SELECT + "tap gotoCurrencyShop\nwait 2\ntap _Button 5\nwait 2\nscreens\nshow");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_REWARD_COMPLETE", output);
+            Assert.Contains("100 Coins", output);
+            Assert.Equal(325, Coins());
+            Assert.Equal(1, OnlineProfile.getInstance().getNumVideoAdsWatched());
+
+            output = Play.Do("tap onContinuePressed\nwait 2\ntap gotoCurrencyShop\nwait 2\ntap _Button 5\nwait 2\nscreens\nshow");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP\n", output);
+            Assert.Contains("NO ADS AVAILABLE TRY AGAIN LATER", output);
+            Assert.Equal(325, Coins());
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 22: no agent offer with one level unlocked; after a race and a retry it shows, the
+    /// video's reward lands on ID_REWARD_COMPLETE; a second retry within the delay shows none.
+    /// </summary>
+    [Fact]
+    public void AgentOfferAfterRetryRewardsOnceInItsDelay()
+    {
+        Fresh.Run(() =>
+        {
+            string output = Play.Start(TO_CAR_SELECT + "screens\n" + RACE + "tap HandleRetry\nwait 5\nscreens");
+            Assert.StartsWith("screens: ID_HUD ID_CAR_SELECT\n", output);
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_AGENT_OFFER", output);
+
+            CarData car = CarConfig.getInstance().getCarData(OnlineProfile.getInstance().getSelectedCarId());
+            int coins = Coins();
+            float costToMax = OnlineProfile.getInstance().GetCostToMaxCar(car);
+            output = Play.Do("tap onOfferAccepted\nwait 2\nscreens");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_REWARD_COMPLETE", output);
+            // The reward: an upgrade of the car, or coins.
+            Assert.True(OnlineProfile.getInstance().GetCostToMaxCar(car) < costToMax || Coins() > coins);
+            Assert.Equal(1, OnlineProfile.getInstance().getNumVideoAdsWatched());
+
+            output = Play.Do("tap onContinuePressed\nwait 2\n" + RACE + "tap HandleRetry\nwait 5\nscreens");
+            Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", output);
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 23: the car select's max-car offer (the band of the car's cost to max: offer3), unpaid ->
+    /// error popup and the car unchanged; paid -> the car maxed. Without force, seven losses in a
+    /// row are not enough before the play-time delay.
+    /// </summary>
+    [Fact]
+    public void MaxCarOfferUnpaidGivesErrorPaidMaxesTheCar()
+    {
+        Fresh.Run(() =>
+        {
+            Play.Start(TO_CAR_SELECT);
+            for (int i = 0; i < Config.MAX_CAR_OFFER_NUMBER_LOSSES_NEEDED; i++)
+            {
+                OnlineProfile.getInstance().IncNumberOfLossesInARow();
+            }
+            string output = Play.Do("tap ShowMaxCarSpecialOfferScreen false\nwait 2\nscreens\ntap ShowMaxCarSpecialOfferScreen true\nwait 2\nscreens");
+            Assert.StartsWith("screens: ID_HUD ID_CAR_SELECT\n", output);
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SPECIAL_OFFER", output);
+            Assert.Equal("offer3", ((ShopItemData)ScreenManager.GetInstance().getCurrentScreenData()["OFFER_DATA"])._Id);
+
+            CarData car = CarConfig.getInstance().getCarData(OnlineProfile.getInstance().getSelectedCarId());
+            output = Play.Do("tap OnBuyPressed\nwait 2\nscreens");
+            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SPECIAL_OFFER ID_ERROR_POPUP", output);
+            Assert.True(OnlineProfile.getInstance().GetCostToMaxCar(car) > 0);
+
+            OnePF.OpenIAB.TestPaid = true;
+            output = Play.Do("tap onMiddleButtonPress\nwait 2\ntap OnBuyPressed\nwait 2\nscreens");
+            Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", output);
+            Assert.Equal(0, OnlineProfile.getInstance().GetCostToMaxCar(car));
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>Job 24: brag -> share: the screenshot file, the share with it; invite friends.</summary>
+    [Fact]
+    public void ShareWritesTheScreenshotAndSharesItInviteSharesTheLink()
+    {
+        Fresh.Run(() =>
+        {
+            string output = Play.Start(TO_CAR_SELECT + RACE + "tap OnBragPressed\nwait 2\nscreens");
+            Assert.Contains("screens: ID_HUD ID_GAME_OVER ID_SHARE", output);
+
+            output = Logged("tap OnSharePressed\nwait 1");
+            Assert.Single(Directory.GetFiles(Engine.DataDir, "freeracing_512_512_*.png"));
+            Assert.Contains("File exist : True", output);
+            Assert.Contains("putExtra(, android.net.Uri.fromFile)", output);
+            Assert.Contains("startActivity(android.content.Intent)", output);
+
+            output = Logged("key Escape\nwait 2\ntap OnInviteClicked\nwait 1");
+            Assert.Contains(Config.INVITE_FRIENDS_LINK + ")", output);
+            Assert.Contains("startActivity(android.content.Intent)", output);
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 25: the track select asks for a rating from the 4th level unlocked; "later" moves it 3
+    /// levels on; "never" stops it and lets the Facebook like show (from the 6th level), whose like
+    /// pays coins; options' rate opens the store.
+    /// </summary>
+    [Fact]
+    public void RateGameAndFacebookLikeShowByTheirRules()
+    {
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () =>
+        {
+            Play.Start("wait 3");
+            foreach (string level in new[] { "1-1", "1-2", "2-0" })
+            {
+                OnlineProfile.getInstance().unlockLevel(level, false, true);
+            }
+        });
+        Fresh.Run(dir, () =>
+        {
+            const string TRACKS = "tap onSinglePlayPressed\nwait 2\ntap onAreaSelected 0\nwait 3\nscreens\n";
+            string output = Play.Start("wait 3\ntap onPlayPressed\nwait 5\n" + TRACKS + "tap HandleLater\nwait 2\nkey Escape\nwait 2\ntap onAreaSelected 0\nwait 3\nscreens");
+            Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_RATE_GAME", output);
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_TRACK_SELECT\n", output);
+            Assert.Equal(4 + 3, OnlineProfile.getInstance().GetRateGameShowAtLevelIndex());
+
+            foreach (string level in new[] { "2-1", "2-2", "3-0" })
+            {
+                OnlineProfile.getInstance().unlockLevel(level, false, true);
+            }
+            int coins = Coins();
+            output = Logged("key Escape\nwait 2\nkey Escape\nwait 2\n" + TRACKS + "tap HandleNever\nwait 2\nkey Escape\nwait 2\ntap onAreaSelected 0\nwait 3\nscreens\n"
+                + "tap HandlePublisherLike\nwait 2\nscreens");
+            Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_RATE_GAME", output);
+            Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_FB_LIKE", output);
+            Assert.Contains("OpenURL " + Config.VALREREX_FB_PAGE, output);
+            Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_REWARD_COMPLETE", output);
+            Assert.Equal(coins + EconomyConfig.FB_PUBLISHER_LIKE_INCENTIVE, Coins());
+
+            output = Logged("tap onContinuePressed\nwait 2\nkey Escape\nwait 2\nkey Escape\nwait 2\ntap onOptionsPressed\nwait 2\ntap OnRateGamePressed\nwait 2");
+            Assert.Contains("OpenURL " + ConfigFramework.getAppstoreLink(), output);
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+}

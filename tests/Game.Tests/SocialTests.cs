@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>Runs typed commands as Play does, giving what they printed with the log (standard output) among it.</summary>
+public static class Logged
+{
+    public static string Start(string commands)
+    {
+        return Capture(() => Play.Start(commands));
+    }
+
+    public static string Do(string commands)
+    {
+        return Capture(() => Play.Do(commands));
+    }
+
+    private static string Capture(Func<string> run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            log.Write(run());
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>A data folder whose first launch (the splash's first-launch flag) is spent: Play then goes to the menu.</summary>
+    public static string LaunchedDataDir()
+    {
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () => Play.Start("wait 3"));
+        return dir;
+    }
+
+    public const string TO_MENU = "wait 3\ntap onPlayPressed\nwait 3\n";
+}
+
+public class SocialTests
+{
+    /// <summary>
+    /// Job 4: signing in from the splash (Twitter), the options (Facebook) and a leaderboard
+    /// (Google Play) links every login to one cloud identity and one backend player; each goes
+    /// back where it came from.
+    /// </summary>
+    [Fact]
+    public void EachSignInIsLinkedToOneCloudIdentity()
+    {
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
+        {
+            Assert.Contains("ID_SPLASH_SCREEN ID_LOGIN_OPTIONS", Play.Start("wait 3\ntap onLoginPressed\nwait 1\nscreens"));
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Do("tap onTwitterPressed\nwait 3\nscreens"));
+            Assert.EndsWith("ID_OPTIONS ID_LOGIN_OPTIONS\n", Play.Do("tap onOptionsPressed\nwait 1\ntap OnLoginPressed\nwait 1\nscreens"));
+            // Only the platforms not signed in are offered.
+            LoginOptionsScreenView options = UnityEngine.Object.FindObjectOfType<LoginOptionsScreenView>();
+            Assert.False(options._TwitterBtn.gameObject.activeSelf);
+            Assert.True(options._FacebookBtn.gameObject.activeSelf);
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Do("tap onFacebookPressed\nwait 3\nscreens"));
+            Play.Do("tap onMultiplayerPressed\nwait 2\ntap OnTierSelected 1\nwait 2\ntap onAreaSelected 0\nwait 2\ntap onTrackSelected " + Config.FIRST_LEVEL_ID + "\nwait 3");
+            Assert.EndsWith("ID_LEADERBOARD ID_LOGIN_OPTIONS\n", Play.Do("tap OnSocialConnectClicked\nwait 1\nscreens"));
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_LEADERBOARD\n", Play.Do("tap onGooglePlayPressed\nwait 3\nscreens"));
+            Assert.True(SocialHelper.getInstance().AllLoggedIn());
+            JObject pool = JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataDir, "aws", "cognito_identity.json")));
+            Assert.Equal(3, pool["Logins"].Count());
+            Assert.Equal(new[] { AWSBridge.userId() }, pool["Logins"].Values<JProperty>().Select(p => (string)p.Value).Distinct());
+            Assert.NotNull(SocialHelper.getInstance().GSUserId);
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 4, profile sync: a signed-in player's profile goes to the cloud dataset when the app is
+    /// suspended; on a reinstall, signing in again brings it back.
+    /// </summary>
+    [Fact]
+    public void SigningInAgainAfterAReinstallRestoresTheProfile()
+    {
+        string dir = Fresh.NewDataDir();
+        // The first launch plays the tutorial race to its results: a level complete and coins won.
+        Fresh.Run(dir, () => Play.Start("wait 3\ntap onPlayPressed\nwait 10\ntap HandleNextClicked\nwait 30"));
+        Fresh.Run(dir, () =>
+        {
+            Play.Start("wait 3\ntap onLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3");
+            Engine.ApplicationPause(true);
+            string cloud = Directory.GetFiles(Path.Combine(Engine.DataDir, "aws", "cognitosync"), "OnlineProfile.json", SearchOption.AllDirectories).Single();
+            Assert.Contains("_LevelSaveDatas", File.ReadAllText(cloud));
+        });
+        // A reinstall: the device's own data goes, the services' (GameSparks, AWS) stays.
+        File.Delete(Path.Combine(dir, "playerprefs.json"));
+        Directory.Delete(Path.Combine(dir, "aws", "cognito"), true);
+        Fresh.Run(dir, () =>
+        {
+            Play.Start("wait 3");
+            Assert.False(OnlineProfile.getInstance().hasCompletedLevel(false, Config.FIRST_LEVEL_ID));
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Do("tap onLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3\nscreens"));
+            Assert.True(OnlineProfile.getInstance().hasCompletedLevel(false, Config.FIRST_LEVEL_ID));
+            Assert.True(OnlineProfile.getInstance().getSoftCurrency() > ConfigFramework.STARTING_SOFT_CURRENCY);
+        });
+    }
+
+    /// <summary>Job 5: signing out from the options leaves every login and offers sign-in again.</summary>
+    [Fact]
+    public void SignOutFromTheOptions()
+    {
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
+        {
+            Play.Start(Logged.TO_MENU + "tap onOptionsPressed\nwait 1\ntap OnLoginPressed\nwait 1\ntap onGooglePlayPressed\nwait 3\ntap onOptionsPressed\nwait 1");
+            string linked = AWSBridge.userId();
+            OptionsScreenView view = UnityEngine.Object.FindObjectOfType<OptionsScreenView>();
+            Assert.True(view._LogoutBtn.gameObject.activeSelf);
+            Play.Do("tap OnLogoutPressed\nwait 3");
+            Assert.False(SocialHelper.getInstance().IsLoggedIn());
+            Assert.True(view._LoginBtn.gameObject.activeSelf);
+            Assert.False(view._LogoutBtn.gameObject.activeSelf);
+            Assert.NotEqual(linked, AWSBridge.userId());
+        });
+    }
+
+    /// <summary>
+    /// Job 27: the menu shows no popup under the shipped config; when the server's forced version
+    /// differs from this build's, coming back to the app at the menu shows the update popup.
+    /// </summary>
+    [Fact]
+    public void MenuShowsTheUpdatePopupWhenTheForcedVersionDiffers()
+    {
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
+        {
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.TO_MENU + "screens"));
+            ConfigFramework.FORCE_VERSION_ANDROID = "9.9";
+            Engine.ApplicationPause(true);
+            Engine.ApplicationPause(false);
+            Assert.EndsWith("ID_MAIN_MENU ID_ERROR_POPUP\n", Play.Do("wait 1\nscreens"));
+            Assert.Contains("OpenURL " + ConfigFramework.getAppstoreLink(), Logged.Do("tap onMiddleButtonPress"));
+        });
+    }
+
+    /// <summary>Job 28: back on the splash and on the menu asks first; NOPE stays, YEAH quits.</summary>
+    [Fact]
+    public void BackAsksBeforeQuitting()
+    {
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
+        {
+            string output = Play.Start("wait 3\nkey Escape\nwait 1\nshow\ntap onLeftButtonPress\nwait 1\nscreens");
+            Assert.Contains("_HeaderText: Quit Game", output);
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_SPLASH_SCREEN\n", output);
+            Assert.False(Engine.QuitRequested);
+            Assert.EndsWith("ID_MAIN_MENU ID_LOADING_POPUP\n", Play.Do("tap onPlayPressed\nwait 3\nkey Escape\nwait 1\nscreens"));
+            Play.Do("tap onRightButtonPress\nwait 1");
+            Assert.True(Engine.QuitRequested);
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 29: the profile (the tutorial's result), the settings (music, sound) and the sign-in
+    /// survive a restart on the same data, and a later launch goes to the menu.
+    /// </summary>
+    [Fact]
+    public void ProfileAndSettingsSurviveARestart()
+    {
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () => Play.Start("wait 3\ntap onPlayPressed\nwait 10\ntap HandleNextClicked\nwait 30"));
+        Fresh.Run(dir, () =>
+        {
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.TO_MENU + "screens"));
+            Assert.True(OnlineProfile.getInstance().hasCompletedLevel(false, Config.FIRST_LEVEL_ID));
+            Assert.True(OnlineProfile.getInstance().getSoftCurrency() > ConfigFramework.STARTING_SOFT_CURRENCY);
+            Play.Do("tap onOptionsPressed\nwait 1\ntap _MusicCheckbox\ntap _SfxCheckbox\ntap OnLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3");
+        });
+        Fresh.Run(dir, () =>
+        {
+            Play.Start("wait 3");
+            Assert.False(AudioManager.getInstance().isMusicEnabled());
+            Assert.False(AudioManager.getInstance().isSfxEnabled());
+            Assert.True(Singleton<SMTwitter>.Instance.IsLoggedIn());
+            Assert.True(AWSBridge.IsLoggedIn());
+        });
+    }
+}
