@@ -60,7 +60,7 @@ public static class Levels
     private static void BuildLevel(string levelId)
     {
         MakePrefabs();
-        Scenes.AddScreenPrefabs(false);
+        Scenes.AddScreenPrefabs(false, "Ingame");
         Scenes.Add<ScreenshotSingleton>("ScreenshotSingleton");
         Scenes.Add<InGameEffectsManager>("InGameEffectsManager")._MagnetEffectPrefab = _MagnetEffectPrefab;
 
@@ -124,6 +124,7 @@ public static class Levels
         }
 
         LevelMetadata metadata = level.AddComponent<LevelMetadata>();
+        metadata._LevelAudioHolder = Scenes.Clips(level.AddComponent<AudioHolder>(), "Level");
         metadata._TutorialLevel = tutorial;
         metadata.setCarData(Vector3.zero, Quaternion.identity);
         metadata.setLevelRect(new SMRect(-60f, -20f, 60f, goalY + 60f));
@@ -280,7 +281,7 @@ public static class Levels
         car.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
         Animator animator = car.AddComponent<Animator>();
         // Before CarController: its Awake registers the holder, which has woken by then.
-        AudioHolder audio = car.AddComponent<AudioHolder>();
+        AudioHolder audio = Scenes.Clips(car.AddComponent<AudioHolder>(), "Car");
 
         CarModel model = car.AddComponent<CarModel>();
         model._CarID = carId;

@@ -108,7 +108,7 @@ public static partial class Scenes
         masterText._MasterTextContainer = masterText.gameObject.AddComponent<FRTextContainer>();
         Add<LevelsConfig>("LevelsConfig").LEVELS_DATA = Data<List<LevelData>>("LevelsConfig.json");
         Add<CarConfig>("CarConfig").CARS_DATA = Data<List<CarData>>("CarConfig.json");
-        Add<AudioHolder>("AudioManager").gameObject.AddComponent<AudioManager>();
+        Clips(Add<AudioHolder>("AudioManager"), "Global").gameObject.AddComponent<AudioManager>();
         Add<ToastyController>("ToastyController");
         Camera camera = Add<Camera>("UICamera");
         camera.gameObject.AddComponent<UICameraController>();
@@ -121,11 +121,33 @@ public static partial class Scenes
         AddScreenPrefabs(false);
     }
 
-    /// <summary>A scene's ScreenPrefabs, every screen field given its prefab.</summary>
-    public static ScreenPrefabs AddScreenPrefabs(bool preloader)
+    /// <summary>
+    /// An AudioHolder with the clips of one inspector section ([Header]) of its fields: the others
+    /// are left empty, each a clip destroyed at once, which reads as null to the game as a missing
+    /// reference does in Unity (and a set field is not filled by the engine).
+    /// </summary>
+    public static AudioHolder Clips(AudioHolder holder, string section)
+    {
+        string current = null;
+        foreach (System.Reflection.FieldInfo field in typeof(AudioHolder).GetFields())
+        {
+            HeaderAttribute header = (HeaderAttribute)Attribute.GetCustomAttribute(field, typeof(HeaderAttribute));
+            current = header != null ? header.header : current;
+            if (field.FieldType == typeof(AudioClip) && current != section)
+            {
+                AudioClip empty = AudioClip.Create(field.Name, 1, 1, 44100, false);
+                UnityEngine.Object.DestroyImmediate(empty);
+                field.SetValue(holder, empty);
+            }
+        }
+        return holder;
+    }
+
+    /// <summary>A scene's ScreenPrefabs, every screen field given its prefab; its AudioHolder has the scene's clips.</summary>
+    public static ScreenPrefabs AddScreenPrefabs(bool preloader, string screens = "Pregame")
     {
         // The AudioHolder wakes before the ScreenPrefabs that registers it.
-        AudioHolder audioHolder = Add<AudioHolder>(preloader ? "PreloaderScreenPrefabs" : "ScreenPrefabs");
+        AudioHolder audioHolder = Clips(Add<AudioHolder>(preloader ? "PreloaderScreenPrefabs" : "ScreenPrefabs"), screens);
         ScreenPrefabs screenPrefabs = audioHolder.gameObject.AddComponent<ScreenPrefabs>();
         screenPrefabs._Preloader = preloader;
         // The preloader's holder goes once the scene after it has registered the same clips.
