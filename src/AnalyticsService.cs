@@ -19,6 +19,7 @@ public class AnalyticsService
     public void Init()
     {
         _Flurry = FlurryAnalytics.Instance();
+        UnityEngine.Debug.Log("Analytics: started");
     }
 
     public void LogEvent(string eventName)

@@ -19,6 +19,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
                     GameObject go = new GameObject(typeof(T).Name);
                     DontDestroyOnLoad(go);
                     _instance = go.AddComponent<T>();
+                    Debug.Log("Started " + typeof(T).Name);
                 }
             }
             return _instance;

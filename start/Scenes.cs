@@ -77,7 +77,6 @@ public static partial class Scenes
     static partial void SetUpRaceScreen(string id, GameObject prefab);
     static partial void SetUpMenuScreen(string id, GameObject prefab);
     static partial void SetUpShopScreen(string id, GameObject prefab);
-    static partial void SetUpSocialScreen(string id, GameObject prefab);
 
     private static Dictionary<string, SMScreen> _Prefabs;
     private static GameObject _LoadingWidgetPrefab;
@@ -182,7 +181,6 @@ public static partial class Scenes
                 SetUpRaceScreen((string)screen[0], prefab);
                 SetUpMenuScreen((string)screen[0], prefab);
                 SetUpShopScreen((string)screen[0], prefab);
-                SetUpSocialScreen((string)screen[0], prefab);
             }
             _LoadingWidgetPrefab = Engine.CreatePrefab("LoadingWidget");
             _LoadingWidgetPrefab.AddComponent<LoadingWidget>();
