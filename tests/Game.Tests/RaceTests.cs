@@ -9,6 +9,8 @@ public class RaceTests
 {
     /// <summary>First launch: Play loads the tutorial level, whose car select shows over the HUD.</summary>
     private const string TO_CAR_SELECT = "wait 3\ntap onPlayPressed\nwait 5\n";
+    /// <summary>A later launch: from the main menu to the car select of the first track.</summary>
+    private const string TO_LEVEL_LATER = "wait 3\ntap onPlayPressed\nwait 5\ntap onSinglePlayPressed\nwait 1\ntap desert1\nwait 1\ntap _Btn 0\nwait 8\n";
     /// <summary>From the tutorial's car select: the race, its two prompts closing themselves, to the results.</summary>
     private const string TUTORIAL_RACE = "tap HandleNextClicked\nwait 40\n";
 
@@ -288,7 +290,8 @@ public class RaceTests
     [Fact]
     public void BuyingACarTakesItsPriceOrOpensTheUpsellWhenShort()
     {
-        Fresh.Run(() =>
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () =>
         {
             string output = Play.Start(TO_CAR_SELECT + "tap ButtonScrollToNextCar true\nwait 2\ntap OnBuyPressed\nwait 1\nscreens");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL\n", output);
@@ -312,6 +315,14 @@ public class RaceTests
             Assert.Equal("car7", CoreGameController.getInstance().getCarId());
             Assert.Equal(0, Engine.ExceptionCount);
         });
+        // Started again on the same data, the car select shows the bought car selected and raceable.
+        Fresh.Run(dir, () =>
+        {
+            Play.Start(TO_LEVEL_LATER);
+            Assert.Equal("car7", OnlineProfile.getInstance().getSelectedCarId());
+            Assert.True(CarSelect()._RaceButton.gameObject.activeSelf);
+            Assert.False(CarSelect()._BuyButton.gameObject.activeSelf);
+        });
     }
 
     /// <summary>
@@ -321,7 +332,8 @@ public class RaceTests
     [Fact]
     public void UpgradingACarTakesItsCostOrOpensTheUpsellWhenShort()
     {
-        Fresh.Run(() =>
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () =>
         {
             Play.Start(TO_CAR_SELECT + "tap EngineUpgradeBtn\nwait 1");
             Assert.Equal(1, OnlineProfile.getInstance().getUpgradeIndex("car8_top_speed"));
@@ -334,6 +346,13 @@ public class RaceTests
             Assert.Equal(1, OnlineProfile.getInstance().getUpgradeIndex("car8_top_speed"));
             Assert.Equal(75, CurrencyController.getInstance().getSoftCurrency());
             Assert.Equal(0, Engine.ExceptionCount);
+        });
+        // Started again on the same data, the engine row still shows the next step's cost.
+        Fresh.Run(dir, () =>
+        {
+            Play.Start(TO_LEVEL_LATER);
+            Assert.Equal("300", CarSelect()._EngineUpgradeMenuItem._UpgradeBtnText.text);
+            Assert.Equal(75, CurrencyController.getInstance().getSoftCurrency());
         });
     }
 }
