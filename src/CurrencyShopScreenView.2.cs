@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SimpleJSON;
+using SubjectNerd.Utilities;
 
 public class CurrencyShopScreenView : SMScreenView
 {

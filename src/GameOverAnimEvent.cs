@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using SimpleJSON;
+using SubjectNerd.Utilities;
 
 public class GameOverAnimEvent : MonoBehaviour
 {

@@ -160,8 +160,8 @@ public class GameOverScreenView : SMScreenView
 			iTween.StopByName(gameObject, CURRENCY_TWEEN_NAME);
 			iTween.ValueTo(gameObject, iTween.Hash(
 				"name", CURRENCY_TWEEN_NAME,
-				"from", (float)_CurrencyValue,
-				"to", (float)_GameOverScreen.getCoinsEarned(true),
+				"from", _CurrencyValue,
+				"to", _GameOverScreen.getCoinsEarned(true),
 				"time", CURRENCY_TWEEN_TIME,
 				"onupdate", "setCurrencyText",
 				"oncomplete", "onCoinBonusTallyComplete",
@@ -230,8 +230,8 @@ public class GameOverScreenView : SMScreenView
 			
 			iTween.ValueTo(gameObject, iTween.Hash(
 				"name", CURRENCY_TWEEN_NAME,
-				"from", 0f,
-				"to", (float)coinsEarned,
+				"from", 0,
+				"to", coinsEarned,
 				"time", CURRENCY_TWEEN_TIME,
 				"onupdate", "setCurrencyText",
 				"oncomplete", "onCoinTallyComplete",

@@ -9,9 +9,6 @@ public class MissionController
 {
     private static MissionController _Instance;
 
-    /// <summary>Mission definitions by car id.</summary>
-    private Dictionary<string, List<MissionData>> _MissionsByCarId = new Dictionary<string, List<MissionData>>();
-
     public static MissionController getInstance()
     {
         if (_Instance == null)
@@ -23,11 +20,6 @@ public class MissionController
 
     public List<MissionData> getMissionsFromCarId(string carId)
     {
-        List<MissionData> missions;
-        if (carId != null && _MissionsByCarId.TryGetValue(carId, out missions))
-        {
-            return missions;
-        }
         return new List<MissionData>();
     }
 

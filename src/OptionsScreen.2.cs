@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using I2.Loc;
 using UnityEngine.UI;
 
 public class OptionsScreen : SMScreen {

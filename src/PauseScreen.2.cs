@@ -1,4 +1,5 @@
 using UnityEngine;
+using I2.Loc;
 
 public class PauseScreen : SMScreen {
 	public override void onBackPressed() {

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -282,49 +281,11 @@ public class SMUtils
     }
 
     /// <summary>
-    /// Deep copy: objects, arrays and lists are copied field by field; engine objects (sprites,
-    /// prefabs...) stay shared references, as in an inspector copy.
+    /// Deep copy of plain data (the car data, lists), through its JSON form.
     /// </summary>
     public static T Clone<T>(T value)
     {
-        return (T)cloneObject(value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-    }
-
-    private static object cloneObject(object value, Dictionary<object, object> copies)
-    {
-        if (value == null || value is string || value is UnityEngine.Object || value is Delegate || value is MemberInfo || value.GetType().IsPrimitive || value.GetType().IsEnum)
-        {
-            return value;
-        }
-        object copy;
-        if (copies.TryGetValue(value, out copy))
-        {
-            return copy;
-        }
-        Type type = value.GetType();
-        if (value is Array)
-        {
-            Array array = (Array)((Array)value).Clone();
-            copies[value] = array;
-            if (array.Rank == 1)
-            {
-                for (int i = 0; i < array.Length; i++)
-                {
-                    array.SetValue(cloneObject(array.GetValue(i), copies), i);
-                }
-            }
-            return array;
-        }
-        copy = RuntimeHelpers.GetUninitializedObject(type);
-        copies[value] = copy;
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                field.SetValue(copy, cloneObject(field.GetValue(value), copies));
-            }
-        }
-        return copy;
+        return DeserializeFromString<T>(SerializeToString<T>(value));
     }
 
     /// <summary>

@@ -118,6 +118,13 @@ public static class Host
                 return;
             }
         }
+        // A handler that a button of the screen calls is reached as that button is: not while every such button
+        // is hidden or not interactable (a lock the screen shows by which buttons it offers).
+        MenuButtonCall[] calls = screen.GetComponentsInChildren<MenuButtonCall>(true).Where(c => c._Method == name && (arg == null || c._Arg.ToString(CultureInfo.InvariantCulture) == arg)).ToArray();
+        if (calls.Length > 0 && !calls.Any(c => c.gameObject.activeInHierarchy && c.GetComponent<Button>().interactable))
+        {
+            throw new ArgumentException("nothing to tap: " + name + " (its button is not offered)");
+        }
         int count = arg == null ? 0 : 1;
         foreach (MonoBehaviour component in screen.GetComponentsInChildren<MonoBehaviour>())
         {

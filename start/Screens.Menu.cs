@@ -69,6 +69,17 @@ public static class MenuParts
         return button.AddComponent<Button>();
     }
 
+    /// <summary>A button whose click calls the target's handler (with an argument, for a handler that takes one).</summary>
+    public static Button CallButton(GameObject parent, string name, MonoBehaviour target, string method, int arg = 0)
+    {
+        Button button = ImageButton(parent, name);
+        MenuButtonCall call = button.gameObject.AddComponent<MenuButtonCall>();
+        call._Target = target;
+        call._Method = method;
+        call._Arg = arg;
+        return button;
+    }
+
     /// <summary>A scroll view and its content, of the given width.</summary>
     public static GameObject Scroll(GameObject parent, out ScrollRect scrollRect, float width)
     {

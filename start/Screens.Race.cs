@@ -15,14 +15,18 @@ public static partial class Scenes
         {
             RaceParts.CarCarousel(prefab);
             RaceParts.UpgradeRows(prefab.GetComponent<CarSelectScreenView>());
+            // The race and buy buttons, each calling its handler: the car select locks a car by which it shows.
+            CarSelectScreenView view = prefab.GetComponent<CarSelectScreenView>();
+            view._RaceButton = MenuParts.CallButton(prefab, "_RaceButton", prefab.GetComponent<CarSelectScreen>(), "HandleNextClicked");
+            view._BuyButton = MenuParts.CallButton(prefab, "_BuyButton", prefab.GetComponent<CarSelectScreen>(), "OnBuyPressed");
         }
         else if (id == ScreenPrefabs.ID_TUTORIAL)
         {
             // The turn prompts' hold animations.
             TutorialScreen tutorial = prefab.GetComponent<TutorialScreen>();
-            tutorial.TapLeft = RaceParts.Child(prefab, "TapLeft");
+            tutorial.TapLeft = MenuParts.Child(prefab, "TapLeft");
             tutorial.TapLeft.AddComponent<Animator>();
-            tutorial.TapRight = RaceParts.Child(prefab, "TapRight");
+            tutorial.TapRight = MenuParts.Child(prefab, "TapRight");
             tutorial.TapRight.AddComponent<Animator>();
         }
         else if (id == ScreenPrefabs.ID_GAME_OVER)
@@ -45,21 +49,13 @@ public static class RaceParts
     public const float CAR_SCROLL_EDGE_PADDING = 100f;
     public const float CAR_SCROLL_OBJECT_PADDING = 20f;
 
-    public static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        child.AddComponent<RectTransform>();
-        return child;
-    }
-
     /// <summary>
     /// The car select screen's four upgrade rows, each with the upgrade type its info button
     /// shows and its own upgrade button.
     /// </summary>
     public static void UpgradeRows(CarSelectScreenView view)
     {
-        GameObject holder = Child(view.gameObject, "_UpgradeObjsContainer");
+        GameObject holder = MenuParts.Child(view.gameObject, "_UpgradeObjsContainer");
         view._UpgradeObjsContainer = holder;
         view._EngineUpgradeMenuItem = UpgradeRow(holder, "Engine", CarUpgradeInfoScreen.UpgradeType.TOP_SPEED);
         view._OffroadUpgradeMenuItem = UpgradeRow(holder, "Offroad", CarUpgradeInfoScreen.UpgradeType.OFFROAD);
@@ -69,9 +65,9 @@ public static class RaceParts
 
     private static UpgradeMenuItem UpgradeRow(GameObject parent, string name, CarUpgradeInfoScreen.UpgradeType type)
     {
-        UpgradeMenuItem item = Child(parent, name + "UpgradeMenuItem").AddComponent<UpgradeMenuItem>();
+        UpgradeMenuItem item = MenuParts.Child(parent, name + "UpgradeMenuItem").AddComponent<UpgradeMenuItem>();
         item._UpgradeType = type;
-        item._UpgradeBtn = Child(item.gameObject, name + "UpgradeBtn").AddComponent<Button>();
+        item._UpgradeBtn = MenuParts.Child(item.gameObject, name + "UpgradeBtn").AddComponent<Button>();
         return item;
     }
 
@@ -81,15 +77,15 @@ public static class RaceParts
     /// </summary>
     public static void GameOverPanels(GameOverScreenView view)
     {
-        GameObject holder = Child(view.gameObject, "_SnapToItemScrollRect");
+        GameObject holder = MenuParts.Child(view.gameObject, "_SnapToItemScrollRect");
         ScrollRect scrollRect = holder.AddComponent<ScrollRect>();
         scrollRect.vertical = false;
-        scrollRect.content = Child(holder, "Content").GetComponent<RectTransform>();
+        scrollRect.content = MenuParts.Child(holder, "Content").GetComponent<RectTransform>();
         scrollRect.content.sizeDelta = new Vector2(200f, 100f);
         scrollRect.content.gameObject.AddComponent<HorizontalLayoutGroup>();
-        view._MainPanel = Child(scrollRect.content.gameObject, "_MainPanel");
+        view._MainPanel = MenuParts.Child(scrollRect.content.gameObject, "_MainPanel");
         view._MainPanel.AddComponent<LayoutElement>();
-        view._OnlinePanel = Child(scrollRect.content.gameObject, "_OnlinePanel");
+        view._OnlinePanel = MenuParts.Child(scrollRect.content.gameObject, "_OnlinePanel");
         view._OnlinePanel.AddComponent<LayoutElement>();
         view._SnapToItemScrollRect = holder.AddComponent<SnapToItemScrollRect>();
         view._SnapToItemScrollRect._ScrollRect = scrollRect;
@@ -100,20 +96,20 @@ public static class RaceParts
         view._ResultsEntries = new List<ResultsEntry>();
         for (int i = 0; i < 3; i++)
         {
-            view._ResultsEntries.Add(Child(view._MainPanel, "ResultsEntry" + i).AddComponent<ResultsEntry>());
+            view._ResultsEntries.Add(MenuParts.Child(view._MainPanel, "ResultsEntry" + i).AddComponent<ResultsEntry>());
         }
         view._WinAnimObj = RacerAnim(view._MainPanel, "_WinAnimObj", true);
         view._LoseAnimObj = RacerAnim(view._MainPanel, "_LoseAnimObj", false);
-        view._SunburstImg = Child(view._MainPanel, "_SunburstImg").AddComponent<Image>();
+        view._SunburstImg = MenuParts.Child(view._MainPanel, "_SunburstImg").AddComponent<Image>();
         view._SunburstImg.gameObject.AddComponent<Animator>();
-        GameObject winCoin = Child(view._MainPanel, "_WinCoinText");
+        GameObject winCoin = MenuParts.Child(view._MainPanel, "_WinCoinText");
         view._WinCoinText = winCoin.AddComponent<TMPro.TextMeshProUGUI>();
         winCoin.AddComponent<Animator>();
     }
 
     private static GameObject RacerAnim(GameObject parent, string name, bool win)
     {
-        GameObject racer = Child(parent, name);
+        GameObject racer = MenuParts.Child(parent, name);
         racer.AddComponent<Animator>();
         racer.AddComponent<GameOverAnimEvent>();
         racer.AddComponent<RacerAnimClip>()._Win = win;
@@ -127,21 +123,21 @@ public static class RaceParts
     /// </summary>
     public static void CarCarousel(GameObject prefab)
     {
-        GameObject holder = Child(prefab, "_CarScroller");
+        GameObject holder = MenuParts.Child(prefab, "_CarScroller");
         ScrollRect scrollRect = holder.AddComponent<ScrollRect>();
         scrollRect.vertical = false;
-        scrollRect.content = Child(holder, "Content").GetComponent<RectTransform>();
+        scrollRect.content = MenuParts.Child(holder, "Content").GetComponent<RectTransform>();
         CarScroller scroller = holder.AddComponent<CarScroller>();
         scroller._ScrollRect = scrollRect;
         scroller._EdgePadding = CAR_SCROLL_EDGE_PADDING;
         scroller._ObjectPadding = CAR_SCROLL_OBJECT_PADDING;
         foreach (CarData car in Scenes.Data<List<CarData>>("CarConfig.json"))
         {
-            GameObject item = Child(scrollRect.content.gameObject, car._CarID);
+            GameObject item = MenuParts.Child(scrollRect.content.gameObject, car._CarID);
             CarImg carImg = item.AddComponent<CarImg>();
             carImg._RectTransform = item.GetComponent<RectTransform>();
             carImg._CarImg = item.AddComponent<Image>();
-            GameObject ceremony = Child(item, "UnlockCeremony");
+            GameObject ceremony = MenuParts.Child(item, "UnlockCeremony");
             carImg._UnlockCeremonyController = ceremony.AddComponent<CarSelectBuyCeremonyController>();
             carImg._UnlockCeremonyController._CeremonyAnims = new List<Animator> { ceremony.AddComponent<Animator>() };
             ceremony.AddComponent<CeremonyClip>();

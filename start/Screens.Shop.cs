@@ -14,7 +14,7 @@ public static partial class Scenes
         if (id == ScreenPrefabs.ID_CURRENCY_SHOP)
         {
             CurrencyShopScreenView view = prefab.GetComponent<CurrencyShopScreenView>();
-            view._LoadingWidget = ShopChild(prefab, "_LoadingWidget").AddComponent<LoadingWidget>();
+            view._LoadingWidget = MenuParts.Child(prefab, "_LoadingWidget").AddComponent<LoadingWidget>();
             // The row each shop item is made from.
             view._ShopItemObjPrefab = Engine.CreatePrefab("ShopItemObj");
             view._ShopItemObjPrefab.AddComponent<RectTransform>();
@@ -24,30 +24,22 @@ public static partial class Scenes
         {
             // The wallet: the coin count and the button that opens the shop.
             CarSelectScreenView view = prefab.GetComponent<CarSelectScreenView>();
-            view._WalletButton = view._WalletButton ?? ShopChild(prefab, "_WalletButton").AddComponent<Button>();
+            view._WalletButton = view._WalletButton ?? MenuParts.Child(prefab, "_WalletButton").AddComponent<Button>();
             view._WalletButton.gameObject.AddComponent<WalletScreen>();
         }
         else if (id == ScreenPrefabs.ID_TRACK_SELECT)
         {
             // The wallet that slides away during the bonus track ceremony.
             TrackSelectScreenView view = prefab.GetComponent<TrackSelectScreenView>();
-            view._WalletTransform = view._WalletTransform ?? ShopChild(prefab, "_WalletTransform").GetComponent<RectTransform>();
+            view._WalletTransform = view._WalletTransform ?? MenuParts.Child(prefab, "_WalletTransform").GetComponent<RectTransform>();
             view._WalletTransform.gameObject.AddComponent<WalletScreen>();
         }
         else if (id == ScreenPrefabs.ID_REWARD_COMPLETE)
         {
             // The sunburst image plays its animation.
-            GameObject sunburst = ShopChild(prefab, "_SunburstImg");
+            GameObject sunburst = MenuParts.Child(prefab, "_SunburstImg");
             sunburst.AddComponent<Animator>();
             prefab.GetComponent<RewardCompleteScreenView>()._SunburstImg = sunburst.AddComponent<Image>();
         }
-    }
-
-    private static GameObject ShopChild(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        child.AddComponent<RectTransform>();
-        return child;
     }
 }

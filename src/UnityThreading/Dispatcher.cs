@@ -1,16 +1,14 @@
 using System;
-using System.Collections.Generic;
 
 namespace UnityThreading
 {
     /// <summary>
-    /// Actions queued from any thread and run on the main thread (UnityThreadHelper runs them each
-    /// frame).
+    /// The main thread's dispatcher, made by UnityThreadHelper.EnsureHelper(); worker threads are
+    /// given it when they are made.
     /// </summary>
     public class Dispatcher
     {
         private static Dispatcher _Main;
-        private readonly Queue<Action> _Actions = new Queue<Action>();
 
         public Dispatcher()
         {
@@ -35,28 +33,6 @@ namespace UnityThreading
         public static Dispatcher CurrentNoThrow
         {
             get { return _Main; }
-        }
-
-        public void Dispatch(Action action)
-        {
-            lock (_Actions)
-            {
-                _Actions.Enqueue(action);
-            }
-        }
-
-        public void ProcessTasks()
-        {
-            while (true)
-            {
-                Action action;
-                lock (_Actions)
-                {
-                    if (_Actions.Count == 0) return;
-                    action = _Actions.Dequeue();
-                }
-                action();
-            }
         }
     }
 }

@@ -5,11 +5,10 @@ namespace UnityThreading
 {
     /// <summary>
     /// A worker thread running Do(); an IEnumerator it returns is stepped through on the thread
-    /// until it ends or the thread is told to exit.
+    /// until it ends.
     /// </summary>
     public abstract class ThreadBase
     {
-        protected Dispatcher targetDispatcher;
         protected ManualResetEvent exitEvent = new ManualResetEvent(false);
         private Thread thread;
         private string threadName;
@@ -17,7 +16,6 @@ namespace UnityThreading
         public ThreadBase(string threadName, Dispatcher targetDispatcher, bool autoStartThread)
         {
             this.threadName = threadName;
-            this.targetDispatcher = targetDispatcher;
             if (autoStartThread)
             {
                 Start();
@@ -32,15 +30,10 @@ namespace UnityThreading
             thread.Start();
         }
 
-        public void Exit()
-        {
-            exitEvent.Set();
-        }
-
         private void DoInternal()
         {
             IEnumerator enumerator = Do();
-            while (enumerator != null && !exitEvent.InterWaitOne(0) && enumerator.MoveNext())
+            while (enumerator != null && enumerator.MoveNext())
             {
             }
         }

@@ -1,27 +1,15 @@
-using UnityEngine;
 using UnityThreading;
 
 /// <summary>
-/// Main-thread host of the UnityThreading Dispatcher: runs the actions worker threads queue on it.
+/// Makes the UnityThreading Dispatcher of the main thread.
 /// </summary>
-public class UnityThreadHelper : MonoBehaviour
+public static class UnityThreadHelper
 {
-    private static UnityThreadHelper _Instance;
-    private Dispatcher _Dispatcher;
-
     public static void EnsureHelper()
     {
-        if (_Instance == null)
+        if (Dispatcher.CurrentNoThrow == null)
         {
-            GameObject go = new GameObject("[UnityThreadHelper]");
-            DontDestroyOnLoad(go);
-            _Instance = go.AddComponent<UnityThreadHelper>();
-            _Instance._Dispatcher = Dispatcher.CurrentNoThrow ?? new Dispatcher();
+            new Dispatcher();
         }
-    }
-
-    private void Update()
-    {
-        _Dispatcher.ProcessTasks();
     }
 }

@@ -109,8 +109,6 @@ namespace Amazon.CognitoIdentity
             _region = region ?? RegionEndpoint.USEast1;
         }
 
-        internal string IdentityPoolId { get { return _identityPoolId; } }
-
         private string CachePath { get { return UnityInitializer.DataPath("cognito", _identityPoolId + ".identity"); } }
 
         /// <summary>The identity this device last used in this pool, or null.</summary>

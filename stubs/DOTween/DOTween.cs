@@ -1,9 +1,8 @@
 // Stand-in for DOTween (DG.Tweening), written for this project: tweens and sequences that run over the engine's
 // simulated time. A hidden object (made at DOTween.Init or at the first tween, kept across scene loads) advances
-// every live tween in its Update by Time.deltaTime (unscaled with SetUpdate(true)): delays, the standard eases,
-// loops (Restart, Yoyo, Incremental), sequences with intervals and callbacks, OnStart/OnUpdate/OnComplete/OnKill.
-// A tween starts (reads its start value) on its first update, a nested one when its sequence reaches it. Finished
-// tweens are killed (unless SetAutoKill(false)), and so is a tween whose target was destroyed.
+// every live tween in its Update by Time.deltaTime: delays, the default ease (OutQuad), sequences with intervals and
+// callbacks, OnComplete. A tween starts (reads its start value) on its first update, a nested one when its sequence
+// reaches it. Finished tweens are killed, and so is a tween whose target was destroyed.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -27,7 +26,6 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
     public enum LogBehaviour { Default, Verbose, ErrorsOnly }
 
     public interface IDOTweenInit
@@ -37,12 +35,6 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static Ease defaultEaseType = Ease.OutQuad;
-        public static float defaultEaseOvershootOrAmplitude = 1.70158f;
-        public static float defaultEasePeriod = 0f;
-        public static bool defaultAutoKill = true;
-        public static LoopType defaultLoopType = LoopType.Restart;
-        public static float timeScale = 1f;
         public static bool useSafeMode = true;
 
         static readonly List<Tween> s_Tweens = new List<Tween>();
@@ -88,22 +80,6 @@ namespace DG.Tweening
 
         public static Sequence Sequence() { return Add(new Sequence()); }
 
-        // Kills the live tweens with this target or id; returns how many.
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in s_Tweens.ToArray())
-                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
-            return n;
-        }
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in s_Tweens.ToArray()) if (t.active) { t.Kill(complete); n++; }
-            s_Tweens.Clear();
-            return n;
-        }
-
         // Called each frame by the hidden updater. An exception in a callback does not stop the other tweens; the
         // first one is passed on to the engine when all are done.
         internal static void UpdateAll()
@@ -112,7 +88,7 @@ namespace DG.Tweening
             foreach (Tween t in s_Tweens.ToArray())
             {
                 if (!t.active || t.parent != null) continue;
-                try { t.Update((t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime) * timeScale); }
+                try { t.Update(Time.deltaTime); }
                 catch (Exception e) { if (error == null) error = e; else Debug.LogException(e); }
             }
             s_Tweens.RemoveAll(t => !t.active || t.parent != null);
@@ -122,33 +98,24 @@ namespace DG.Tweening
 
     public abstract class Tween
     {
-        public object id;
         public object target;
-        public float timeScale = 1f;
-        public TweenCallback onStart, onUpdate, onComplete, onKill;
+        public TweenCallback onComplete;
 
         internal float duration, delay, elapsedDelay;
-        internal int loops = 1;
-        internal LoopType loopType = DOTween.defaultLoopType;
-        internal Ease easeType = DOTween.defaultEaseType;
-        internal float easeOvershootOrAmplitude = DOTween.defaultEaseOvershootOrAmplitude, easePeriod = DOTween.defaultEasePeriod;
-        internal bool autoKill = DOTween.defaultAutoKill, isIndependentUpdate;
-        internal bool active = true, playing = true, startedUp, startFired, complete;
+        internal bool active = true, playing = true, startedUp, complete;
         internal double position;
         internal Sequence parent;
 
-        internal double FullDuration { get { return loops < 0 ? double.PositiveInfinity : (double)duration * loops; } }
         internal virtual bool TargetLost { get { return target is UnityEngine.Object o && o == null; } }
         internal virtual void Startup() { startedUp = true; }
-        // Sets the tween's values at time (0..duration) of loop loopIndex.
-        internal abstract void Apply(float time, int loopIndex, bool callbacks);
+        // Sets the tween's values at time (0..duration).
+        internal abstract void Apply(float time, bool callbacks);
 
         // A root tween's step of dt seconds.
         internal void Update(float dt)
         {
             if (!playing || complete) return;
             if (DOTween.useSafeMode && TargetLost) { Kill(); return; }
-            dt *= timeScale;
             if (elapsedDelay < delay)
             {
                 elapsedDelay += dt;
@@ -158,74 +125,42 @@ namespace DG.Tweening
             }
             try
             {
-                Begin(true);
                 Goto(position + dt, true);
             }
             finally
             {
-                if (complete && active) { if (autoKill) Kill(); else playing = false; }
+                if (complete && active) Kill();
             }
         }
 
-        internal void Begin(bool callbacks)
-        {
-            if (startFired) return;
-            startFired = true;
-            if (!startedUp) Startup();
-            if (callbacks && onStart != null) onStart();
-        }
-
-        // Moves to total time `to` (over all loops): applies the values and fires the callbacks passed on the way
-        // (without callbacks, only a root tween's own OnComplete).
+        // Moves to time `to`: applies the values and fires the callbacks passed on the way (without callbacks, only
+        // a root tween's own OnComplete).
         internal void Goto(double to, bool callbacks)
         {
             if (!startedUp) Startup();
-            double full = FullDuration;
-            if (to > full - 1e-5) to = full;
+            if (to > duration - 1e-5) to = duration;
             if (to < 0) to = 0;
             position = to;
-            bool done = to >= full;
-            int loopIndex;
-            float time;
-            if (done) { loopIndex = Math.Max(0, loops - 1); time = duration; }
-            else if (duration <= 0f) { loopIndex = 0; time = 0f; }
-            else
-            {
-                loopIndex = (int)Math.Floor(to / duration + 1e-9);
-                time = (float)Math.Max(0.0, to - (double)loopIndex * duration);
-            }
-            Apply(time, loopIndex, callbacks);
-            if (callbacks && onUpdate != null) onUpdate();
+            bool done = to >= duration;
+            Apply(done ? duration : (float)to, callbacks);
             bool was = complete;
             complete = done;
             if (done && !was && onComplete != null && (callbacks || parent == null)) onComplete();
         }
 
-        // Back to the start values, as before the first update.
-        internal virtual void Rewind()
+        internal void Kill()
         {
-            position = 0;
-            complete = false;
-            if (startedUp) Apply(0f, 0, false);
-        }
-
-        internal void Kill(bool completeFirst = false)
-        {
-            if (!active) return;
-            if (completeFirst) Complete();
             if (!active) return;
             active = false;
             KillNested();
-            if (onKill != null) onKill();
         }
         internal virtual void KillNested() { }
 
         internal void Complete()
         {
-            if (!active || loops < 0) return;
-            Begin(true);
-            Goto(FullDuration, false);
-            if (parent == null && autoKill) Kill();
+            if (!active) return;
+            Goto(duration, false);
+            if (parent == null) Kill();
         }
     }
 
@@ -256,19 +191,11 @@ namespace DG.Tweening
             m_Start = m_Getter();
         }
 
-        internal override void Apply(float time, int loopIndex, bool callbacks)
+        internal override void Apply(float time, bool callbacks)
         {
             float t = duration > 0f ? time / duration : 1f;
-            if (loopType == LoopType.Yoyo && loopIndex % 2 == 1) t = 1f - t;
             if (m_Custom != null) { m_Setter(m_Custom(m_Start, t)); return; }
-            float e = EaseManager.Evaluate(easeType, t, 1f, easeOvershootOrAmplitude, easePeriod);
-            T from = m_Start, to = m_End;
-            if (loopType == LoopType.Incremental && loopIndex > 0)
-            {
-                from = m_Lerp(m_Start, m_End, loopIndex);
-                to = m_Lerp(m_Start, m_End, loopIndex + 1);
-            }
-            m_Setter(m_Lerp(from, to, e));
+            m_Setter(m_Lerp(m_Start, m_End, EaseManager.Evaluate(Ease.OutQuad, t, 1f, 1.70158f, 0f)));
         }
     }
 
@@ -277,7 +204,6 @@ namespace DG.Tweening
         sealed class Item { public double start; public Tween tween; public TweenCallback callback; public bool fired; }
 
         readonly List<Item> m_Items = new List<Item>();
-        int m_LastLoop;
 
         internal Sequence() { }
 
@@ -300,7 +226,7 @@ namespace DG.Tweening
             int i = m_Items.Count;
             while (i > 0 && m_Items[i - 1].start > item.start) i--;
             m_Items.Insert(i, item);
-            double end = item.start + (tween != null ? tween.FullDuration : 0);
+            double end = item.start + (tween != null ? tween.duration : 0);
             if (end > duration) duration = (float)end;
         }
         internal void Shift(double by)
@@ -310,14 +236,9 @@ namespace DG.Tweening
             duration += (float)by;
         }
 
-        internal override void Apply(float time, int loopIndex, bool callbacks)
+        internal override void Apply(float time, bool callbacks)
         {
-            if (loopIndex != m_LastLoop)
-            {
-                if (loopType != LoopType.Yoyo) RewindItems();
-                m_LastLoop = loopIndex;
-            }
-            double t = loopType == LoopType.Yoyo && loopIndex % 2 == 1 ? duration - time : time;
+            double t = time;
             foreach (Item i in m_Items)
             {
                 if (i.callback != null)
@@ -329,27 +250,11 @@ namespace DG.Tweening
                 Tween tw = i.tween;
                 double local = t - i.start;
                 if (local < 0 && !tw.startedUp) continue;
-                if (tw.complete && local >= tw.FullDuration) continue;
-                tw.Begin(callbacks);
+                if (tw.complete && local >= tw.duration) continue;
                 tw.Goto(local, callbacks);
             }
         }
 
-        void RewindItems()
-        {
-            for (int k = m_Items.Count - 1; k >= 0; k--)
-            {
-                m_Items[k].fired = false;
-                if (m_Items[k].tween != null) m_Items[k].tween.Rewind();
-            }
-        }
-        internal override void Rewind()
-        {
-            RewindItems();
-            m_LastLoop = 0;
-            position = 0;
-            complete = false;
-        }
         internal override void KillNested()
         {
             foreach (Item i in m_Items) if (i.tween != null) i.tween.Kill();
@@ -359,17 +264,7 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null && !t.startedUp) t.delay = delay; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.easeType = ease; return t; }
-        public static T SetEase<T>(this T t, Ease ease, float overshoot) where T : Tween { if (t != null) { t.easeType = ease; t.easeOvershootOrAmplitude = overshoot; } return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { if (t != null && !t.startedUp) t.loops = loops == 0 ? 1 : loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { if (t != null && !t.startedUp) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; } return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.isIndependentUpdate = isIndependentUpdate; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
 
         public static Sequence Append(this Sequence s, Tween t) { if (s != null && t != null) s.AddItem(s.duration, t, null); return s; }
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) { if (s != null && t != null) s.AddItem(atPosition, t, null); return s; }
@@ -383,16 +278,7 @@ namespace DG.Tweening
     {
         public static void Play(this Tween t) { if (t != null && t.active) t.playing = true; }
         public static void Pause(this Tween t) { if (t != null && t.active) t.playing = false; }
-        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.Kill(complete); }
         public static void Complete(this Tween t) { if (t != null) t.Complete(); }
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active) return;
-            t.Rewind();
-            if (includeDelay) t.elapsedDelay = 0f;
-            t.playing = true;
-        }
-        public static bool IsActive(this Tween t) { return t != null && t.active; }
         public static bool IsPlaying(this Tween t) { return t != null && t.active && t.playing; }
     }
 

@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         List<Delegate> Calls { get { return s_Calls.GetValue(this, e => new List<Delegate>()); } }
 
         protected void Add(Delegate call) { if (call != null) Calls.Add(call); }
-        protected void Remove(Delegate call) { Calls.Remove(call); }
         protected Delegate[] Snapshot() { return Calls.ToArray(); }
 
         public void RemoveAllListeners() { Calls.Clear(); }
@@ -29,7 +28,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (Delegate d in Snapshot()) ((UnityAction)d)(); }
     }
 
@@ -37,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
     }
 
@@ -45,7 +42,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 }

@@ -274,7 +274,6 @@ namespace UnityEngine.UI
 
     public class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour { }

@@ -22,8 +22,6 @@ namespace UnityEngine
         }
         public void CallStatic(string methodName, params object[] args) { Debug.Log("AndroidJava call " + m_ClassName + "." + methodName + Args(args)); }
         public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Result<T>(methodName); }
-        public T Get<T>(string fieldName) { return Result<T>(fieldName); }
-        public void Set<T>(string fieldName, T value) { }
         public T GetStatic<T>(string fieldName) { return Result<T>(fieldName); }
         public override string ToString() { return m_ClassName; }
         T Result<T>(string member) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(m_ClassName + "." + member, null, true) : default(T); }
@@ -34,12 +32,6 @@ namespace UnityEngine
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
-    }
-
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
     }
 
     public static class AndroidJNIHelper

@@ -23,35 +23,16 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
         float Length { get { return clip != null ? clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f) : 0f; } }
-        public float time
-        {
-            get { if (m_StartTime < 0f) return 0f; float t = (m_PausedAt >= 0f ? m_PausedAt : Time.time) - m_StartTime; return loop && Length > 0f ? t % Length : Mathf.Min(t, Length); }
-            set { if (m_StartTime >= 0f) m_StartTime = (m_PausedAt >= 0f ? m_PausedAt : Time.time) - value; }
-        }
         public bool isPlaying
         {
             get { return m_StartTime >= 0f && m_PausedAt < 0f && clip != null && Time.time >= m_StartTime && (loop || Time.time - m_StartTime < Length); }
         }
         public void Play() { m_StartTime = Time.time; m_PausedAt = -1f; }
-        public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
         public void PlayDelayed(float delay) { m_StartTime = Time.time + delay; m_PausedAt = -1f; }
-        public void PlayScheduled(double time) { PlayDelayed((float)(time - AudioSettings.dspTime)); }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { m_StartTime = -1f; m_PausedAt = -1f; }
         public void Pause() { if (isPlaying) m_PausedAt = Time.time; }
-        public void UnPause() { if (m_PausedAt >= 0f) { m_StartTime += Time.time - m_PausedAt; m_PausedAt = -1f; } }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
         internal override void OnWake() { if (playOnAwake && clip != null) Play(); }
-    }
-
-    public static class AudioSettings
-    {
-        public static double dspTime { get { return Time.unscaledTime; } }
     }
 }

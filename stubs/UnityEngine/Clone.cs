@@ -204,7 +204,7 @@ namespace UnityEngine.StandIn
             for (Type b = o.GetType(); b != null && b != typeof(object); b = b.BaseType)
                 foreach (FieldInfo f in b.GetFields(Serial.Fields)) if (!f.FieldType.IsValueType) held.Add(f.GetValue(o));
             foreach (Component c in host.m_Transform.root.gameObject.GetComponentsInChildren(t, true))
-                if (c != o && !held.Contains(c)) return c;
+                if ((object)c != o && !held.Contains(c)) return c;
             return null;
         }
         static object Make(Type t, string name, GameObject host)

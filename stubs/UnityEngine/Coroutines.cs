@@ -17,39 +17,12 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_Until;
-        public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_Until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
         internal float m_Progress;
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : m_Progress; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { m_Done = true; completed?.Invoke(this); }
@@ -60,7 +33,6 @@ namespace UnityEngine
         internal MonoBehaviour m_Owner;
         internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal object m_Wait;
         internal int m_WaitFrame;
         internal float m_Until;
@@ -75,7 +47,7 @@ namespace UnityEngine.StandIn
         static List<Coroutine> s_Coroutines = new List<Coroutine>();
         enum Phase { Update, Fixed, EndOfFrame }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.m_GameObject == null || !owner.m_GameObject.IsLive)
@@ -83,7 +55,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            Coroutine co = new Coroutine { m_Owner = owner, m_Routine = routine };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Step(co);
@@ -148,34 +120,28 @@ namespace UnityEngine.StandIn
             }
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine which, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine co in s_Coroutines.ToArray())
             {
                 if (co.m_Owner != (object)owner || co.m_Done) continue;
                 if (routine != null && co.m_Routine != routine) continue;
-                if (which != null && co != which) continue;
-                if (methodName != null && co.m_MethodName != methodName) continue;
                 Finish(co);
             }
         }
-        static void StopAllOf(MonoBehaviour owner) { StopCoroutines(owner, null, null, null); }
+        static void StopAllOf(MonoBehaviour owner) { StopCoroutines(owner, null); }
 
-        // Invoke / InvokeRepeating
-        class InvokeEntry { public MonoBehaviour owner; public string name; public float time, rate; }
+        // Invoke
+        class InvokeEntry { public MonoBehaviour owner; public string name; public float time; }
         static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time)
         {
-            s_Invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.time + time, rate = rate });
+            s_Invokes.Add(new InvokeEntry { owner = owner, name = name, time = Time.time + time });
         }
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        internal static void CancelInvoke(MonoBehaviour owner)
         {
-            s_Invokes.RemoveAll(e => e.owner == (object)owner && (name == null || e.name == name));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return s_Invokes.Exists(e => e.owner == (object)owner && (name == null || e.name == name));
+            s_Invokes.RemoveAll(e => e.owner == (object)owner);
         }
         static void RunInvokes()
         {
@@ -185,7 +151,7 @@ namespace UnityEngine.StandIn
                 if (e.owner.m_Destroyed) { s_Invokes.Remove(e); continue; }
                 // As in Unity, an Invoke runs even while its object is inactive or its script disabled.
                 if (e.time > Time.time) continue;
-                if (e.rate > 0f) e.time += e.rate; else s_Invokes.Remove(e);
+                s_Invokes.Remove(e);
                 Call(e.owner, e.name, null, false);
             }
         }

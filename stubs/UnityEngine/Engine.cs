@@ -28,7 +28,6 @@ namespace UnityEngine.StandIn
         public static void LoadScene(string name) { DoLoad(name, false); }
         public static bool QuitRequested { get; set; }
         public static int ExceptionCount { get; private set; }
-        public static int ErrorCount { get; internal set; }
         public static string DataDir
         {
             get
@@ -47,7 +46,6 @@ namespace UnityEngine.StandIn
         public static void SetKey(KeyCode key, bool held) { if (held) Input.s_Held.Add(key); else Input.s_Held.Remove(key); }
         public static void Click(float x, float y) { Input.mousePosition = new Vector3(x, y, 0f); Input.s_Pressed.Add(KeyCode.Mouse0); }
         public static GameObject CreatePrefab(string name) { GameObject go = new GameObject(name); go.m_Template = true; return go; }
-        public static IEnumerable<GameObject> LiveObjects { get { return LiveObjectList(); } }
         public static void ApplicationPause(bool paused) { SendToAll("OnApplicationPause", paused); }
         public static void Run(float seconds)
         {
@@ -219,7 +217,7 @@ namespace UnityEngine.StandIn
         // A message that may be a coroutine (Start, collision and trigger messages).
         internal static void Send(MonoBehaviour mb, string name, object arg)
         {
-            if (Call(mb, name, arg, arg != null) is System.Collections.IEnumerator e && !mb.m_Destroyed && mb.m_GameObject.IsLive) StartCoroutine(mb, e, null);
+            if (Call(mb, name, arg, arg != null) is System.Collections.IEnumerator e && !mb.m_Destroyed && mb.m_GameObject.IsLive) StartCoroutine(mb, e);
         }
         internal static bool Message(Component c, string name, object arg)
         {
@@ -279,7 +277,7 @@ namespace UnityEngine.StandIn
         static void Kill(Component c)
         {
             c.m_Destroyed = true;
-            if (c is MonoBehaviour mb) { StopAllOf(mb); CancelInvoke(mb, null); }
+            if (c is MonoBehaviour mb) { StopAllOf(mb); CancelInvoke(mb); }
         }
         static void Subtree(GameObject go, List<GameObject> all)
         {

@@ -10,7 +10,6 @@ namespace UnityEngine
     public enum ForceMode2D { Force, Impulse }
     public enum RigidbodyType2D { Dynamic, Kinematic, Static }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
-    public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
 
     public sealed class Rigidbody2D : Component
     {
@@ -31,8 +30,6 @@ namespace UnityEngine
         public bool simulated { get; set; } = true;
         public RigidbodyConstraints2D constraints { get; set; }
         public bool freezeRotation { get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; } set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; } }
-        public RigidbodyInterpolation2D interpolation { get; set; }
-        public Vector2 centerOfMass { get; set; }
         public float inertia
         {
             get
@@ -46,17 +43,11 @@ namespace UnityEngine
         public Vector2 position { get { return transform.position; } set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); } }
         public float rotation { get { return transform.eulerAngles.z; } set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); } }
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
         public void AddForce(Vector2 force, ForceMode2D mode) { m_Sleeping = false; if (mode == ForceMode2D.Impulse) velocity += force / mass; else m_Force += force; }
         public void AddRelativeForce(Vector2 force) { AddForce(GetRelativeVector(force), ForceMode2D.Force); }
         public void AddRelativeForce(Vector2 force, ForceMode2D mode) { AddForce(GetRelativeVector(force), mode); }
-        public void AddTorque(float torque) { AddTorque(torque, ForceMode2D.Force); }
         public void AddTorque(float torque, ForceMode2D mode) { m_Sleeping = false; if (mode == ForceMode2D.Impulse) angularVelocity += torque / inertia * Mathf.Rad2Deg; else m_Torque += torque; }
-        public void MovePosition(Vector2 p) { m_MoveTo = p; }
-        public void MoveRotation(float angle) { m_RotateTo = angle; }
         public Vector2 GetRelativeVector(Vector2 v) { return Quaternion.Euler(0f, 0f, rotation) * v; }
-        public Vector2 GetVector(Vector2 v) { return Quaternion.Inverse(Quaternion.Euler(0f, 0f, rotation)) * v; }
-        public Vector2 GetRelativePoint(Vector2 p) { return position + GetRelativeVector(p); }
         public void Sleep() { m_Sleeping = true; velocity = Vector2.zero; angularVelocity = 0f; }
 
         internal void Step(float dt)
@@ -87,9 +78,7 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
-        public Bounds bounds { get { Vector2 min, max; WorldBox(out min, out max); Bounds b = new Bounds(); b.SetMinMax(new Vector3(min.x, min.y, transform.position.z), new Vector3(max.x, max.y, transform.position.z)); return b; } }
         internal abstract Vector2[] LocalPoints();
         internal virtual bool IsCircle(out Vector2 center, out float radius) { center = Vector2.zero; radius = 0f; return false; }
         internal virtual float Inertia(float mass) { Vector2 min, max; WorldBox(out min, out max); Vector2 s = max - min; return mass * (s.x * s.x + s.y * s.y) / 12f; }
@@ -129,26 +118,19 @@ namespace UnityEngine
         public Rigidbody2D otherRigidbody { get; internal set; }
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
-        public bool enabled { get { return true; } }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics2D
     {
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
         static bool[,] s_IgnoreLayers = new bool[32, 32];
         static HashSet<(Collider2D, Collider2D)> s_IgnorePairs = new HashSet<(Collider2D, Collider2D)>();
         static Dictionary<(Collider2D, Collider2D), bool> s_Contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) { return a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a); }
-        public static void IgnoreCollision(Collider2D a, Collider2D b) { IgnoreCollision(a, b, true); }
         public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore) { if (ignore) s_IgnorePairs.Add(Key(a, b)); else s_IgnorePairs.Remove(Key(a, b)); }
-        public static void IgnoreLayerCollision(int l1, int l2) { IgnoreLayerCollision(l1, l2, true); }
         public static void IgnoreLayerCollision(int l1, int l2, bool ignore) { s_IgnoreLayers[l1, l2] = s_IgnoreLayers[l2, l1] = ignore; }
-        public static bool GetIgnoreLayerCollision(int l1, int l2) { return s_IgnoreLayers[l1, l2]; }
-        internal static bool Touching(Collider2D a, Collider2D b) { return s_Contacts.ContainsKey(Key(a, b)); }
 
         const float Skin = 0.01f;   // colliders this close stay in contact
         static bool Overlap(Collider2D a, Collider2D b, out Vector2 push, out Vector2 point)

@@ -6,15 +6,11 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-
     public class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;
         public float fieldOfView { get; set; } = 60f;
-        public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture { get; set; }
         public float aspect { get { return (float)pixelWidth / pixelHeight; } set { } }
@@ -31,7 +27,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public static Camera current { get { return main; } }
 
         Vector2 HalfSize { get { float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * 10f; return new Vector2(h * aspect, h); } }
         public Vector3 WorldToViewportPoint(Vector3 p)
@@ -40,15 +35,6 @@ namespace UnityEngine
             Vector2 h = HalfSize;
             return new Vector3(l.x / h.x * 0.5f + 0.5f, l.y / h.y * 0.5f + 0.5f, l.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            Vector2 h = HalfSize;
-            return transform.position + transform.rotation * new Vector3((v.x - 0.5f) * 2f * h.x, (v.y - 0.5f) * 2f * h.y, v.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
         public void Render() { }
     }
 
@@ -59,10 +45,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public static void ForceUpdateCanvases() { }
@@ -88,13 +70,6 @@ namespace UnityEngine
         public bool receiveShadows { get; set; } = true;
         [Obsolete] public bool castShadows { get; set; } = true;
         public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; } }
-        public Material material
-        {
-            get { if (m_Materials.Length == 0 || m_Materials[0] == null) m_Materials = new[] { new Material((Shader)null) { name = "Default" } }; return m_Materials[0]; }
-            set { m_Materials = new[] { value }; }
-        }
-        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
-        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(LocalSize, transform.lossyScale)); } }
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
     }
@@ -103,9 +78,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public Vector2 size { get; set; } = Vector2.one;
         internal override Vector3 LocalSize { get { return sprite != null ? sprite.bounds.size : Vector3.zero; } }
     }
 
@@ -120,13 +92,10 @@ namespace UnityEngine
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public void Clear() { }
     }
 
     public sealed class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
@@ -134,30 +103,18 @@ namespace UnityEngine
         Dictionary<string, object> m_Props = new Dictionary<string, object>();
         internal Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; m_Props = new Dictionary<string, object>(source.m_Props); name = source.name; }
         public Shader shader { get; set; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         T Get<T>(string name, T def) { return m_Props.TryGetValue(name, out object v) && v is T t ? t : def; }
         public void SetFloat(string name, float v) { m_Props[name] = v; }
-        public float GetFloat(string name) { return Get(name, 0f); }
-        public void SetInt(string name, int v) { m_Props[name] = (float)v; }
         public int GetInt(string name) { return (int)Get(name, 0f); }
-        public void SetColor(string name, Color v) { m_Props[name] = v; }
-        public Color GetColor(string name) { return Get(name, Color.white); }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-        public void SetTexture(string name, Texture v) { m_Props[name] = v; }
-        public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public void SetTextureOffset(string name, Vector2 v) { m_Props[name + "_Offset"] = v; }
     }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; } = 4;
         public virtual int height { get; set; } = 4;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public enum SpriteMeshType { FullRect, Tight }
@@ -181,13 +138,9 @@ namespace UnityEngine
     public sealed class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public int depth { get; set; }
         public static RenderTexture active { get; set; }
-        public bool Create() { return true; }
-        public void Release() { }
     }
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
 
     public sealed class Mesh : Object
     {
@@ -196,7 +149,6 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Bounds bounds { get; set; }
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; }
     }
 
@@ -204,27 +156,14 @@ namespace UnityEngine
     {
         string m_Text = "";
         byte[] m_Bytes;
-        public TextAsset() { }
-        public TextAsset(string text) { m_Text = text ?? ""; }
+        // Made by reflection: the blank placeholder asset, and the start program's ghost files (raw bytes).
+        internal TextAsset() { }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; m_Text = System.Text.Encoding.UTF8.GetString(bytes); }
-        public string text { get { return m_Text; } }
         public byte[] bytes { get { return m_Bytes ?? System.Text.Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-        public int fontSize { get { return 16; } }
-        public bool dynamic { get { return true; } }
-    }
-
     public class PhysicsMaterial2D : Object
     {
-        public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
-
-    public class RuntimeAnimatorController : Object { }
 }

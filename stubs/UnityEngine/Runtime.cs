@@ -1,5 +1,5 @@
 // Part of the stand-in for the Unity engine (UnityEngine), written for this project: simulated Time, Input fed by
-// the host, Screen, Application, Debug (to standard output), SystemInfo and Handheld.
+// the host, Screen, Application, Debug (to standard output) and SystemInfo.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -22,8 +22,6 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta; } }
         public static float time { get { return s_InFixed ? s_FixedTime : s_Time; } }
         public static float unscaledDeltaTime { get { return FrameLength; } }
-        public static float unscaledTime { get { return s_Unscaled; } }
-        public static float realtimeSinceStartup { get { return s_Unscaled; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -46,7 +44,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -64,34 +61,19 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Now.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Now.Contains(key) && !s_Prev.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !s_Now.Contains(key) && s_Prev.Contains(key); }
-        public static bool GetKey(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKey(k); }
-        public static bool GetKeyDown(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k); }
-        public static bool GetKeyUp(string name) { return Enum.TryParse(name, true, out KeyCode k) && GetKeyUp(k); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string name)
-        {
-            if (name == "Horizontal") return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
-            if (name == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
-            return 0f;
-        }
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
         public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
     }
-
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
@@ -100,11 +82,7 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get { return Engine.DataDir; } }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxEditor; } }
-        public static bool isEditor { get { return true; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.game";
@@ -113,7 +91,6 @@ namespace UnityEngine
         public static void Quit() { Engine.QuitRequested = true; }
 
         [Obsolete] public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-        [Obsolete] public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
         [Obsolete] public static AsyncOperation LoadLevelAsync(string name) { return SceneManager.LoadSceneAsync(name); }
         [Obsolete] public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneManager.LoadSceneAsync(name, LoadSceneMode.Additive); }
 
@@ -131,24 +108,12 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             Console.WriteLine(prefix + text);
-            if (type == LogType.Error || type == LogType.Exception) Engine.ErrorCount++;
             Application.RaiseLog(text, "", type);
         }
         public static void Log(object message) { Write(LogType.Log, "", message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, "Exception: ", exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", ""); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, "Assertion failed: ", message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
 
     public static class SystemInfo
@@ -162,9 +127,5 @@ namespace UnityEngine
                 return System.IO.File.ReadAllText(path).Trim();
             }
         }
-    }
-
-    public static class Handheld
-    {
     }
 }

@@ -11,16 +11,12 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         public string name { get { return m_Name ?? ""; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool isLoaded { get { return m_Name != null; } }
     }
 
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() { return new Scene { m_Name = Engine.ActiveScene }; }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.RequestLoad(sceneName, mode == LoadSceneMode.Additive, false); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Engine.RequestLoad(sceneName, mode == LoadSceneMode.Additive, true); }
         internal static void RaiseLoaded(string name, LoadSceneMode mode) { sceneLoaded?.Invoke(new Scene { m_Name = name }, mode); }

@@ -15,8 +15,6 @@ namespace UnityEngine
         string m_Error;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -38,20 +36,10 @@ namespace UnityEngine
         }
         public string url { get; private set; }
         public bool isDone { get { return Time.frameCount > m_Frame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone ? m_Error : null; } }
         public byte[] bytes { get { return isDone && m_Bytes != null ? m_Bytes : new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return new Texture2D(4, 4); } }
         public void Dispose() { }
-    }
-
-    public class WWWForm
-    {
-        readonly List<string> m_Fields = new List<string>();
-        public Dictionary<string, string> headers { get; } = new Dictionary<string, string>();
-        public void AddField(string name, string value) { m_Fields.Add(Uri.EscapeDataString(name) + "=" + Uri.EscapeDataString(value ?? "")); }
-        public void AddField(string name, int value) { AddField(name, value.ToString()); }
-        public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", m_Fields)); } }
     }
 }

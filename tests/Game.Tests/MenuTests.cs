@@ -10,23 +10,15 @@ using Xunit;
 /// <summary>The menus' jobs: career (6), leaderboards (14), racing their ghosts (15), quickplay (16), challenges (17), posting (18).</summary>
 public class MenuTests
 {
-    private const string MENU = "wait 3\ntap onPlayPressed\nwait 5\n";
+    private const string MENU = Logged.PLAY;
     private const string FIRST_TRACK = MENU + "tap onSinglePlayPressed\nwait 3\ntap desert1\nwait 3\ntap _Btn 0\nwait 3\n";
     private const string LEADERBOARD = MENU + "tap onMultiplayerPressed\nwait 3\ntap OnTierSelected 1\nwait 3\ntap desert1\nwait 3\ntap _Btn 0\nwait 3\n";
     private const string SIGN_IN = "tap OnSocialConnectClicked\nwait 2\ntap onFacebookPressed\nwait 5\n";
 
-    /// <summary>A data folder whose first launch is spent: the splash's Play goes to the main menu.</summary>
-    private static string LaterLaunch()
-    {
-        string dir = Fresh.NewDataDir();
-        Fresh.Run(dir, () => Play.Start("wait 3"));
-        return dir;
-    }
-
     /// <summary>... where the first track is won, its best time 10.00 at tier 1.</summary>
     private static string FirstTrackWon()
     {
-        string dir = LaterLaunch();
+        string dir = Logged.LaunchedDataDir();
         Fresh.Run(dir, () => Play.Start(FIRST_TRACK + "tap HandleNextClicked\nwait 25"));
         return dir;
     }
@@ -44,7 +36,7 @@ public class MenuTests
     [Fact]
     public void CareerRacesAnOpenTrackOfAnOpenArea()
     {
-        Fresh.Run(LaterLaunch(), () =>
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
             string output = Play.Start(MENU + "tap onSinglePlayPressed\nwait 3\ntap snow1\ntap forest2\nwait 2\nscreens\n"
                 + "tap onComingSoonSelected\nwait 2\nshow\ntap onMiddleButtonPress\nwait 2\n"
@@ -155,7 +147,7 @@ public class MenuTests
     [Fact]
     public void ALostTrackOffersNoChallenge()
     {
-        Fresh.Run(LaterLaunch(), () =>
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
             // Zigzagging across the road, the player finishes behind both ghosts.
             string output = Play.Start(FIRST_TRACK + "tap HandleNextClicked\nwait 4\nhold LeftArrow 2\nhold RightArrow 4\nhold LeftArrow 4\n"
@@ -176,7 +168,7 @@ public class MenuTests
     {
         string other = FirstTrackWon();
         Fresh.Run(other, () => Play.Start(LEADERBOARD + SIGN_IN));
-        string dir = LaterLaunch();
+        string dir = Logged.LaunchedDataDir();
         Fresh.Run(dir, () =>
         {
             Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", Play.Start(MENU + "tap onMultiplayerPressed\nwait 3\ntap OnTierSelected 1\nwait 3\ntap _QuickplayBtn\nwait 5\nscreens"));

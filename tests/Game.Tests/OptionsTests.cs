@@ -12,7 +12,7 @@ public class OptionsTests
     {
         Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
-            Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Start(Logged.TO_MENU + "tap onOptionsPressed\nwait 1\nscreens"));
+            Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Start(Logged.PLAY + "tap onOptionsPressed\nwait 1\nscreens"));
             Play.Do("tap _MusicCheckbox\ntap _SfxCheckbox");
             Assert.False(DeviceProfileBase.isMusicEnabled());
             Assert.False(DeviceProfileBase.isSfxEnabled());
@@ -36,7 +36,7 @@ public class OptionsTests
     {
         Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
-            Play.Start(Logged.TO_MENU + "tap onOptionsPressed\nwait 1");
+            Play.Start(Logged.PLAY + "tap onOptionsPressed\nwait 1");
             const string CORNERS = "click 1910 1070\nwait 0.1\nclick 10 10\nwait 0.1\nclick 1910 10\nwait 1\nscreens";
             Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Do("tap OnHeaderPressed\ntap OnBuildNumPressed\n" + CORNERS));
             Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Do("tap OnBuildNumPressed\ntap OnHeaderPressed\nclick 10 10\nwait 0.1\n" + CORNERS));

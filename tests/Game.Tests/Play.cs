@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 /// <summary>Drives the program as a player does: typed commands to the host's frame loop.</summary>
@@ -25,4 +26,45 @@ public static class Play
         }
         return output.ToString();
     }
+}
+
+/// <summary>Runs typed commands as Play does, giving what they printed with the log (standard output) among it.</summary>
+public static class Logged
+{
+    public static string Start(string commands)
+    {
+        return Capture(() => Play.Start(commands));
+    }
+
+    public static string Do(string commands)
+    {
+        return Capture(() => Play.Do(commands));
+    }
+
+    private static string Capture(Func<string> run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            log.Write(run());
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>A data folder whose first launch (the splash's first-launch flag) is spent: Play then goes to the menu.</summary>
+    public static string LaunchedDataDir()
+    {
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () => Play.Start("wait 3"));
+        return dir;
+    }
+
+    /// <summary>Play on the splash: a first launch goes to the tutorial's car select, a later one to the main menu.</summary>
+    public const string PLAY = "wait 3\ntap onPlayPressed\nwait 5\n";
 }

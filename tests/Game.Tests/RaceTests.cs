@@ -8,9 +8,9 @@ using Xunit;
 public class RaceTests
 {
     /// <summary>First launch: Play loads the tutorial level, whose car select shows over the HUD.</summary>
-    private const string TO_CAR_SELECT = "wait 3\ntap onPlayPressed\nwait 5\n";
+    private const string TO_CAR_SELECT = Logged.PLAY;
     /// <summary>A later launch: from the main menu to the car select of the first track.</summary>
-    private const string TO_LEVEL_LATER = "wait 3\ntap onPlayPressed\nwait 5\ntap onSinglePlayPressed\nwait 1\ntap desert1\nwait 1\ntap _Btn 0\nwait 8\n";
+    private const string TO_LEVEL_LATER = Logged.PLAY + "tap onSinglePlayPressed\nwait 1\ntap desert1\nwait 1\ntap _Btn 0\nwait 8\n";
     /// <summary>From the tutorial's car select: the race, its two prompts closing themselves, to the results.</summary>
     private const string TUTORIAL_RACE = "tap HandleNextClicked\nwait 40\n";
 
@@ -69,12 +69,8 @@ public class RaceTests
             string output = Play.Do("tap onPlayPressed\nwait 5\nscreens\nshow");
             Assert.Contains("screens: ID_PREGAME_BG ID_SPLASH_SCREEN ID_ERROR_POPUP\n", output);
             Assert.Contains("UPDATE REQUIRED", output);
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            output = Play.Do("tap onMiddleButtonPress\nwait 2\nscreens");
-            Console.SetOut(console);
-            Assert.Contains("OpenURL " + ConfigFramework.getAppstoreLink(), log.ToString());
+            output = Logged.Do("tap onMiddleButtonPress\nwait 2\nscreens");
+            Assert.Contains("OpenURL " + ConfigFramework.getAppstoreLink(), output);
             Assert.DoesNotContain("ID_MAIN_MENU", output);
             Assert.Equal(0, Engine.ExceptionCount);
         });
@@ -123,6 +119,8 @@ public class RaceTests
             Assert.Contains("_BuyButtonPriceText: 1500\n", output);
             Assert.False(CarSelect()._RaceButton.gameObject.activeSelf);
             Assert.True(CarSelect()._BuyButton.gameObject.activeSelf);
+            // The locked car's race button is not offered, so its handler can't be reached.
+            Assert.Throws<System.ArgumentException>(() => Play.Do("tap HandleNextClicked"));
 
             Assert.Contains("_CarNameText: Roadster\n", Play.Do("tap ButtonScrollToNextCar false\nwait 2\nshow"));
             Assert.True(CarSelect()._RaceButton.gameObject.activeSelf);

@@ -7,29 +7,13 @@ using Xunit;
 public class ShopTests
 {
     /// <summary>First launch: the tutorial's car select over the HUD, 225 coins, one level unlocked.</summary>
-    private const string TO_CAR_SELECT = "wait 3\ntap onPlayPressed\nwait 5\n";
+    private const string TO_CAR_SELECT = Logged.PLAY;
     /// <summary>From the car select: a race to the results.</summary>
     private const string RACE = "tap HandleNextClicked\nwait 3\nhold UpArrow 20\nwait 5\n";
 
     private static int Coins()
     {
         return CurrencyController.getInstance().getSoftCurrency();
-    }
-
-    /// <summary>Runs commands on the running program; gives what it printed and logged.</summary>
-    private static string Logged(string commands)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            return Play.Do(commands) + log;
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
     }
 
     /// <summary>Job 19: the wallet opens the shop; an unpaid coin pack gives the error popup, a paid one the coins.</summary>
@@ -169,13 +153,13 @@ public class ShopTests
             string output = Play.Start(TO_CAR_SELECT + RACE + "tap OnBragPressed\nwait 2\nscreens");
             Assert.Contains("screens: ID_HUD ID_GAME_OVER ID_SHARE", output);
 
-            output = Logged("tap OnSharePressed\nwait 1");
+            output = Logged.Do("tap OnSharePressed\nwait 1");
             Assert.Single(Directory.GetFiles(Engine.DataDir, "freeracing_512_512_*.png"));
             Assert.Contains("File exist : True", output);
             Assert.Contains("putExtra(, android.net.Uri.fromFile)", output);
             Assert.Contains("startActivity(android.content.Intent)", output);
 
-            output = Logged("key Escape\nwait 2\ntap OnInviteClicked\nwait 1");
+            output = Logged.Do("key Escape\nwait 2\ntap OnInviteClicked\nwait 1");
             Assert.Contains(Config.INVITE_FRIENDS_LINK + ")", output);
             Assert.Contains("startActivity(android.content.Intent)", output);
             Assert.Equal(0, Engine.ExceptionCount);
@@ -212,7 +196,7 @@ public class ShopTests
                 OnlineProfile.getInstance().unlockLevel(level, false, true);
             }
             int coins = Coins();
-            output = Logged("key Escape\nwait 2\nkey Escape\nwait 2\n" + TRACKS + "tap HandleNever\nwait 2\nkey Escape\nwait 2\ntap onAreaSelected 0\nwait 3\nscreens\n"
+            output = Logged.Do("key Escape\nwait 2\nkey Escape\nwait 2\n" + TRACKS + "tap HandleNever\nwait 2\nkey Escape\nwait 2\ntap onAreaSelected 0\nwait 3\nscreens\n"
                 + "tap HandlePublisherLike\nwait 2\nscreens");
             Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_RATE_GAME", output);
             Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_FB_LIKE", output);
@@ -220,7 +204,7 @@ public class ShopTests
             Assert.Contains("screens: ID_PREGAME_BG ID_TRACK_SELECT ID_REWARD_COMPLETE", output);
             Assert.Equal(coins + EconomyConfig.FB_PUBLISHER_LIKE_INCENTIVE, Coins());
 
-            output = Logged("tap onContinuePressed\nwait 2\nkey Escape\nwait 2\nkey Escape\nwait 2\ntap onOptionsPressed\nwait 2\ntap OnRateGamePressed\nwait 2");
+            output = Logged.Do("tap onContinuePressed\nwait 2\nkey Escape\nwait 2\nkey Escape\nwait 2\ntap onOptionsPressed\nwait 2\ntap OnRateGamePressed\nwait 2");
             Assert.Contains("OpenURL " + ConfigFramework.getAppstoreLink(), output);
             Assert.Equal(0, Engine.ExceptionCount);
         });

@@ -6,46 +6,6 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>Runs typed commands as Play does, giving what they printed with the log (standard output) among it.</summary>
-public static class Logged
-{
-    public static string Start(string commands)
-    {
-        return Capture(() => Play.Start(commands));
-    }
-
-    public static string Do(string commands)
-    {
-        return Capture(() => Play.Do(commands));
-    }
-
-    private static string Capture(Func<string> run)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            log.Write(run());
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
-    }
-
-    /// <summary>A data folder whose first launch (the splash's first-launch flag) is spent: Play then goes to the menu.</summary>
-    public static string LaunchedDataDir()
-    {
-        string dir = Fresh.NewDataDir();
-        Fresh.Run(dir, () => Play.Start("wait 3"));
-        return dir;
-    }
-
-    public const string TO_MENU = "wait 3\ntap onPlayPressed\nwait 3\n";
-}
-
 public class SocialTests
 {
     /// <summary>
@@ -114,7 +74,7 @@ public class SocialTests
     {
         Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
-            Play.Start(Logged.TO_MENU + "tap onOptionsPressed\nwait 1\ntap OnLoginPressed\nwait 1\ntap onGooglePlayPressed\nwait 3\ntap onOptionsPressed\nwait 1");
+            Play.Start(Logged.PLAY + "tap onOptionsPressed\nwait 1\ntap OnLoginPressed\nwait 1\ntap onGooglePlayPressed\nwait 3\ntap onOptionsPressed\nwait 1");
             string linked = AWSBridge.userId();
             OptionsScreenView view = UnityEngine.Object.FindObjectOfType<OptionsScreenView>();
             Assert.True(view._LogoutBtn.gameObject.activeSelf);
@@ -135,7 +95,7 @@ public class SocialTests
     {
         Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
-            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.TO_MENU + "screens"));
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.PLAY + "screens"));
             ConfigFramework.FORCE_VERSION_ANDROID = "9.9";
             Engine.ApplicationPause(true);
             Engine.ApplicationPause(false);
@@ -172,7 +132,7 @@ public class SocialTests
         Fresh.Run(dir, () => Play.Start("wait 3\ntap onPlayPressed\nwait 10\ntap HandleNextClicked\nwait 30"));
         Fresh.Run(dir, () =>
         {
-            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.TO_MENU + "screens"));
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.PLAY + "screens"));
             Assert.True(OnlineProfile.getInstance().hasCompletedLevel(false, Config.FIRST_LEVEL_ID));
             Assert.True(OnlineProfile.getInstance().getSoftCurrency() > ConfigFramework.STARTING_SOFT_CURRENCY);
             Play.Do("tap onOptionsPressed\nwait 1\ntap _MusicCheckbox\ntap _SfxCheckbox\ntap OnLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3");

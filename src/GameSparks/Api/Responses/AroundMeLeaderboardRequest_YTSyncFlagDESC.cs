@@ -1,5 +1,5 @@
 /*
- * Builds leaderboard requests for two fixed GameSparks leaderboards and wraps their replies in
+ * Builds leaderboard requests for three fixed GameSparks leaderboards and wraps their replies in
  * typed objects. Each request class writes its leaderboard short code in its constructor, and
  * callers chain setters that each add one more key to the same request. The GameSparks base class
  * then hands the raw reply to BuildResponse, which wraps it in the matching response class.
@@ -10,6 +10,58 @@
 using GameSparks.Core;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
+
+namespace GameSparks.Api.Responses
+{
+/// <summary>
+/// Typed around-me reply for the country-level board. It holds no state of its own and reads
+/// everything from the reply object kept by the base class.
+/// </summary>
+public class AroundMeLeaderboardResponse_countryLevelTimeLeaderboard : AroundMeLeaderboardResponse
+{
+	public AroundMeLeaderboardResponse_countryLevelTimeLeaderboard (GameSparks.Core.GSData data) : base(data)
+	{
+	}
+
+			/// <summary>
+			/// A new GSEnumerable is built on every read of this property, so a caller that
+			/// iterates several times may want to keep one reference.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_countryLevelTimeLeaderboard> Data_countryLevelTimeLeaderboard{
+			get{
+				// Each element of the list stored under the data key is mapped through the lambda
+				// into an entry wrapper over that element.
+				return new GSEnumerable<_LeaderboardEntry_countryLevelTimeLeaderboard>((response.GetObjectList("data")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_countryLevelTimeLeaderboard(data);
+					});
+			}
+		}
+	
+			/// <summary>
+			/// Same mapping over the reply's first key, which is the block that SetIncludeFirst
+			/// asks for.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_countryLevelTimeLeaderboard> First_countryLevelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_countryLevelTimeLeaderboard>((response.GetObjectList("first")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_countryLevelTimeLeaderboard(data);
+					});
+			}
+		}
+	
+			/// <summary>
+			/// Same mapping over the reply's last key, which pairs with SetIncludeLast. The three
+			/// lists are read from separate keys, so reading one never touches the others.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_countryLevelTimeLeaderboard> Last_countryLevelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_countryLevelTimeLeaderboard>((response.GetObjectList("last")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_countryLevelTimeLeaderboard(data);
+					});
+			}
+		}
+}
+}
 
 namespace GameSparks.Api.Requests
 {
@@ -351,6 +403,324 @@ public class AroundMeLeaderboardResponse_countryTimeLeaderboard : AroundMeLeader
 			get{
 				return new GSEnumerable<_LeaderboardEntry_countryTimeLeaderboard>((response.GetObjectList("last")) as System.Collections.Generic.List<object>, (data) => {
 						return new _LeaderboardEntry_countryTimeLeaderboard(data);
+					});
+			}
+		}
+}
+}
+
+namespace GameSparks.Api.Requests
+{
+/// <summary>
+/// Paged query for the per-level time board. It is built like the country form, but its entries
+/// carry no country field.
+/// </summary>
+public class LeaderboardDataRequest_levelTimeLeaderboard : GSTypedRequest<LeaderboardDataRequest_levelTimeLeaderboard,LeaderboardDataResponse_levelTimeLeaderboard>
+{
+	public LeaderboardDataRequest_levelTimeLeaderboard() : base("LeaderboardDataRequest")
+	{
+		// Fixes this request to the per-level board. The around-me request below uses the same
+		// short code.
+		request.AddString("leaderboardShortCode", "levelTimeLeaderboard");
+	}
+	
+	/// <summary>
+	/// Must return the level-time response so that callers receive Data_levelTimeLeaderboard and
+	/// its sibling properties.
+	/// </summary>
+	override protected GSTypedResponse BuildResponse(GSObject response)
+	{
+		return new LeaderboardDataResponse_levelTimeLeaderboard(response);
+	}
+	
+	
+		/// <summary>
+		/// A Unique instance ID for this challenge
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetChallengeInstanceId(string challengeInstanceId)
+	{
+		request.AddString("challengeInstanceId", challengeInstanceId);
+		return this;
+	}
+	
+		/// <summary>
+		/// How many entries to return
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetEntryCount(long entryCount)
+	{
+		// The count goes out unchecked, as in the other requests.
+		request.AddNumber("entryCount", entryCount);
+		return this;
+	}
+	
+		/// <summary>
+		/// A list of friend IDs
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetFriendIds(System.Collections.Generic.List<string> friendIds)
+	{
+		request.AddStringList("friendIds", friendIds);
+		return this;
+	}
+	
+		/// <summary>
+		/// Include the first N entries
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetIncludeFirst(long includeFirst)
+	{
+		request.AddNumber("includeFirst", includeFirst);
+		return this;
+	}
+	
+		/// <summary>
+		/// Include the last N entries
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetIncludeLast(long includeLast)
+	{
+		request.AddNumber("includeLast", includeLast);
+		return this;
+	}
+	
+		/// <summary>
+		/// The offset into the set of leaderboards returned
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetOffset(long offset)
+	{
+		// Offset into this board. Nothing here keeps it non-negative.
+		request.AddNumber("offset", offset);
+		return this;
+	}
+	
+		/// <summary>
+		/// Whether to return social leaderboards
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetSocial(bool social)
+	{
+		request.AddBoolean("social", social);
+		return this;
+	}
+	
+		/// <summary>
+		/// Defines a list of team ids
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetTeamIds(System.Collections.Generic.List<string> teamIds)
+	{
+		request.AddStringList("teamIds", teamIds);
+		return this;
+	}
+	
+		/// <summary>
+		/// A list of team types to include
+		/// </summary>
+public LeaderboardDataRequest_levelTimeLeaderboard SetTeamTypes(System.Collections.Generic.List<string> teamTypes)
+	{
+		request.AddStringList("teamTypes", teamTypes);
+		return this;
+	}
+}
+}
+    
+
+namespace GameSparks.Api.Requests
+{
+/// <summary>
+/// Around-me query for the per-level board. Like the other around-me requests, it has no offset or
+/// challenge instance setter.
+/// </summary>
+public class AroundMeLeaderboardRequest_levelTimeLeaderboard : GSTypedRequest<AroundMeLeaderboardRequest_levelTimeLeaderboard,AroundMeLeaderboardResponse_levelTimeLeaderboard>
+{
+	public AroundMeLeaderboardRequest_levelTimeLeaderboard() : base("AroundMeLeaderboardRequest")
+	{
+		// Same short code as the paged per-level request. Only the request type name passed to the
+		// base differs.
+		request.AddString("leaderboardShortCode", "levelTimeLeaderboard");
+	}
+	
+	/// <summary>
+	/// Produces the around-me level response, whose lists use
+	/// _LeaderboardEntry_levelTimeLeaderboard.
+	/// </summary>
+	override protected GSTypedResponse BuildResponse(GSObject response)
+	{
+		return new AroundMeLeaderboardResponse_levelTimeLeaderboard(response);
+	}
+	
+	
+		/// <summary>
+		/// How many entries to return
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetEntryCount(long entryCount)
+	{
+		request.AddNumber("entryCount", entryCount);
+		return this;
+	}
+	
+		/// <summary>
+		/// A list of friend IDs
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetFriendIds(System.Collections.Generic.List<string> friendIds)
+	{
+		request.AddStringList("friendIds", friendIds);
+		return this;
+	}
+	
+		/// <summary>
+		/// Include the first N entries
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetIncludeFirst(long includeFirst)
+	{
+		request.AddNumber("includeFirst", includeFirst);
+		return this;
+	}
+	
+		/// <summary>
+		/// Include the last N entries
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetIncludeLast(long includeLast)
+	{
+		request.AddNumber("includeLast", includeLast);
+		return this;
+	}
+	
+		/// <summary>
+		/// Whether to return social leaderboards
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetSocial(bool social)
+	{
+		request.AddBoolean("social", social);
+		return this;
+	}
+	
+		/// <summary>
+		/// Defines a list of team ids
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetTeamIds(System.Collections.Generic.List<string> teamIds)
+	{
+		request.AddStringList("teamIds", teamIds);
+		return this;
+	}
+	
+		/// <summary>
+		/// A list of team types to include
+		/// </summary>
+public AroundMeLeaderboardRequest_levelTimeLeaderboard SetTeamTypes(System.Collections.Generic.List<string> teamTypes)
+	{
+		request.AddStringList("teamTypes", teamTypes);
+		return this;
+	}
+}
+}
+    namespace GameSparks.Api.Responses
+{
+	/// <summary>
+	/// Per-level entry. It has the same fields as the country entry except that there is no country
+	/// accessor, so callers needing the country must read another board.
+	/// </summary>
+	public class _LeaderboardEntry_levelTimeLeaderboard : LeaderboardDataResponse._LeaderboardData
+	{
+		public _LeaderboardEntry_levelTimeLeaderboard(GSData data) : base(data){}
+		public string game { 
+			get{return response.GetString("game");} 
+		}
+		public string level { 
+			get{return response.GetString("level");} 
+		}
+		/// <summary>
+		/// Field order differs from the other entry classes, but each accessor reads by key, so the
+		/// order has no effect.
+		/// </summary>
+		public long? carTier { 
+			get{return response.GetNumber("carTier");} 
+		}
+		/// <summary>
+		/// Nullable lap time, since GetNumber returns long?. Check HasValue before using it.
+		/// </summary>
+		public long? time { 
+			get{return response.GetNumber("time");} 
+		}
+		public string cognitoId { 
+			get{return response.GetString("cognitoId");} 
+		}
+		public string gpImgUrl { 
+			get{return response.GetString("gpImgUrl");} 
+		}
+
+}
+/// <summary>
+/// Paged reply for the per-level board, mapping the data, first and last lists into per-level
+/// entries.
+/// </summary>
+public class LeaderboardDataResponse_levelTimeLeaderboard : LeaderboardDataResponse
+{
+	public LeaderboardDataResponse_levelTimeLeaderboard (GSData data) : base(data)
+	{
+	}
+
+			/// <summary>
+			/// Rebuilt on every read from the reply's data key.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard> Data_levelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard>((response.GetObjectList("data")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_levelTimeLeaderboard(data);
+					});
+			}
+		}
+	
+			/// <summary>
+			/// The block that SetIncludeFirst on the per-level request asks for.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard> First_levelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard>((response.GetObjectList("first")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_levelTimeLeaderboard(data);
+					});
+			}
+		}
+	
+			/// <summary>
+			/// The block that SetIncludeLast on the per-level request asks for.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard> Last_levelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard>((response.GetObjectList("last")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_levelTimeLeaderboard(data);
+					});
+			}
+		}
+}
+/// <summary>
+/// Around-me reply for the per-level board. It uses the same entry type and property names as the
+/// paged reply.
+/// </summary>
+public class AroundMeLeaderboardResponse_levelTimeLeaderboard : AroundMeLeaderboardResponse
+{
+	public AroundMeLeaderboardResponse_levelTimeLeaderboard (GameSparks.Core.GSData data) : base(data)
+	{
+	}
+
+			/// <summary>
+			/// Each element of the data list becomes one per-level entry wrapper.
+			/// </summary>
+			public GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard> Data_levelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard>((response.GetObjectList("data")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_levelTimeLeaderboard(data);
+					});
+			}
+		}
+	
+			public GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard> First_levelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard>((response.GetObjectList("first")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_levelTimeLeaderboard(data);
+					});
+			}
+		}
+	
+			public GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard> Last_levelTimeLeaderboard{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_levelTimeLeaderboard>((response.GetObjectList("last")) as System.Collections.Generic.List<object>, (data) => {
+						return new _LeaderboardEntry_levelTimeLeaderboard(data);
 					});
 			}
 		}
