@@ -131,6 +131,10 @@ public class MenuTests
             Assert.Contains("_NameText: Local Player\n_TimeText: 10.00\n", output);
             Assert.True(OnlineProfile.getInstance().havePrevPostedGhostTier("1-0", 1));
             Assert.Single(Directory.GetFiles(Path.Combine(Engine.DataDir, "aws", "s3"), "10000.gst", SearchOption.AllDirectories));
+            // The posted time is in the player's country's list too.
+            Assert.Contains("_NameText: Local Player\n_TimeText: 10.00\n", Play.Do("tap _CountryTabBtn\nwait 3\nshow"));
+            Assert.Equal(LeaderboardPanel.LeaderboardCategory.Country, Object.FindObjectOfType<LeaderboardPanel>().getLeaderboardCategory());
+            Play.Do("tap _WorldTabBtn\nwait 3");
 
             output = Play.Do("tap _RaceBtn 0\nwait 3\nkey Escape\nwait 2\nscreens");
             Assert.Equal(new[] { "ID_HUD ID_CAR_SELECT" }, Screens(output));
