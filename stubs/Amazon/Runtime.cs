@@ -52,7 +52,8 @@ namespace Amazon
         /// <summary>A file or folder under the data folder's "aws" folder (its folder is made).</summary>
         internal static string DataPath(params string[] parts)
         {
-            string path = Path.Combine(Engine.DataDir, "aws", Path.Combine(parts).Replace(':', '_'));
+            // A part is a name within the folder: a key that starts with '/' (an S3 key may) stays inside it.
+            string path = Path.Combine(Engine.DataDir, "aws", Path.Combine(Array.ConvertAll(parts, p => p.TrimStart('/'))).Replace(':', '_'));
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             return path;
         }
