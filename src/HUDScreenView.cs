@@ -113,6 +113,7 @@ public class HUDScreenView : SMScreenView
     {
         updateTimer();
         setSpeed(_HudScreen.getSpeedMPH());
+        updateBoostMeter();
     }
 
     private void setWarningImageActive(bool active)

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -61,14 +60,19 @@ public static class Host
         switch (words[0])
         {
             case "tap": Tap(arg, words.Length > 2 ? words[2] : null); break;
-            case "key": Engine.PressKey(Key(arg)); Engine.Frame(); break;
-            case "click": Engine.Click(Seconds(arg), Seconds(words[2])); Engine.Frame(); break;
+            // A press lasts one frame, then the key or button is let go for a frame, as a finger lifts.
+            case "key": Engine.PressKey(Key(arg)); Engine.Frame(); Engine.Frame(); break;
+            case "click": Engine.Click(Seconds(arg), Seconds(words[2])); Engine.Frame(); Engine.Frame(); break;
             case "hold":
                 Engine.SetKey(Key(arg), true);
                 Engine.Run(Seconds(words[2]));
                 Engine.SetKey(Key(arg), false);
                 Engine.Frame();
                 break;
+            case "drag": Drag(arg == "end"); Engine.Frame(); break;
+            // The app going to the background and coming back.
+            case "pause": Engine.ApplicationPause(true); break;
+            case "resume": Engine.ApplicationPause(false); Engine.Frame(); break;
             case "wait": Engine.Run(Seconds(arg)); break;
             case "screens": output.WriteLine("screens: " + string.Join(" ", ScreenManager._ScreenStack.Select(s => s.getId()))); break;
             case "show": Show(output); break;
@@ -96,57 +100,72 @@ public static class Host
     }
 
     /// <summary>
-    /// Clicks the active Button or Toggle named NAME on the top screen (with a number ARG, the
-    /// ARG-th from 0, as in a list of rows made from one prefab), else calls the public method NAME
-    /// of a component on it, as the prefab's button would.
+    /// Taps a button of the top screen as a finger does: the Button or Toggle shown whose GameObject is NAME, else one
+    /// whose click calls the handler NAME (a prefab's inspector-set call, MenuButtonCall). ARG picks the button that
+    /// passes that argument, or with a number the ARG-th of those shown, from 0 (rows made from one prefab). Only an
+    /// offered button takes the tap: shown, enabled and interactable, on the screen with focus.
     /// </summary>
     public static void Tap(string name, string arg = null)
     {
-        GameObject screen = TopScreen().gameObject;
-        int skip;
-        int.TryParse(arg, NumberStyles.None, CultureInfo.InvariantCulture, out skip);
-        foreach (Selectable selectable in screen.GetComponentsInChildren<Selectable>())
+        Selectable[] shown = TopScreen().GetComponentsInChildren<Selectable>().Where(s => s is Button || s is Toggle).ToArray();
+        Selectable[] found = shown.Where(s => s.gameObject.name == name).ToArray();
+        if (found.Length == 0)
         {
-            if (selectable.gameObject.name != name || !selectable.gameObject.activeInHierarchy)
-            {
-                continue;
-            }
-            if ((selectable is Button || selectable is Toggle) && skip-- == 0)
-            {
-                // As a touch does: a button that is not interactable, or on a screen without focus, ignores it.
-                ((IPointerClickHandler)selectable).OnPointerClick(new PointerEventData(EventSystem.current));
-                return;
-            }
+            found = shown.Where(s => s.GetComponents<MenuButtonCall>().Any(c => c._Method == name)).ToArray();
         }
-        // A handler that a button of the screen calls is reached as that button is: not while every such button
-        // is hidden or not interactable (a lock the screen shows by which buttons it offers).
-        MenuButtonCall[] calls = screen.GetComponentsInChildren<MenuButtonCall>(true).Where(c => c._Method == name && (arg == null || c._Arg.ToString(CultureInfo.InvariantCulture) == arg)).ToArray();
-        if (calls.Length > 0 && !calls.Any(c => c.gameObject.activeInHierarchy && c.GetComponent<Button>().interactable))
+        int index;
+        Selectable[] passing = found.Where(s => s.GetComponents<MenuButtonCall>().Any(c => c._Method == name && string.Equals(c._Arg, arg, StringComparison.OrdinalIgnoreCase))).ToArray();
+        if (arg != null && passing.Length > 0)
+        {
+            found = passing;
+        }
+        else if (int.TryParse(arg, NumberStyles.None, CultureInfo.InvariantCulture, out index))
+        {
+            found = found.Skip(index).Take(1).ToArray();
+        }
+        else if (arg != null)
+        {
+            found = new Selectable[0];
+        }
+        if (found.Length == 0)
+        {
+            throw new ArgumentException("nothing to tap: " + name);
+        }
+        Selectable offered = found.FirstOrDefault(s => s.isActiveAndEnabled && s.IsInteractable());
+        if (offered == null)
         {
             throw new ArgumentException("nothing to tap: " + name + " (its button is not offered)");
         }
-        int count = arg == null ? 0 : 1;
-        foreach (MonoBehaviour component in screen.GetComponentsInChildren<MonoBehaviour>())
-        {
-            MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == count);
-            if (method != null)
-            {
-                object[] args = count == 0 ? new object[0] : new[] { Parse(arg, method.GetParameters()[0].ParameterType) };
-                method.Invoke(component, args);
-                return;
-            }
-        }
-        throw new ArgumentException("nothing to tap: " + name);
+        ((IPointerClickHandler)offered).OnPointerClick(new PointerEventData(EventSystem.current));
     }
 
-    private static object Parse(string text, Type type)
+    /// <summary>
+    /// Drags the top screen's list (its first shown vertical scroll view) to its end, or to its start, and lets go:
+    /// the scroll view and the prefab's end-drag call (ListEndDragCall) get the drag's events.
+    /// </summary>
+    public static void Drag(bool toEnd)
     {
-        if (type.IsEnum)
+        ScrollRect list = TopScreen().GetComponentsInChildren<ScrollRect>().FirstOrDefault(s => s.vertical && s.isActiveAndEnabled);
+        if (list == null)
         {
-            return Enum.Parse(type, text, true);
+            throw new ArgumentException("nothing to drag");
         }
-        return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        PointerEventData drag = new PointerEventData(EventSystem.current);
+        float hidden = Math.Max(0f, list.content.rect.height - ((RectTransform)list.transform).rect.height);
+        // Content moved up by d lowers the normalized position by d / hidden: to 0 at the end, to 1 at the start.
+        drag.delta = new Vector2(0f, (list.verticalNormalizedPosition - (toEnd ? 0f : 1f)) * hidden);
+        foreach (IBeginDragHandler handler in list.GetComponents<IBeginDragHandler>())
+        {
+            handler.OnBeginDrag(drag);
+        }
+        foreach (IDragHandler handler in list.GetComponents<IDragHandler>())
+        {
+            handler.OnDrag(drag);
+        }
+        foreach (IEndDragHandler handler in list.GetComponents<IEndDragHandler>())
+        {
+            handler.OnEndDrag(drag);
+        }
     }
 
     /// <summary>Prints the top screen's texts, each as object-name: text.</summary>

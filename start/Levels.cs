@@ -21,9 +21,13 @@ public static class Levels
     /// <summary>The tutorial's track is longer: the race stops at each tutorial step.</summary>
     public const float TUTORIAL_GOAL_Y = 100f;
     public const float ROAD_HALF_WIDTH = 4f;
-    /// <summary>Pickups up the player's lane (x 0): coins, then a nitro; a wall off the road's left edge.</summary>
+    /// <summary>
+    /// Pickups up the player's lane (x 0): coins, then a sequence of nitros close enough to be driven through within
+    /// the sequence interval, which with its bonus fills the boost meter; a wall off the road's left edge.
+    /// </summary>
     public static readonly float[] COIN_YS = { 12f, 14f, 16f };
-    public const float NITRO_Y = 20f;
+    public static readonly float[] NITRO_YS = { 18f, 19f, 20f, 21f, 22f, 23f };
+    public const int NITRO_SEQUENCE_ID = 0;
     public const float WALL_X = -7f;
 
     /// <summary>The level's ghosts: top speed and time to it (units/s, s).</summary>
@@ -62,6 +66,7 @@ public static class Levels
         MakePrefabs();
         Scenes.AddScreenPrefabs(false, "Ingame");
         Scenes.Add<ScreenshotSingleton>("ScreenshotSingleton");
+        Scenes.AddEffectsManager();
         Scenes.Add<InGameEffectsManager>("InGameEffectsManager")._MagnetEffectPrefab = _MagnetEffectPrefab;
 
         LevelMetadata metadata = BuildTrack(levelId == Config.FIRST_LEVEL_ID);
@@ -112,7 +117,10 @@ public static class Levels
         {
             Pickup(level, BoosterController.BOOST_COIN, y);
         }
-        Pickup(level, BoosterController.BOOST_NITRO, NITRO_Y);
+        foreach (float y in NITRO_YS)
+        {
+            Pickup(level, BoosterController.BOOST_NITRO, y)._SequenceId = NITRO_SEQUENCE_ID;
+        }
         Child(level, "Wall", Tags.NON_DESTRUCTIBLE, PhysicsLayers.DEFAULT, WALL_X, goalY / 2, 1f, goalY).isTrigger = false;
         if (tutorial)
         {
@@ -168,11 +176,13 @@ public static class Levels
     }
 
     /// <summary>A pickup (BoosterItem, found by its tag) in the player's lane at y.</summary>
-    private static void Pickup(GameObject parent, string id, float y)
+    private static BoosterItem Pickup(GameObject parent, string id, float y)
     {
         GameObject item = Child(parent, id, Tags.BOOSTER, PhysicsLayers.DEFAULT, 0f, y, 0.5f, 0.5f).gameObject;
         item.AddComponent<SpriteRenderer>().sprite = _Blank;
-        item.AddComponent<BoosterItem>()._Id = id;
+        BoosterItem booster = item.AddComponent<BoosterItem>();
+        booster._Id = id;
+        return booster;
     }
 
     /// <summary>

@@ -80,6 +80,7 @@ public static partial class Scenes
 
     private static Dictionary<string, SMScreen> _Prefabs;
     private static GameObject _LoadingWidgetPrefab;
+    private static GameObject _SpinningTextPrefab;
 
     public static void Register()
     {
@@ -117,7 +118,23 @@ public static partial class Scenes
     private static void BuildMainScene()
     {
         Add<MainSceneEntryPoint>("MainSceneEntryPoint");
+        AddEffectsManager();
         AddScreenPrefabs(false);
+    }
+
+    /// <summary>
+    /// The scene's EffectsManager, which the singleton finds before it would make a bare one, with its floating text
+    /// prefab (a SpinningTextController on its particle system).
+    /// </summary>
+    public static void AddEffectsManager()
+    {
+        if (_SpinningTextPrefab == null)
+        {
+            _SpinningTextPrefab = Engine.CreatePrefab("SpinningText");
+            _SpinningTextPrefab.AddComponent<ParticleSystem>();
+            _SpinningTextPrefab.AddComponent<SpinningTextController>().duration = 1f;
+        }
+        Add<EffectsManager>("EffectsManager")._SpinningTextPrefab = _SpinningTextPrefab;
     }
 
     /// <summary>
@@ -181,6 +198,7 @@ public static partial class Scenes
                 SetUpRaceScreen((string)screen[0], prefab);
                 SetUpMenuScreen((string)screen[0], prefab);
                 SetUpShopScreen((string)screen[0], prefab);
+                SetUpButtons(prefab);
             }
             _LoadingWidgetPrefab = Engine.CreatePrefab("LoadingWidget");
             _LoadingWidgetPrefab.AddComponent<LoadingWidget>();

@@ -19,6 +19,11 @@ public static partial class Scenes
             case ScreenPrefabs.ID_TIER_SELECT: MenuParts.TierSelect(prefab); break;
             case ScreenPrefabs.ID_LEADERBOARD:
                 LeaderboardScreen screen = prefab.GetComponent<LeaderboardScreen>();
+                // A tab per car tier, by its index from 0.
+                for (int i = 0; i < MenuParts.NumTiers(); i++)
+                {
+                    MenuParts.CallButton(prefab, "TierTab" + (i + 1), screen, "onTierTabPressed", i.ToString());
+                }
                 screen._LeaderboardPanel = MenuParts.LeaderboardPanel(prefab);
                 screen._LeaderboardPanelView = prefab.GetComponent<LeaderboardScreenView>()._LeaderboardPanelView = screen._LeaderboardPanel._LeaderboardPanelView;
                 break;
@@ -32,22 +37,86 @@ public static partial class Scenes
     }
 }
 
-/// <summary>A button's inspector-set click (a persistent call): calls the target's method with its argument.</summary>
+/// <summary>
+/// A button's inspector-set click (a persistent call): calls the target's method, with its argument (as the inspector
+/// held it, read as the method's parameter type) for a method that takes one.
+/// </summary>
 public class MenuButtonCall : MonoBehaviour
 {
     public MonoBehaviour _Target;
     public string _Method;
-    public int _Arg;
+    public string _Arg;
 
     void Awake()
     {
-        System.Reflection.MethodInfo method = _Target.GetType().GetMethod(_Method);
-        GetComponent<Button>().onClick.AddListener(() => method.Invoke(_Target, method.GetParameters().Length == 0 ? null : new object[] { _Arg }));
+        System.Reflection.MethodInfo method = System.Linq.Enumerable.First(_Target.GetType().GetMethods(), m => m.Name == _Method && m.GetParameters().Length <= 1);
+        object[] args = null;
+        if (method.GetParameters().Length == 1)
+        {
+            System.Type type = method.GetParameters()[0].ParameterType;
+            args = new[] { type.IsEnum ? System.Enum.Parse(type, _Arg, true) : System.Convert.ChangeType(_Arg, type, System.Globalization.CultureInfo.InvariantCulture) };
+        }
+        GetComponent<Button>().onClick.AddListener(() => method.Invoke(_Target, args));
+    }
+}
+
+/// <summary>
+/// Stands in for a list's inspector-set end-drag call (an EventTrigger on the scroll view): letting go of a drag calls
+/// the target's method.
+/// </summary>
+public class ListEndDragCall : MonoBehaviour, UnityEngine.EventSystems.IEndDragHandler
+{
+    public MonoBehaviour _Target;
+    public string _Method;
+
+    public void OnEndDrag(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+        _Target.GetType().GetMethod(_Method).Invoke(_Target, null);
+    }
+}
+
+/// <summary>
+/// Stands in for a list content's layout group and size fitter (VerticalLayoutGroup, ContentSizeFitter): as the
+/// canvases update, the shown rows are stacked down from the top, and the content takes their height.
+/// </summary>
+public class ListLayout : MonoBehaviour
+{
+    void OnEnable()
+    {
+        Canvas.willRenderCanvases += Layout;
+    }
+
+    void OnDisable()
+    {
+        Canvas.willRenderCanvases -= Layout;
+    }
+
+    void Layout()
+    {
+        float y = 0f;
+        foreach (Transform child in transform)
+        {
+            RectTransform row = child as RectTransform;
+            if (row != null && row.gameObject.activeSelf)
+            {
+                row.anchorMin = row.anchorMax = new Vector2(0.5f, 1f);
+                row.anchoredPosition = new Vector2(row.anchoredPosition.x, -y - row.rect.yMax);
+                y += row.rect.height;
+            }
+        }
+        RectTransform content = (RectTransform)transform;
+        content.sizeDelta = new Vector2(content.sizeDelta.x, y);
     }
 }
 
 public static class MenuParts
 {
+    /// <summary>The number of car tiers, as the cars' data holds them (the prefabs are made before Config is read).</summary>
+    public static int NumTiers()
+    {
+        return System.Linq.Enumerable.Max(Scenes.Data<List<CarData>>("CarConfig.json"), car => car._TierNum);
+    }
+
     public static GameObject Child(GameObject parent, string name)
     {
         GameObject child = new GameObject(name);
@@ -70,9 +139,14 @@ public static class MenuParts
     }
 
     /// <summary>A button whose click calls the target's handler (with an argument, for a handler that takes one).</summary>
-    public static Button CallButton(GameObject parent, string name, MonoBehaviour target, string method, int arg = 0)
+    public static Button CallButton(GameObject parent, string name, MonoBehaviour target, string method, string arg = null)
     {
-        Button button = ImageButton(parent, name);
+        return Call(ImageButton(parent, name), target, method, arg);
+    }
+
+    /// <summary>The button's click calls the target's handler (with an argument, for a handler that takes one).</summary>
+    public static Button Call(Button button, MonoBehaviour target, string method, string arg = null)
+    {
         MenuButtonCall call = button.gameObject.AddComponent<MenuButtonCall>();
         call._Target = target;
         call._Method = method;
@@ -101,13 +175,9 @@ public static class MenuParts
         view._AreaUnlockCeremonyObjs = new List<GameObject>();
         for (int i = 0; i <= (int)LevelsConfig.LevelType.forest3; i++)
         {
-            Button button = ImageButton(view._ScrollContentObj, ((LevelsConfig.LevelType)i).ToString());
+            Button button = CallButton(view._ScrollContentObj, ((LevelsConfig.LevelType)i).ToString(), prefab.GetComponent<AreaSelectScreen>(), "onAreaSelected", i.ToString());
             button.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -100f - 260f * i);
             button.GetComponent<RectTransform>().sizeDelta = new Vector2(600f, 240f);
-            MenuButtonCall call = button.gameObject.AddComponent<MenuButtonCall>();
-            call._Target = prefab.GetComponent<AreaSelectScreen>();
-            call._Method = "onAreaSelected";
-            call._Arg = i;
             view._AreaBtns.Add(button);
             view._AwardObjects.Add(Child<AreaSelectScreenAward>(button.gameObject, "Awards"));
             view._AreaCompleteLabels.Add(Child(button.gameObject, "AreaComplete").GetComponent<RectTransform>());
@@ -118,10 +188,10 @@ public static class MenuParts
                 view._AreaUnlockCeremonyObjs.Add(cover.gameObject);
             }
         }
-        view._QuickplayBtn = ImageButton(prefab, "_QuickplayBtn");
-        MenuButtonCall quickplay = view._QuickplayBtn.gameObject.AddComponent<MenuButtonCall>();
-        quickplay._Target = prefab.GetComponent<AreaSelectScreen>();
-        quickplay._Method = "onQuickplayPressed";
+        // The areas still to come, below the last.
+        CallButton(view._ScrollContentObj, "ComingSoon", prefab.GetComponent<AreaSelectScreen>(), "onComingSoonSelected")
+            .GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -100f - 260f * ((int)LevelsConfig.LevelType.forest3 + 1));
+        view._QuickplayBtn = CallButton(prefab, "_QuickplayBtn", prefab.GetComponent<AreaSelectScreen>(), "onQuickplayPressed");
     }
 
     /// <summary>The scroll content and the normal and bonus track button templates.</summary>
@@ -151,20 +221,24 @@ public static class MenuParts
             {
                 button._BonusUnlockTrophyImgs.Add(Child<Image>(template, "UnlockTrophy" + i));
             }
-            button._UnlockCeremonyController = Child<Image>(template, "_UnlockCeremonyController").gameObject.AddComponent<BonusTrackCeremonyController>();
+            // The unlock ceremony: its animator and the clip that ends it.
+            GameObject ceremony = Child<Image>(template, "_UnlockCeremonyController").gameObject;
+            button._UnlockCeremonyController = ceremony.AddComponent<BonusTrackCeremonyController>();
+            button._UnlockCeremonyController._CeremonyAnims = new List<Animator> { ceremony.AddComponent<Animator>() };
+            ceremony.AddComponent<CeremonyClip>();
         }
         return template;
     }
 
-    /// <summary>One panel per car tier, tier 1 first.</summary>
+    /// <summary>One panel per car tier, tier 1 first, each a button that selects its tier.</summary>
     public static void TierSelect(GameObject prefab)
     {
         TierSelectScreenView view = prefab.GetComponent<TierSelectScreenView>();
         view._LoadingWidget = Child<LoadingWidget>(prefab, "_LoadingWidget");
-        view._TierObjects = new GameObject[Config.NUM_CAR_TIERS];
+        view._TierObjects = new GameObject[NumTiers()];
         for (int i = 0; i < view._TierObjects.Length; i++)
         {
-            view._TierObjects[i] = Child<Image>(prefab, "Tier" + (i + 1)).gameObject;
+            view._TierObjects[i] = CallButton(prefab, "Tier" + (i + 1), prefab.GetComponent<TierSelectScreen>(), "OnTierSelected", (i + 1).ToString()).gameObject;
         }
     }
 
@@ -176,16 +250,14 @@ public static class MenuParts
         ChallengePanelView view = panelObj.AddComponent<ChallengePanelView>();
         ChallengePanel panel = panelObj.AddComponent<ChallengePanel>();
         view._ChallengeElementsObj = Child(panelObj, "_ChallengeElementsObj");
-        view._RaceBtn = ImageButton(view._ChallengeElementsObj, "ChallengeRaceBtn");
-        MenuButtonCall call = view._RaceBtn.gameObject.AddComponent<MenuButtonCall>();
-        call._Target = panel;
-        call._Method = "onRacePressed";
+        view._RaceBtn = CallButton(view._ChallengeElementsObj, "ChallengeRaceBtn", panel, "onRacePressed");
         return panel;
     }
 
     /// <summary>
     /// The leaderboard panel and its view: the World/Country/Friends tab buttons beside the tabs' background,
-    /// the scrolling list and its row template. The screens call into it while waking, so what the view reads
+    /// the scrolling list (its rows stacked, a drag's end asking for more) and its row template, and the sign-in
+    /// and invite buttons shown in their places. The screens call into it while waking, so what the view reads
     /// then is set here, as the prefab held it.
     /// </summary>
     public static LeaderboardPanel LeaderboardPanel(GameObject prefab)
@@ -205,12 +277,23 @@ public static class MenuParts
             call._Target = panel;
             call._Method = tab == view._WorldTabBtn ? "onWorldSelected" : tab == view._CountryTabBtn ? "onCountrySelected" : "onFriendsSelected";
         }
+        // The list shows ten rows; its content hangs from the top of the view.
         view._ScrollContentObj = Scroll(panelObj, out view._ScrollRect, 600f);
+        view._ScrollRect.horizontal = false;
+        view._ScrollRect.GetComponent<RectTransform>().sizeDelta = new Vector2(600f, 800f);
+        RectTransform content = view._ScrollContentObj.GetComponent<RectTransform>();
+        content.anchorMin = content.anchorMax = content.pivot = new Vector2(0.5f, 1f);
+        view._ScrollContentObj.AddComponent<ListLayout>();
+        ListEndDragCall dragEnd = view._ScrollRect.gameObject.AddComponent<ListEndDragCall>();
+        dragEnd._Target = view;
+        dragEnd._Method = "OnScrollDragEnd";
         view._LeaderboardEntryPrefab = Engine.CreatePrefab("LeaderboardEntry");
         view._LeaderboardEntryPrefab.AddComponent<RectTransform>().sizeDelta = new Vector2(600f, 80f);
         view._LeaderboardEntryPrefab.AddComponent<LeaderboardEntry>();
         view._LoginObj = Child(panelObj, "_LoginObj");
+        CallButton(view._LoginObj, "SocialConnectBtn", panel, "OnSocialConnectClicked");
         view._InviteFriendsObj = Child(panelObj, "_InviteFriendsObj");
+        CallButton(view._InviteFriendsObj, "InviteBtn", panel, "OnInviteClicked");
         view._NoConnectionText = Child<TextMeshProUGUI>(panelObj, "_NoConnectionText");
         view._NoScoresText = Child<TextMeshProUGUI>(panelObj, "_NoScoresText");
         view._LoadingWidget = Child<LoadingWidget>(panelObj, "_LoadingWidget");

@@ -15,10 +15,6 @@ public static partial class Scenes
         {
             RaceParts.CarCarousel(prefab);
             RaceParts.UpgradeRows(prefab.GetComponent<CarSelectScreenView>());
-            // The race and buy buttons, each calling its handler: the car select locks a car by which it shows.
-            CarSelectScreenView view = prefab.GetComponent<CarSelectScreenView>();
-            view._RaceButton = MenuParts.CallButton(prefab, "_RaceButton", prefab.GetComponent<CarSelectScreen>(), "HandleNextClicked");
-            view._BuyButton = MenuParts.CallButton(prefab, "_BuyButton", prefab.GetComponent<CarSelectScreen>(), "OnBuyPressed");
         }
         else if (id == ScreenPrefabs.ID_TUTORIAL)
         {
@@ -51,7 +47,7 @@ public static class RaceParts
 
     /// <summary>
     /// The car select screen's four upgrade rows, each with the upgrade type its info button
-    /// shows and its own upgrade button.
+    /// shows, its info button and its own upgrade button.
     /// </summary>
     public static void UpgradeRows(CarSelectScreenView view)
     {
@@ -67,13 +63,15 @@ public static class RaceParts
     {
         UpgradeMenuItem item = MenuParts.Child(parent, name + "UpgradeMenuItem").AddComponent<UpgradeMenuItem>();
         item._UpgradeType = type;
+        MenuParts.CallButton(item.gameObject, name + "InfoBtn", item, "onUpgradeInfoPressed");
         item._UpgradeBtn = MenuParts.Child(item.gameObject, name + "UpgradeBtn").AddComponent<Button>();
         return item;
     }
 
     /// <summary>
     /// The results screen: the panels its snap scroll steps through (the race results, then the
-    /// online panel), a row per racer, and the racer animations with their events.
+    /// online panel), the buttons that step through them, retry and leave, a row per racer, and
+    /// the racer animations with their events.
     /// </summary>
     public static void GameOverPanels(GameOverScreenView view)
     {
@@ -91,6 +89,15 @@ public static class RaceParts
         view._SnapToItemScrollRect._ScrollRect = scrollRect;
         view._SnapToItemScrollRect.OnItemChanged = new SnapToItemScrollRect.UnityEventWithInt();
         holder.AddComponent<GameOverPanelEvents>();
+        GameOverScreenButtons buttons = MenuParts.Child(view.gameObject, "_GameOverScreenButtons").AddComponent<GameOverScreenButtons>();
+        view._GameOverScreenButtons = buttons;
+        GameOverScreen screen = view.GetComponent<GameOverScreen>();
+        buttons._PrevButton = MenuParts.CallButton(buttons.gameObject, "_PrevButton", buttons, "OnPreviousPressed");
+        buttons._NextButton = MenuParts.CallButton(buttons.gameObject, "_NextButton", buttons, "OnNextPressed");
+        buttons._RetryLeftButton = MenuParts.CallButton(buttons.gameObject, "_RetryLeftButton", screen, "HandleRetry");
+        buttons._RetryRightButton = MenuParts.CallButton(buttons.gameObject, "_RetryRightButton", screen, "HandleRetry");
+        buttons._MenuLeftButton = MenuParts.CallButton(buttons.gameObject, "_MenuLeftButton", buttons, "OnMenuPressed");
+        buttons._MenuRightButton = MenuParts.CallButton(buttons.gameObject, "_MenuRightButton", buttons, "OnMenuPressed");
 
         // One row each for the player and the two ghosts.
         view._ResultsEntries = new List<ResultsEntry>();

@@ -4,8 +4,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// What the shop's and offers' screen prefabs hold beyond their screen and view (jobs 19-25): the
-/// shop's item row and the loading widget its screen shows before the view wakes, the wallet (coin
-/// count and shop button) on the car and track selects, and the reward screen's sunburst animator.
+/// shop's item row and the loading widget its screen shows before the view wakes, the upsell's row
+/// (its button buys the pack), the wallet (coin count, a button that opens the shop) on the car and
+/// track selects, and the reward screen's sunburst animator.
 /// </summary>
 public static partial class Scenes
 {
@@ -20,19 +21,20 @@ public static partial class Scenes
             view._ShopItemObjPrefab.AddComponent<RectTransform>();
             view._ShopItemObjPrefab.AddComponent<ShopItemObj>();
         }
+        else if (id == ScreenPrefabs.ID_SHOP_UPSELL)
+        {
+            ShopItemObj row = MenuParts.Child(prefab, "_ShopItemObj").AddComponent<ShopItemObj>();
+            row._Button = MenuParts.CallButton(row.gameObject, "_Button", prefab.GetComponent<ShopUpsellScreen>(), "onCoinpackPurchase");
+            prefab.GetComponent<ShopUpsellScreenView>()._ShopItemObj = row;
+        }
         else if (id == ScreenPrefabs.ID_CAR_SELECT)
         {
-            // The wallet: the coin count and the button that opens the shop.
-            CarSelectScreenView view = prefab.GetComponent<CarSelectScreenView>();
-            view._WalletButton = view._WalletButton ?? MenuParts.Child(prefab, "_WalletButton").AddComponent<Button>();
-            view._WalletButton.gameObject.AddComponent<WalletScreen>();
+            prefab.GetComponent<CarSelectScreenView>()._WalletButton = Wallet(prefab, "_WalletButton");
         }
         else if (id == ScreenPrefabs.ID_TRACK_SELECT)
         {
-            // The wallet that slides away during the bonus track ceremony.
-            TrackSelectScreenView view = prefab.GetComponent<TrackSelectScreenView>();
-            view._WalletTransform = view._WalletTransform ?? MenuParts.Child(prefab, "_WalletTransform").GetComponent<RectTransform>();
-            view._WalletTransform.gameObject.AddComponent<WalletScreen>();
+            // It slides away during the bonus track ceremony.
+            prefab.GetComponent<TrackSelectScreenView>()._WalletTransform = Wallet(prefab, "_WalletTransform").GetComponent<RectTransform>();
         }
         else if (id == ScreenPrefabs.ID_REWARD_COMPLETE)
         {
@@ -41,5 +43,12 @@ public static partial class Scenes
             sunburst.AddComponent<Animator>();
             prefab.GetComponent<RewardCompleteScreenView>()._SunburstImg = sunburst.AddComponent<Image>();
         }
+    }
+
+    /// <summary>The wallet: the coin count on a button that opens the shop.</summary>
+    private static Button Wallet(GameObject prefab, string name)
+    {
+        Button button = MenuParts.ImageButton(prefab, name);
+        return MenuParts.Call(button, button.gameObject.AddComponent<WalletScreen>(), "gotoCurrencyShop");
     }
 }

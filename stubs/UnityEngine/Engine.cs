@@ -75,6 +75,7 @@ namespace UnityEngine.StandIn
             RunCoroutines(Phase.Update);
             RunInvokes();
             RunMessage("LateUpdate");
+            Canvas.ForceUpdateCanvases();
             RunCoroutines(Phase.EndOfFrame);
             ProcessDestroys();
             ProcessLoads();

@@ -1,5 +1,5 @@
 // Part of the stand-in for the Unity engine (UnityEngine), written for this project: plain 2D physics. Bodies move by
-// velocity, forces, gravity and drag each fixed step; colliders overlap by their world bounds (circles by distance) and
+// velocity, forces, gravity and drag each fixed step (forces only move a dynamic body); colliders overlap by their world bounds (circles by distance) and
 // get trigger/collision messages; a dynamic body is pushed out of a solid collider it runs into.
 using System;
 using System.Collections.Generic;
@@ -43,10 +43,10 @@ namespace UnityEngine
         public Vector2 position { get { return transform.position; } set { Vector3 p = transform.position; transform.position = new Vector3(value.x, value.y, p.z); } }
         public float rotation { get { return transform.eulerAngles.z; } set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); } }
 
-        public void AddForce(Vector2 force, ForceMode2D mode) { m_Sleeping = false; if (mode == ForceMode2D.Impulse) velocity += force / mass; else m_Force += force; }
+        public void AddForce(Vector2 force, ForceMode2D mode) { if (bodyType != RigidbodyType2D.Dynamic) return; m_Sleeping = false; if (mode == ForceMode2D.Impulse) velocity += force / mass; else m_Force += force; }
         public void AddRelativeForce(Vector2 force) { AddForce(GetRelativeVector(force), ForceMode2D.Force); }
         public void AddRelativeForce(Vector2 force, ForceMode2D mode) { AddForce(GetRelativeVector(force), mode); }
-        public void AddTorque(float torque, ForceMode2D mode) { m_Sleeping = false; if (mode == ForceMode2D.Impulse) angularVelocity += torque / inertia * Mathf.Rad2Deg; else m_Torque += torque; }
+        public void AddTorque(float torque, ForceMode2D mode) { if (bodyType != RigidbodyType2D.Dynamic) return; m_Sleeping = false; if (mode == ForceMode2D.Impulse) angularVelocity += torque / inertia * Mathf.Rad2Deg; else m_Torque += torque; }
         public Vector2 GetRelativeVector(Vector2 v) { return Quaternion.Euler(0f, 0f, rotation) * v; }
         public void Sleep() { m_Sleeping = true; velocity = Vector2.zero; angularVelocity = 0f; }
 

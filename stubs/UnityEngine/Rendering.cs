@@ -47,7 +47,10 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public static void ForceUpdateCanvases() { }
+        // Sent before the canvases are drawn, at the end of each frame and on ForceUpdateCanvases: the layout runs then.
+        public delegate void WillRenderCanvases();
+        public static event WillRenderCanvases willRenderCanvases;
+        public static void ForceUpdateCanvases() { willRenderCanvases?.Invoke(); }
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -145,6 +145,7 @@ namespace UnityEngine
         public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
         public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
         public Rect rect
         {
             get

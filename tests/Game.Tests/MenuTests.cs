@@ -13,7 +13,8 @@ public class MenuTests
     private const string MENU = Logged.PLAY;
     private const string FIRST_TRACK = MENU + "tap onSinglePlayPressed\nwait 3\ntap desert1\nwait 3\ntap _Btn 0\nwait 3\n";
     private const string LEADERBOARD = MENU + "tap onMultiplayerPressed\nwait 3\ntap OnTierSelected 1\nwait 3\ntap desert1\nwait 3\ntap _Btn 0\nwait 3\n";
-    private const string SIGN_IN = "tap OnSocialConnectClicked\nwait 2\ntap onFacebookPressed\nwait 5\n";
+    /// <summary>A signed-out player's Friends tab offers the sign-in.</summary>
+    private const string SIGN_IN = "tap _FriendsTabBtn\nwait 2\ntap OnSocialConnectClicked\nwait 2\ntap onFacebookPressed\nwait 5\n";
 
     /// <summary>... where the first track is won, its best time 10.00 at tier 1.</summary>
     private static string FirstTrackWon()
@@ -48,9 +49,43 @@ public class MenuTests
             Assert.Equal(CoreGameController.GameType.EasyGhost, CoreGameController.getGameType());
 
             // (With three tracks open, the car select now offers a rewarded video.)
-            output = Play.Do("tap HandleNextClicked\nwait 25\ntap OnMenuBtnPressed\nwait 5\nscreens\ntap _Btn 0\nwait 3\nscreens");
+            output = Play.Do("tap HandleNextClicked\nwait 25\ntap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 5\nscreens\ntap _Btn 0\nwait 3\nscreens");
             Assert.Equal(new[] { "ID_PREGAME_BG ID_TRACK_SELECT", "ID_HUD ID_CAR_SELECT ID_AGENT_OFFER" }, Screens(output));
             Assert.Equal(CoreGameController.GameType.HardGhost, CoreGameController.getGameType());
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
+    /// Job 6: winning the first area's three tracks against the hard ghosts (boosted) completes the area and
+    /// unlocks its bonus track: the track select plays the unlock ceremony, and once it ends the bonus track's
+    /// button starts it.
+    /// </summary>
+    [Fact]
+    public void WinningAnAreasTracksUnlocksItsBonusTrackWithItsCeremony()
+    {
+        Fresh.Run(() =>
+        {
+            Play.Start(Logged.PLAY + "tap HandleNextClicked\nwait 40\n");
+            for (int track = 0; track < 3; track++)
+            {
+                Play.Do("tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 3\ntap _Btn " + track + "\nwait 8");
+                if (ScreenManager.GetInstance().GetCurrentScreenId() == ScreenPrefabs.ID_AGENT_OFFER)
+                {
+                    Play.Do("key Escape\nwait 1");
+                }
+                Assert.Contains("_WinPlaceText: 1<sup>ST</sup> PLACE", Play.Do("tap HandleNextClicked\nwait 6.5\ntap _BoostButton\nwait 25\nshow"));
+            }
+            Assert.EndsWith("ID_AREA_SELECT ID_AREA_COMPLETE\n", Play.Do("tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 6\nscreens"));
+            Assert.True(OnlineProfile.getInstance().isLevelUnlocked("1-3"));
+
+            Play.Do("key Escape\nwait 2\ntap desert1\nwait 1");
+            TrackSelectScreenView view = Object.FindObjectOfType<TrackSelectScreenView>();
+            Assert.True(view.IsCeremonyActive());
+            Play.Do("wait 5");
+            Assert.False(view.IsCeremonyActive());
+            Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", Play.Do("tap _Btn 3\nwait 8\nscreens"));
+            Assert.Equal("1-3", CoreGameController.getInstance().getLevelId());
             Assert.Equal(0, Engine.ExceptionCount);
         });
     }
@@ -87,7 +122,7 @@ public class MenuTests
 
     /// <summary>
     /// Job 14's list: a signed-out player's best time takes its place among the other players' times (before an
-    /// equal one), the rows after it one rank down; dragging to the bottom pages in the rest.
+    /// equal one), the rows after it one rank down; dragging the list to its end pages in the rest.
     /// </summary>
     [Fact]
     public void LeaderboardRowsKeepTheirOrderAndPageInTheRest()
@@ -105,8 +140,7 @@ public class MenuTests
             Play.Do(LEADERBOARD);
             LeaderboardPanelView view = Object.FindObjectOfType<LeaderboardPanelView>();
             Assert.Equal(21, view._ScrollContentObj.GetComponentsInChildren<LeaderboardEntry>().Length);
-            view._ScrollRect.verticalNormalizedPosition = 0f;
-            Play.Do("tap OnScrollDragEnd\nwait 3");
+            Play.Do("drag end\nwait 3");
 
             LeaderboardEntry[] rows = view._ScrollContentObj.GetComponentsInChildren<LeaderboardEntry>();
             Assert.Equal(Enumerable.Range(1, 26).Select(rank => rank.ToString()), rows.Select(row => row._RankText.text));
@@ -118,9 +152,9 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Jobs 18, 15, 17: signing in on the leaderboard posts the best time and uploads its ghost; the row's
-    /// race button downloads that ghost and races it; from the results, the challenge's race button races
-    /// the challenger again.
+    /// Jobs 18, 15, 17, 24: signing in on the leaderboard posts the best time and uploads its ghost; a Friends
+    /// list of the player alone offers the invite, which shares the link; the row's race button downloads that
+    /// ghost and races it; from the results, the challenge's race button races the challenger again.
     /// </summary>
     [Fact]
     public void SignedInTimesArePostedWithGhostsThatCanBeRacedAndRematched()
@@ -131,6 +165,9 @@ public class MenuTests
             Assert.Contains("_NameText: Local Player\n_TimeText: 10.00\n", output);
             Assert.True(OnlineProfile.getInstance().havePrevPostedGhostTier("1-0", 1));
             Assert.Single(Directory.GetFiles(Path.Combine(Engine.DataDir, "aws", "s3"), "10000.gst", SearchOption.AllDirectories));
+            output = Logged.Do("tap OnInviteClicked\nwait 1");
+            Assert.Contains(Config.INVITE_FRIENDS_LINK + ")", output);
+            Assert.Contains("startActivity(android.content.Intent)", output);
             // The posted time is in the player's country's list too.
             Assert.Contains("_NameText: Local Player\n_TimeText: 10.00\n", Play.Do("tap _CountryTabBtn\nwait 3\nshow"));
             Assert.Equal(LeaderboardPanel.LeaderboardCategory.Country, Object.FindObjectOfType<LeaderboardPanel>().getLeaderboardCategory());

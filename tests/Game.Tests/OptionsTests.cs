@@ -37,9 +37,10 @@ public class OptionsTests
         Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
             Play.Start(Logged.PLAY + "tap onOptionsPressed\nwait 1");
-            const string CORNERS = "click 1910 1070\nwait 0.1\nclick 10 10\nwait 0.1\nclick 1910 10\nwait 1\nscreens";
+            // Each click is let go after its frame, so clicks in a row are separate presses.
+            const string CORNERS = "click 1910 1070\nclick 10 10\nclick 1910 10\nwait 1\nscreens";
             Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Do("tap OnHeaderPressed\ntap OnBuildNumPressed\n" + CORNERS));
-            Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Do("tap OnBuildNumPressed\ntap OnHeaderPressed\nclick 10 10\nwait 0.1\n" + CORNERS));
+            Assert.EndsWith("ID_MAIN_MENU ID_OPTIONS\n", Play.Do("tap OnBuildNumPressed\ntap OnHeaderPressed\nclick 10 10\n" + CORNERS));
             Assert.EndsWith("ID_OPTIONS ID_DEBUG\n", Play.Do("tap OnBuildNumPressed\ntap OnHeaderPressed\n" + CORNERS));
             Assert.Contains("\"awsId\": \"" + AWSBridge.userId() + "\"", Play.Do("show"));
             Assert.Equal(0, Engine.ExceptionCount);

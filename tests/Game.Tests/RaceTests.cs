@@ -13,16 +13,27 @@ public class RaceTests
     private const string TO_LEVEL_LATER = Logged.PLAY + "tap onSinglePlayPressed\nwait 1\ntap desert1\nwait 1\ntap _Btn 0\nwait 8\n";
     /// <summary>From the tutorial's car select: the race, its two prompts closing themselves, to the results.</summary>
     private const string TUTORIAL_RACE = "tap HandleNextClicked\nwait 40\n";
+    /// <summary>
+    /// From the results to the online panel, its Menu to the track select, and the first track's car select, in a
+    /// fresh level scene (the tutorial's HUD keeps its boost button hidden).
+    /// </summary>
+    private const string TO_FIRST_TRACK = "tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 3\ntap _Btn 0\nwait 8\n";
 
     private static CarSelectScreenView CarSelect()
     {
         return ScreenManager.GetInstance().GetCurrentScreen().GetComponent<CarSelectScreenView>();
     }
 
-    /// <summary>From the results: retry to the car select (the agent's ad offer, if it shows, declined), then race.</summary>
+    /// <summary>From the results: retry to the car select, then race.</summary>
     private static void RetryAndRace()
     {
         Play.Do("tap HandleRetry\nwait 3");
+        Race();
+    }
+
+    /// <summary>From the car select (the agent's ad offer, if it shows, declined): the race, after its countdown.</summary>
+    private static void Race()
+    {
         if (ScreenManager.GetInstance().GetCurrentScreenId() == ScreenPrefabs.ID_AGENT_OFFER)
         {
             Play.Do("key Escape\nwait 1");
@@ -134,27 +145,29 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 8, on the first level raced again (no longer the tutorial): the lane's coins and nitro
-    /// are picked up, the ghosts race ahead, the HUD timer runs, boost raises the speed past the
-    /// car's top speed, a double tap drifts, steering left leaves the road into the wall: a crash,
-    /// then the car respawns on the road and drives through the checkpoints to the goal.
+    /// Job 8, on the first level raced again (no longer the tutorial): the lane's coins are
+    /// picked up, the ghosts race ahead, the HUD timer runs; the boost button waits for a full
+    /// meter, which the nitro sequence fills, and boost raises the speed past the car's top speed;
+    /// a double tap drifts, steering left leaves the road into the wall: a crash, then the car
+    /// respawns on the road, straight, and drives through the checkpoints to the goal.
     /// </summary>
     [Fact]
     public void DrivePicksUpSteersDriftsBoostsCrashesRespawnsAndFinishes()
     {
         Fresh.Run(() =>
         {
-            Play.Start(TO_CAR_SELECT + TUTORIAL_RACE);
-            RetryAndRace();
+            Play.Start(TO_CAR_SELECT + TUTORIAL_RACE + TO_FIRST_TRACK);
+            Race();
             CoreGameController game = CoreGameController.getInstance();
             Assert.True(game.isState(CoreGameController.State.Playing));
-            string output = Play.Do("wait 2.5\nshow");
+            Assert.Throws<ArgumentException>(() => Play.Do("wait 1.5\ntap onBoostPressed"));
+            string output = Play.Do("wait 1\nshow");
             Assert.Contains("_CoinText: 3\n", output);
             Assert.Contains("_TimerSecsText: 02\n", output);
             Assert.True(game.getGhostPosition(1).y > game.getGhostPosition(0).y && game.getGhostPosition(0).y > 5f);
 
             int topSpeed = game.getSpeedMPH();
-            Play.Do("wait 0.5\ntap onBoostPressed\nwait 0.5");
+            Play.Do("wait 0.5\ntap _BoostButton\nwait 0.5");
             Assert.True(game.getSpeedMPH() > topSpeed);
             Assert.False(game.showSkidmarks());
             Play.Do("key RightArrow\nwait 0.05\nkey RightArrow");
@@ -163,7 +176,8 @@ public class RaceTests
             Play.Do("wait 1\nhold LeftArrow 1.5\nwait 0.2");
             Assert.False(game.isCarOnRoad());
             Assert.Equal(0, game.getSpeedMPH());
-            Play.Do("wait 1");
+            // Steering held while the crashed car waits does not turn it: it respawns and drives on straight.
+            Play.Do("hold LeftArrow 0.6\nwait 1");
             Assert.True(game.isCarOnRoad());
             Assert.Equal(0f, game.getCarPosition().x, 2);
             Assert.Equal("screens: ID_HUD ID_GAME_OVER\n", Play.Do("wait 10\nscreens"));
@@ -212,7 +226,7 @@ public class RaceTests
     /// Job 10: crossing the tutorial's goal gives the results: the rows against both ghosts, the
     /// place, the first-win bonus and the coin tally; the profile keeps the best time and ghost,
     /// the completed level, the next levels unlocked, the coins and the loss to the hard ghost.
-    /// Next steps to the online panel, then leaves for the "Main" scene's track select.
+    /// Next steps to the online panel, whose Menu leaves for the "Main" scene's track select.
     /// </summary>
     [Fact]
     public void FinishShowsTheResultsAndSavesThemNextGoesBackToTheMenu()
@@ -235,7 +249,7 @@ public class RaceTests
             Assert.Equal(1, profile.GetNumberOfLossesInARow());
 
             Assert.Equal("screens: ID_HUD ID_GAME_OVER\n", Play.Do("tap OnNextPressed\nwait 2\nscreens"));
-            Assert.Equal("screens: ID_PREGAME_BG ID_TRACK_SELECT\n", Play.Do("tap OnNextPressed\nwait 3\nscreens"));
+            Assert.Equal("screens: ID_PREGAME_BG ID_TRACK_SELECT\n", Play.Do("tap OnMenuPressed\nwait 3\nscreens"));
             Assert.Equal(0, Engine.ExceptionCount);
         });
     }
@@ -257,7 +271,8 @@ public class RaceTests
             byte[] ghost = File.ReadAllBytes(ghostFile);
             int coins = CurrencyController.getInstance().getSoftCurrency();
 
-            RetryAndRace();
+            Play.Do(TO_FIRST_TRACK);
+            Race();
             Assert.Contains("_WinPlaceText: 2<sup>ND</sup> PLACE\n", Play.Do("wait 30\nshow"));
             Assert.Equal(10f, profile.getBestTime("1-0", 1));
             Assert.Equal(ghost, File.ReadAllBytes(ghostFile));
@@ -265,7 +280,7 @@ public class RaceTests
             Assert.Equal(2, profile.GetNumberOfLossesInARow());
 
             RetryAndRace();
-            Assert.Contains("_WinPlaceText: 1<sup>ST</sup> PLACE\n", Play.Do("wait 3\ntap onBoostPressed\nwait 30\nshow"));
+            Assert.Contains("_WinPlaceText: 1<sup>ST</sup> PLACE\n", Play.Do("wait 3\ntap _BoostButton\nwait 30\nshow"));
             Assert.True(profile.getBestTime("1-0", 1) < 9.6f);
             Assert.NotEqual(ghost, File.ReadAllBytes(ghostFile));
             Assert.True(profile.hasCompletedLevel(true, "1-0"));
@@ -325,7 +340,8 @@ public class RaceTests
 
     /// <summary>
     /// Job 12: the engine row's upgrade button takes its cost and raises the upgrade, the row shows
-    /// the next cost; its info button opens the top-speed info; short of coins, the upsell opens.
+    /// the next cost; its info button opens the top-speed info, the magnet row's the magnet info;
+    /// short of coins, the upsell opens.
     /// </summary>
     [Fact]
     public void UpgradingACarTakesItsCostOrOpensTheUpsellWhenShort()
@@ -340,6 +356,8 @@ public class RaceTests
 
             string output = Play.Do("tap onUpgradeInfoPressed\nwait 1\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CAR_UPGRADE_INFO\n_HeaderText: TOP SPEED\n", output);
+            // Each row's info button shows its own upgrade.
+            Assert.Contains("_HeaderText: MAGNET\n", Play.Do("key Escape\nwait 1\ntap MagnetInfoBtn\nwait 1\nshow"));
             Assert.Equal("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL\n", Play.Do("key Escape\nwait 1\ntap EngineUpgradeBtn\nwait 1\nscreens"));
             Assert.Equal(1, OnlineProfile.getInstance().getUpgradeIndex("car8_top_speed"));
             Assert.Equal(75, CurrencyController.getInstance().getSoftCurrency());

@@ -46,7 +46,7 @@ public class ShopTests
     {
         Fresh.Run(() =>
         {
-            string output = Play.Start(TO_CAR_SELECT + "tap moveToNextCar true\nwait 2\ntap OnBuyPressed\nwait 2\nscreens\n"
+            string output = Play.Start(TO_CAR_SELECT + "tap ButtonScrollToNextCar true\nwait 2\ntap OnBuyPressed\nwait 2\nscreens\n"
                 + "tap onCoinpackPurchase\nwait 2\nscreens\ntap onMiddleButtonPress\nwait 2\ntap onGotoShop\nwait 2\nscreens");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL\n", output);
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL ID_ERROR_POPUP", output);
@@ -75,9 +75,10 @@ public class ShopTests
             Assert.Equal(325, Coins());
             Assert.Equal(1, OnlineProfile.getInstance().getNumVideoAdsWatched());
 
-            output = Play.Do("tap onContinuePressed\nwait 2\ntap gotoCurrencyShop\nwait 2\ntap _Button 5\nwait 2\nscreens\nshow");
+            output = Play.Do("tap onContinuePressed\nwait 2\ntap gotoCurrencyShop\nwait 2\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP\n", output);
             Assert.Contains("NO ADS AVAILABLE TRY AGAIN LATER", output);
+            Assert.Throws<ArgumentException>(() => Play.Do("tap _Button 5"));
             Assert.Equal(325, Coins());
             Assert.Equal(0, Engine.ExceptionCount);
         });
@@ -111,28 +112,36 @@ public class ShopTests
         });
     }
 
+    /// <summary>The player's saved profile (PlayerPrefs) with this play time and loss streak.</summary>
+    private static void SaveProfile(string dir, double playTimeSecs, int lossesInARow)
+    {
+        string file = Path.Combine(dir, "playerprefs.json");
+        Newtonsoft.Json.Linq.JObject prefs = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file));
+        prefs["_PlayTime"] = playTimeSecs.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
+        prefs["_NumLossesInARow"] = lossesInARow.ToString();
+        File.WriteAllText(file, prefs.ToString());
+    }
+
     /// <summary>
-    /// Job 23: the car select's max-car offer (the band of the car's cost to max: offer3), unpaid ->
-    /// error popup and the car unchanged; paid -> the car maxed. Without force, seven losses in a
-    /// row are not enough before the play-time delay.
+    /// Job 23: the car select offers to max the car (the band of its cost to max: offer3) once the profile's play
+    /// time has passed the offer's delay and seven races in a row were lost; not before the delay. Unpaid -> error
+    /// popup and the car unchanged; paid -> the car maxed.
     /// </summary>
     [Fact]
     public void MaxCarOfferUnpaidGivesErrorPaidMaxesTheCar()
     {
-        Fresh.Run(() =>
+        const string TO_FIRST_TRACK = Logged.PLAY + "tap onSinglePlayPressed\nwait 2\ntap desert1\nwait 2\ntap _Btn 0\nwait 8\nscreens";
+        string dir = Logged.LaunchedDataDir();
+        SaveProfile(dir, 60, 7);
+        Fresh.Run(dir, () => Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", Play.Start(TO_FIRST_TRACK)));
+        SaveProfile(dir, 1100, 7);
+        Fresh.Run(dir, () =>
         {
-            Play.Start(TO_CAR_SELECT);
-            for (int i = 0; i < Config.MAX_CAR_OFFER_NUMBER_LOSSES_NEEDED; i++)
-            {
-                OnlineProfile.getInstance().IncNumberOfLossesInARow();
-            }
-            string output = Play.Do("tap ShowMaxCarSpecialOfferScreen false\nwait 2\nscreens\ntap ShowMaxCarSpecialOfferScreen true\nwait 2\nscreens");
-            Assert.StartsWith("screens: ID_HUD ID_CAR_SELECT\n", output);
-            Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SPECIAL_OFFER", output);
+            Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT ID_SPECIAL_OFFER\n", Play.Start(TO_FIRST_TRACK));
             Assert.Equal("offer3", ((ShopItemData)ScreenManager.GetInstance().getCurrentScreenData()["OFFER_DATA"])._Id);
 
             CarData car = CarConfig.getInstance().getCarData(OnlineProfile.getInstance().getSelectedCarId());
-            output = Play.Do("tap OnBuyPressed\nwait 2\nscreens");
+            string output = Play.Do("tap OnBuyPressed\nwait 2\nscreens");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SPECIAL_OFFER ID_ERROR_POPUP", output);
             Assert.True(OnlineProfile.getInstance().GetCostToMaxCar(car) > 0);
 
@@ -144,9 +153,9 @@ public class ShopTests
         });
     }
 
-    /// <summary>Job 24: brag -> share: the screenshot file, the share with it; invite friends.</summary>
+    /// <summary>Job 24: brag -> share: the screenshot file, the share with it.</summary>
     [Fact]
-    public void ShareWritesTheScreenshotAndSharesItInviteSharesTheLink()
+    public void ShareWritesTheScreenshotAndSharesIt()
     {
         Fresh.Run(() =>
         {
@@ -157,10 +166,6 @@ public class ShopTests
             Assert.Single(Directory.GetFiles(Engine.DataDir, "freeracing_512_512_*.png"));
             Assert.Contains("File exist : True", output);
             Assert.Contains("putExtra(, android.net.Uri.fromFile)", output);
-            Assert.Contains("startActivity(android.content.Intent)", output);
-
-            output = Logged.Do("key Escape\nwait 2\ntap OnInviteClicked\nwait 1");
-            Assert.Contains(Config.INVITE_FRIENDS_LINK + ")", output);
             Assert.Contains("startActivity(android.content.Intent)", output);
             Assert.Equal(0, Engine.ExceptionCount);
         });

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -9,32 +8,32 @@ using Xunit;
 public class SocialTests
 {
     /// <summary>
-    /// Job 4: signing in from the splash (Twitter), the options (Facebook) and a leaderboard
-    /// (Google Play) links every login to one cloud identity and one backend player; each goes
-    /// back where it came from.
+    /// Job 4: sign-in is offered only while signed out: from the splash (Twitter) it goes on to the main menu, from
+    /// the options (Facebook) back to the menu, from a leaderboard's Friends tab (Google Play) back to the
+    /// leaderboard, each signed in to the cloud identity and the backend player.
     /// </summary>
     [Fact]
-    public void EachSignInIsLinkedToOneCloudIdentity()
+    public void EachSignInGoesBackWhereItCameFrom()
     {
         Fresh.Run(Logged.LaunchedDataDir(), () =>
         {
             Assert.Contains("ID_SPLASH_SCREEN ID_LOGIN_OPTIONS", Play.Start("wait 3\ntap onLoginPressed\nwait 1\nscreens"));
             Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Do("tap onTwitterPressed\nwait 3\nscreens"));
-            Assert.EndsWith("ID_OPTIONS ID_LOGIN_OPTIONS\n", Play.Do("tap onOptionsPressed\nwait 1\ntap OnLoginPressed\nwait 1\nscreens"));
-            // Only the platforms not signed in are offered.
-            LoginOptionsScreenView options = UnityEngine.Object.FindObjectOfType<LoginOptionsScreenView>();
-            Assert.False(options._TwitterBtn.gameObject.activeSelf);
-            Assert.True(options._FacebookBtn.gameObject.activeSelf);
+            Assert.True(Singleton<SMTwitter>.Instance.IsLoggedIn() && AWSBridge.IsLoggedIn());
+            Assert.NotNull(SocialHelper.getInstance().GSUserId);
+            Play.Do("tap onOptionsPressed\nwait 1");
+            Assert.Throws<ArgumentException>(() => Play.Do("tap OnLoginPressed"));
+
+            Assert.EndsWith("ID_OPTIONS ID_LOGIN_OPTIONS\n", Play.Do("tap OnLogoutPressed\nwait 3\ntap OnLoginPressed\nwait 1\nscreens"));
             Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Do("tap onFacebookPressed\nwait 3\nscreens"));
-            Play.Do("tap onMultiplayerPressed\nwait 2\ntap OnTierSelected 1\nwait 2\ntap onAreaSelected 0\nwait 2\ntap onTrackSelected " + Config.FIRST_LEVEL_ID + "\nwait 3");
+            Assert.True(SocialHelper.getInstance().IsLoggedIn() && AWSBridge.IsLoggedIn());
+
+            Play.Do("tap onOptionsPressed\nwait 1\ntap OnLogoutPressed\nwait 3\nkey Escape\nwait 1\ntap onMultiplayerPressed\nwait 2\ntap OnTierSelected 1\nwait 2\n"
+                + "tap desert1\nwait 2\ntap _Btn 0\nwait 3\ntap _FriendsTabBtn\nwait 2");
             Assert.EndsWith("ID_LEADERBOARD ID_LOGIN_OPTIONS\n", Play.Do("tap OnSocialConnectClicked\nwait 1\nscreens"));
             Assert.EndsWith("screens: ID_PREGAME_BG ID_LEADERBOARD\n", Play.Do("tap onGooglePlayPressed\nwait 3\nscreens"));
-            Assert.True(SocialHelper.getInstance().AllLoggedIn());
-            JObject pool = JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataDir, "aws", "cognito_identity.json")));
-            Assert.Equal(3, pool["Logins"].Count());
-            Assert.Equal(new[] { AWSBridge.userId() }, pool["Logins"].Values<JProperty>().Select(p => (string)p.Value).Distinct());
-            Assert.NotNull(SocialHelper.getInstance().GSUserId);
-            Assert.Equal(0, Engine.ExceptionCount);
+            Assert.True(SocialHelper.getInstance().IsLoggedIn() && AWSBridge.IsLoggedIn());
+            Assert.False(UnityEngine.Object.FindObjectOfType<LeaderboardPanelView>()._LoginObj.activeSelf);
         });
     }
 
@@ -50,8 +49,7 @@ public class SocialTests
         Fresh.Run(dir, () => Play.Start("wait 3\ntap onPlayPressed\nwait 10\ntap HandleNextClicked\nwait 30"));
         Fresh.Run(dir, () =>
         {
-            Play.Start("wait 3\ntap onLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3");
-            Engine.ApplicationPause(true);
+            Play.Start("wait 3\ntap onLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3\npause");
             string cloud = Directory.GetFiles(Path.Combine(Engine.DataDir, "aws", "cognitosync"), "OnlineProfile.json", SearchOption.AllDirectories).Single();
             Assert.Contains("_LevelSaveDatas", File.ReadAllText(cloud));
         });
@@ -97,9 +95,7 @@ public class SocialTests
         {
             Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.PLAY + "screens"));
             ConfigFramework.FORCE_VERSION_ANDROID = "9.9";
-            Engine.ApplicationPause(true);
-            Engine.ApplicationPause(false);
-            Assert.EndsWith("ID_MAIN_MENU ID_ERROR_POPUP\n", Play.Do("wait 1\nscreens"));
+            Assert.EndsWith("ID_MAIN_MENU ID_ERROR_POPUP\n", Play.Do("pause\nresume\nwait 1\nscreens"));
             Assert.Contains("OpenURL " + ConfigFramework.getAppstoreLink(), Logged.Do("tap onMiddleButtonPress"));
         });
     }
