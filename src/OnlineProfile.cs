@@ -86,11 +86,13 @@ public class OnlineProfile : OnlineProfileBase
 
     /// <summary>
     /// The cloud dataset is read only after init, while signed in (a sign-in sync calls
-    /// refreshFromCloud); at start-up the local values stand.
+    /// refreshFromCloud), and only when it holds a profile (a new account's dataset is empty); at
+    /// start-up the local values stand.
     /// </summary>
     protected override bool shouldReadFromCloud()
     {
-        return _Inited && SocialHelper.getInstance().IsLoggedIn() && getDataset() != null;
+        return _Inited && SocialHelper.getInstance().IsLoggedIn() && getDataset() != null
+            && !string.IsNullOrEmpty(getDataset().Get(nameof(_LevelSaveDatas)));
     }
 
     #region Levels

@@ -65,6 +65,14 @@ public static class Logged
         return dir;
     }
 
+    /// <summary>A data folder whose first launch played the tutorial race to its results: a profile with progress.</summary>
+    public static string PlayedDataDir()
+    {
+        string dir = Fresh.NewDataDir();
+        Fresh.Run(dir, () => Play.Start(PLAY + "tap HandleNextClicked\nwait 30"));
+        return dir;
+    }
+
     /// <summary>Play on the splash: a first launch goes to the tutorial's car select, a later one to the main menu.</summary>
     public const string PLAY = "wait 3\ntap onPlayPressed\nwait 5\n";
 }

@@ -16,14 +16,19 @@ public class ShopTests
         return CurrencyController.getInstance().getSoftCurrency();
     }
 
-    /// <summary>Job 19: the wallet opens the shop; an unpaid coin pack gives the error popup, a paid one the coins.</summary>
+    /// <summary>
+    /// Job 19: the wallet opens the shop, whose rows name their packs; an unpaid coin pack gives the error popup, a
+    /// paid one the coins.
+    /// </summary>
     [Fact]
     public void CoinShopPurchaseUnpaidGivesErrorPaidCreditsCoins()
     {
         Fresh.Run(() =>
         {
-            string output = Play.Start(TO_CAR_SELECT + "tap gotoCurrencyShop\nwait 2\nscreens\ntap _Button\nwait 2\nscreens\nshow");
+            string output = Play.Start(TO_CAR_SELECT + "tap gotoCurrencyShop\nwait 2\nscreens\nshow\ntap _Button\nwait 2\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP\n", output);
+            Assert.Contains("_DescText: 1,000 Coins\n", output);
+            Assert.Contains("_DescText: 25,000 Coins\n", output);
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP ID_ERROR_POPUP", output);
             Assert.Contains("You have not been charged", output);
             Assert.Equal(225, Coins());
@@ -46,9 +51,10 @@ public class ShopTests
     {
         Fresh.Run(() =>
         {
-            string output = Play.Start(TO_CAR_SELECT + "tap ButtonScrollToNextCar true\nwait 2\ntap OnBuyPressed\nwait 2\nscreens\n"
+            string output = Play.Start(TO_CAR_SELECT + "tap ButtonScrollToNextCar true\nwait 2\ntap OnBuyPressed\nwait 2\nscreens\nshow\n"
                 + "tap onCoinpackPurchase\nwait 2\nscreens\ntap onMiddleButtonPress\nwait 2\ntap onGotoShop\nwait 2\nscreens");
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL\n", output);
+            Assert.Contains("_DescText: 2,500 Coins\n", output);
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_SHOP_UPSELL ID_ERROR_POPUP", output);
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_CURRENCY_SHOP", output);
             Assert.Equal(225, Coins());

@@ -15,7 +15,7 @@ public class SocialTests
     [Fact]
     public void EachSignInGoesBackWhereItCameFrom()
     {
-        Fresh.Run(Logged.LaunchedDataDir(), () =>
+        Fresh.Run(Logged.PlayedDataDir(), () =>
         {
             Assert.Contains("ID_SPLASH_SCREEN ID_LOGIN_OPTIONS", Play.Start("wait 3\ntap onLoginPressed\nwait 1\nscreens"));
             Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Do("tap onTwitterPressed\nwait 3\nscreens"));
@@ -38,15 +38,30 @@ public class SocialTests
     }
 
     /// <summary>
+    /// Job 4 on a first launch: a new account (its cloud dataset empty) leaves the profile as it is, one launch
+    /// counted, so signing in at the splash goes on into the tutorial race as Play does.
+    /// </summary>
+    [Fact]
+    public void SigningInOnAFirstLaunchGoesIntoTheTutorial()
+    {
+        Fresh.Run(() =>
+        {
+            Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", Play.Start("wait 3\ntap onLoginPressed\nwait 1\ntap onTwitterPressed\nwait 10\nscreens"));
+            Assert.True(OnlineProfile.getInstance().IsFirstLaunch());
+            Assert.True(CoreGameController.getInstance().isTutorialLevel());
+            Assert.Equal(0, Engine.ExceptionCount);
+        });
+    }
+
+    /// <summary>
     /// Job 4, profile sync: a signed-in player's profile goes to the cloud dataset when the app is
     /// suspended; on a reinstall, signing in again brings it back.
     /// </summary>
     [Fact]
     public void SigningInAgainAfterAReinstallRestoresTheProfile()
     {
-        string dir = Fresh.NewDataDir();
         // The first launch plays the tutorial race to its results: a level complete and coins won.
-        Fresh.Run(dir, () => Play.Start("wait 3\ntap onPlayPressed\nwait 10\ntap HandleNextClicked\nwait 30"));
+        string dir = Logged.PlayedDataDir();
         Fresh.Run(dir, () =>
         {
             Play.Start("wait 3\ntap onLoginPressed\nwait 1\ntap onTwitterPressed\nwait 3\npause");
@@ -124,8 +139,7 @@ public class SocialTests
     [Fact]
     public void ProfileAndSettingsSurviveARestart()
     {
-        string dir = Fresh.NewDataDir();
-        Fresh.Run(dir, () => Play.Start("wait 3\ntap onPlayPressed\nwait 10\ntap HandleNextClicked\nwait 30"));
+        string dir = Logged.PlayedDataDir();
         Fresh.Run(dir, () =>
         {
             Assert.EndsWith("screens: ID_PREGAME_BG ID_MAIN_MENU\n", Play.Start(Logged.PLAY + "screens"));
