@@ -20,7 +20,7 @@ public static partial class Scenes
             case ScreenPrefabs.ID_LEADERBOARD:
                 LeaderboardScreen screen = prefab.GetComponent<LeaderboardScreen>();
                 // A tab per car tier, by its index from 0.
-                for (int i = 0; i < MenuParts.NumTiers(); i++)
+                for (int i = 0, tiers = MenuParts.NumTiers(); i < tiers; i++)
                 {
                     MenuParts.CallButton(prefab, "TierTab" + (i + 1), screen, "onTierTabPressed", i.ToString());
                 }
@@ -271,12 +271,9 @@ public static class MenuParts
         view._CountryTabBtn = ImageButton(tabs, "_CountryTabBtn");
         view._WorldTabBtn = ImageButton(tabs, "_WorldTabBtn");
         view._TabsBackgroundObj = Child<Image>(tabs, "_TabsBackgroundObj").gameObject;
-        foreach (Button tab in new[] { view._WorldTabBtn, view._CountryTabBtn, view._FriendsTabBtn })
-        {
-            MenuButtonCall call = tab.gameObject.AddComponent<MenuButtonCall>();
-            call._Target = panel;
-            call._Method = tab == view._WorldTabBtn ? "onWorldSelected" : tab == view._CountryTabBtn ? "onCountrySelected" : "onFriendsSelected";
-        }
+        Call(view._WorldTabBtn, panel, "onWorldSelected");
+        Call(view._CountryTabBtn, panel, "onCountrySelected");
+        Call(view._FriendsTabBtn, panel, "onFriendsSelected");
         // The list shows ten rows; its content hangs from the top of the view.
         view._ScrollContentObj = Scroll(panelObj, out view._ScrollRect, 600f);
         view._ScrollRect.horizontal = false;

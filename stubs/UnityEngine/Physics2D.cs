@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine (UnityEngine), written for this project: plain 2D physics. Bodies move by
-// velocity, forces, gravity and drag each fixed step (forces only move a dynamic body); colliders overlap by their world bounds (circles by distance) and
-// get trigger/collision messages; a dynamic body is pushed out of a solid collider it runs into.
+// velocity, forces, gravity and drag each fixed step (forces only move a dynamic body); colliders overlap by their world
+// bounds (circles by distance) and get trigger/collision messages; a dynamic body is pushed out of a solid collider it
+// runs into.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;

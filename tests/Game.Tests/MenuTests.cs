@@ -70,11 +70,8 @@ public class MenuTests
             for (int track = 0; track < 3; track++)
             {
                 Play.Do("tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 3\ntap _Btn " + track + "\nwait 8");
-                if (ScreenManager.GetInstance().GetCurrentScreenId() == ScreenPrefabs.ID_AGENT_OFFER)
-                {
-                    Play.Do("key Escape\nwait 1");
-                }
-                Assert.Contains("_WinPlaceText: 1<sup>ST</sup> PLACE", Play.Do("tap HandleNextClicked\nwait 6.5\ntap _BoostButton\nwait 25\nshow"));
+                Logged.Race();
+                Assert.Contains("_WinPlaceText: 1<sup>ST</sup> PLACE", Play.Do("wait 3\ntap _BoostButton\nwait 25\nshow"));
             }
             Assert.EndsWith("ID_AREA_SELECT ID_AREA_COMPLETE\n", Play.Do("tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 6\nscreens"));
             Assert.True(OnlineProfile.getInstance().isLevelUnlocked("1-3"));

@@ -73,6 +73,16 @@ public static class Logged
         return dir;
     }
 
+    /// <summary>From the car select (the agent's ad offer, if it shows, declined): the race, after its countdown.</summary>
+    public static void Race()
+    {
+        if (ScreenManager.GetInstance().GetCurrentScreenId() == ScreenPrefabs.ID_AGENT_OFFER)
+        {
+            Play.Do("key Escape\nwait 1");
+        }
+        Play.Do("tap HandleNextClicked\nwait 3.5");
+    }
+
     /// <summary>Play on the splash: a first launch goes to the tutorial's car select, a later one to the main menu.</summary>
     public const string PLAY = "wait 3\ntap onPlayPressed\nwait 5\n";
 }

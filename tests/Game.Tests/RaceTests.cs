@@ -28,17 +28,7 @@ public class RaceTests
     private static void RetryAndRace()
     {
         Play.Do("tap HandleRetry\nwait 3");
-        Race();
-    }
-
-    /// <summary>From the car select (the agent's ad offer, if it shows, declined): the race, after its countdown.</summary>
-    private static void Race()
-    {
-        if (ScreenManager.GetInstance().GetCurrentScreenId() == ScreenPrefabs.ID_AGENT_OFFER)
-        {
-            Play.Do("key Escape\nwait 1");
-        }
-        Play.Do("tap HandleNextClicked\nwait 3.5");
+        Logged.Race();
     }
 
     /// <summary>
@@ -157,7 +147,7 @@ public class RaceTests
         Fresh.Run(() =>
         {
             Play.Start(TO_CAR_SELECT + TUTORIAL_RACE + TO_FIRST_TRACK);
-            Race();
+            Logged.Race();
             CoreGameController game = CoreGameController.getInstance();
             Assert.True(game.isState(CoreGameController.State.Playing));
             Assert.Throws<ArgumentException>(() => Play.Do("wait 1.5\ntap onBoostPressed"));
@@ -272,7 +262,7 @@ public class RaceTests
             int coins = CurrencyController.getInstance().getSoftCurrency();
 
             Play.Do(TO_FIRST_TRACK);
-            Race();
+            Logged.Race();
             Assert.Contains("_WinPlaceText: 2<sup>ND</sup> PLACE\n", Play.Do("wait 30\nshow"));
             Assert.Equal(10f, profile.getBestTime("1-0", 1));
             Assert.Equal(ghost, File.ReadAllBytes(ghostFile));
