@@ -41,6 +41,9 @@ public static class Levels
     {
         new object[] { TutorialController.TutorialStage.TapLeft, 10f },
         new object[] { TutorialController.TutorialStage.TapRight, 55f },
+        new object[] { TutorialController.TutorialStage.HoldRight, 65f },
+        new object[] { TutorialController.TutorialStage.BoostPickup, 75f },
+        new object[] { TutorialController.TutorialStage.ActivateBoost, 85f },
     };
 
     private static GameObject _CarsList;

@@ -16,11 +16,11 @@ public class MenuTests
     /// <summary>A signed-out player's Friends tab offers the sign-in.</summary>
     private const string SIGN_IN = "tap _FriendsTabBtn\nwait 2\ntap OnSocialConnectClicked\nwait 2\ntap onFacebookPressed\nwait 5\n";
 
-    /// <summary>... where the first track is won, its best time 10.00 at tier 1.</summary>
+    /// <summary>... where the first track is won, its best time 09.95 at tier 1.</summary>
     private static string FirstTrackWon()
     {
         string dir = Logged.LaunchedDataDir();
-        Fresh.Run(dir, () => Play.Start(FIRST_TRACK + "tap HandleNextClicked\nwait 25"));
+        Fresh.Run(dir, () => Play.Start(FIRST_TRACK + Logged.TUTORIAL_RACE));
         return dir;
     }
 
@@ -49,7 +49,7 @@ public class MenuTests
             Assert.Equal(CoreGameController.GameType.EasyGhost, CoreGameController.getGameType());
 
             // (With three tracks open, the car select now offers a rewarded video.)
-            output = Play.Do("tap HandleNextClicked\nwait 25\ntap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 5\nscreens\ntap _Btn 0\nwait 3\nscreens");
+            output = Play.Do(Logged.TUTORIAL_RACE + "tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 5\nscreens\ntap _Btn 0\nwait 3\nscreens");
             Assert.Equal(new[] { "ID_PREGAME_BG ID_TRACK_SELECT", "ID_HUD ID_CAR_SELECT ID_AGENT_OFFER" }, Screens(output));
             Assert.Equal(CoreGameController.GameType.HardGhost, CoreGameController.getGameType());
             Assert.Equal(0, Engine.ExceptionCount);
@@ -66,7 +66,7 @@ public class MenuTests
     {
         Fresh.Run(() =>
         {
-            Play.Start(Logged.PLAY + "tap HandleNextClicked\nwait 40\n");
+            Play.Start(Logged.PLAY + Logged.TUTORIAL_RACE);
             for (int track = 0; track < 3; track++)
             {
                 Play.Do("tap OnNextPressed\nwait 2\ntap OnMenuPressed\nwait 3\ntap _Btn " + track + "\nwait 8");
@@ -100,7 +100,7 @@ public class MenuTests
             string output = Play.Start(MENU + "tap onMultiplayerPressed\nwait 3\ntap OnTierSelected 2\nwait 2\nshow\n"
                 + "tap onMiddleButtonPress\nwait 2\ntap OnTierSelected 1\nwait 3\ntap desert1\nwait 3\ntap _Btn 0\nwait 3\nscreens\nshow");
             Assert.Contains("_HeaderText: TIER LOCKED", output);
-            Assert.EndsWith("screens: ID_PREGAME_BG ID_LEADERBOARD\n_RankText: 1\n_NameText: You\n_TimeText: 10.00\n"
+            Assert.EndsWith("screens: ID_PREGAME_BG ID_LEADERBOARD\n_RankText: 1\n_NameText: You\n_TimeText: 09.95\n"
                 + "_NoConnectionText: \n_NoScoresText: \n_LevelNameText: 1-0\n", output);
 
             Assert.EndsWith("_LevelNameText: 1-1\n", Play.Do("tap onDirectionPressed true\nwait 3\nshow"));
@@ -127,12 +127,12 @@ public class MenuTests
         Fresh.Run(FirstTrackWon(), () =>
         {
             Play.Start("wait 3");
-            // 25 other players have posted times on the first track: 5.00 s to 17.00 s, 10.00 among them.
+            // 25 other players have posted times on the first track: 4.95 s to 16.95 s, 9.95 among them.
             for (int i = 0; i < 25; i++)
             {
                 GSData auth = LocalGameServer.Handle(new GSData(new Dictionary<string, object> { { "@class", ".DeviceAuthenticationRequest" }, { "deviceId", "other" + i } }), null);
                 LocalGameServer.Handle(new GSData(new Dictionary<string, object> { { "@class", ".LogEventRequest" }, { "eventKey", "postTime" },
-                    { "game", Config.GAMENAME }, { "level", "1-0" }, { "carTier", 1L }, { "time", 5000L + 500L * i } }), auth.GetString("authToken"));
+                    { "game", Config.GAMENAME }, { "level", "1-0" }, { "carTier", 1L }, { "time", 4950L + 500L * i } }), auth.GetString("authToken"));
             }
             Play.Do(LEADERBOARD);
             LeaderboardPanelView view = Object.FindObjectOfType<LeaderboardPanelView>();
@@ -141,9 +141,9 @@ public class MenuTests
 
             LeaderboardEntry[] rows = view._ScrollContentObj.GetComponentsInChildren<LeaderboardEntry>();
             Assert.Equal(Enumerable.Range(1, 26).Select(rank => rank.ToString()), rows.Select(row => row._RankText.text));
-            Assert.Equal(new[] { "09.50", "10.00", "10.00", "10.50" }, rows.Skip(9).Take(4).Select(row => row._TimeText.text));
+            Assert.Equal(new[] { "09.45", "09.95", "09.95", "10.45" }, rows.Skip(9).Take(4).Select(row => row._TimeText.text));
             Assert.Equal("You", rows[10]._NameText.text);
-            Assert.Equal("17.00", rows[25]._TimeText.text);
+            Assert.Equal("16.95", rows[25]._TimeText.text);
             Assert.Equal(0, Engine.ExceptionCount);
         });
     }
@@ -159,14 +159,14 @@ public class MenuTests
         Fresh.Run(FirstTrackWon(), () =>
         {
             string output = Play.Start(LEADERBOARD + SIGN_IN + "show");
-            Assert.Contains("_NameText: Local Player\n_TimeText: 10.00\n", output);
+            Assert.Contains("_NameText: Local Player\n_TimeText: 09.95\n", output);
             Assert.True(OnlineProfile.getInstance().havePrevPostedGhostTier("1-0", 1));
-            Assert.Single(Directory.GetFiles(Path.Combine(Engine.DataDir, "aws", "s3"), "10000.gst", SearchOption.AllDirectories));
+            Assert.Single(Directory.GetFiles(Path.Combine(Engine.DataDir, "aws", "s3"), "9950.gst", SearchOption.AllDirectories));
             output = Logged.Do("tap OnInviteClicked\nwait 1");
             Assert.Contains(Config.INVITE_FRIENDS_LINK + ")", output);
             Assert.Contains("startActivity(android.content.Intent)", output);
             // The posted time is in the player's country's list too.
-            Assert.Contains("_NameText: Local Player\n_TimeText: 10.00\n", Play.Do("tap _CountryTabBtn\nwait 3\nshow"));
+            Assert.Contains("_NameText: Local Player\n_TimeText: 09.95\n", Play.Do("tap _CountryTabBtn\nwait 3\nshow"));
             Assert.Equal(LeaderboardPanel.LeaderboardCategory.Country, Object.FindObjectOfType<LeaderboardPanel>().getLeaderboardCategory());
             Play.Do("tap _WorldTabBtn\nwait 3");
 
@@ -189,7 +189,7 @@ public class MenuTests
         {
             // Zigzagging across the road, the player finishes behind both ghosts.
             string output = Play.Start(FIRST_TRACK + "tap HandleNextClicked\nwait 4\nhold LeftArrow 2\nhold RightArrow 4\nhold LeftArrow 4\n"
-                + "hold RightArrow 4\nhold LeftArrow 2\nwait 30\nscreens\ntap ChallengeRaceBtn\nwait 2\nscreens");
+                + "hold RightArrow 4\nhold LeftArrow 2\nwait 30\ntap HandleCloseScreen\nwait 10\nscreens\ntap ChallengeRaceBtn\nwait 2\nscreens");
             Assert.Equal(new[] { "ID_HUD ID_GAME_OVER", "ID_HUD ID_GAME_OVER" }, Screens(output));
             Assert.Contains("error: nothing to tap: ChallengeRaceBtn", output);
             Assert.True(Object.FindObjectOfType<ChallengePanelView>()._LevelIncompleteText.enabled);

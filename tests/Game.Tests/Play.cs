@@ -69,7 +69,7 @@ public static class Logged
     public static string PlayedDataDir()
     {
         string dir = Fresh.NewDataDir();
-        Fresh.Run(dir, () => Play.Start(PLAY + "tap HandleNextClicked\nwait 30"));
+        Fresh.Run(dir, () => Play.Start(PLAY + TUTORIAL_RACE));
         return dir;
     }
 
@@ -85,4 +85,10 @@ public static class Logged
 
     /// <summary>Play on the splash: a first launch goes to the tutorial's car select, a later one to the main menu.</summary>
     public const string PLAY = "wait 3\ntap onPlayPressed\nwait 5\n";
+
+    /// <summary>
+    /// From the tutorial's car select: the race, its prompts closing themselves but the last (the boost's), closed
+    /// without boosting, to the results.
+    /// </summary>
+    public const string TUTORIAL_RACE = "tap HandleNextClicked\nwait 30\ntap HandleCloseScreen\nwait 10\n";
 }

@@ -11,8 +11,6 @@ public class RaceTests
     private const string TO_CAR_SELECT = Logged.PLAY;
     /// <summary>A later launch: from the main menu to the car select of the first track.</summary>
     private const string TO_LEVEL_LATER = Logged.PLAY + "tap onSinglePlayPressed\nwait 1\ntap desert1\nwait 1\ntap _Btn 0\nwait 8\n";
-    /// <summary>From the tutorial's car select: the race, its two prompts closing themselves, to the results.</summary>
-    private const string TUTORIAL_RACE = "tap HandleNextClicked\nwait 40\n";
     /// <summary>
     /// From the results to the online panel, its Menu to the track select, and the first track's car select, in a
     /// fresh level scene (the tutorial's HUD keeps its boost button hidden).
@@ -79,7 +77,9 @@ public class RaceTests
 
     /// <summary>
     /// Job 3: in the tutorial race the first trigger box pushes the left-turn prompt (auto drive
-    /// ends); its close handler pops it and the race plays on; the next prompt closes itself.
+    /// ends); its close handler pops it and the race plays on; the next three prompts close
+    /// themselves, the boost pickup's showing the HUD's boost button; the last, the boost's, waits
+    /// for its boost button, which closes it and boosts the car to the goal.
     /// </summary>
     [Fact]
     public void TutorialBoxesPushThePromptsAndTheirHandlersCloseThem()
@@ -88,14 +88,29 @@ public class RaceTests
         {
             string output = Play.Start(TO_CAR_SELECT + "tap HandleNextClicked\nwait 5\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_TUTORIAL\n_InfoText: Tap to turn left!", output);
-            Assert.True(CoreGameController.getInstance().isState(CoreGameController.State.Paused));
+            CoreGameController game = CoreGameController.getInstance();
+            Assert.True(game.isState(CoreGameController.State.Paused));
             Assert.Equal("screens: ID_HUD\n", Play.Do("tap HandleCloseScreen\nwait 1\nscreens"));
-            Assert.True(CoreGameController.getInstance().isState(CoreGameController.State.Playing));
-            Assert.True(CoreGameController.getInstance().getCarPosition().y > 11f);
+            Assert.True(game.isState(CoreGameController.State.Playing));
+            Assert.True(game.getCarPosition().y > 11f);
 
             output = Play.Do("wait 5.5\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_TUTORIAL\n_InfoText: Tap to turn right!", output);
-            Assert.Equal("screens: ID_HUD\n", Play.Do("wait 3.6\nscreens"));
+            Assert.Throws<ArgumentException>(() => Play.Do("tap CloseAndBoost"));
+            Assert.Equal("screens: ID_HUD\n", Play.Do("wait 2\nscreens"));
+            Assert.Contains("_InfoText: Hold for longer turn!", Play.Do("wait 1\nshow"));
+            HUDScreenView hud = UnityEngine.Object.FindObjectOfType<HUDScreenView>();
+            Assert.False(hud._BoostButton.gameObject.activeSelf);
+            Play.Do("wait 4.5");
+            Assert.Equal(TutorialController.TutorialStage.BoostPickup, game.getTutorialStage());
+            Assert.True(hud._BoostButton.gameObject.activeSelf);
+
+            Assert.Equal("screens: ID_HUD ID_TUTORIAL\n", Play.Do("wait 8\nscreens"));
+            Assert.Equal(TutorialController.TutorialStage.ActivateBoost, game.getTutorialStage());
+            int speed = game.getSpeedMPH();
+            Assert.Equal("screens: ID_HUD\n", Play.Do("tap CloseAndBoost\nwait 0.5\nscreens"));
+            Assert.True(game.getSpeedMPH() > speed);
+            Assert.Equal("screens: ID_HUD ID_GAME_OVER\n", Play.Do("wait 10\nscreens"));
             Assert.Equal(0, Engine.ExceptionCount);
         });
     }
@@ -146,7 +161,7 @@ public class RaceTests
     {
         Fresh.Run(() =>
         {
-            Play.Start(TO_CAR_SELECT + TUTORIAL_RACE + TO_FIRST_TRACK);
+            Play.Start(TO_CAR_SELECT + Logged.TUTORIAL_RACE + TO_FIRST_TRACK);
             Logged.Race();
             CoreGameController game = CoreGameController.getInstance();
             Assert.True(game.isState(CoreGameController.State.Playing));
@@ -186,7 +201,7 @@ public class RaceTests
     {
         Fresh.Run(() =>
         {
-            Play.Start(TO_CAR_SELECT + TUTORIAL_RACE);
+            Play.Start(TO_CAR_SELECT + Logged.TUTORIAL_RACE);
             RetryAndRace();
             CoreGameController game = CoreGameController.getInstance();
             Assert.Equal("screens: ID_HUD ID_PAUSE\n", Play.Do("tap HandlePause\nwait 1\nscreens"));
@@ -223,14 +238,14 @@ public class RaceTests
     {
         Fresh.Run(() =>
         {
-            string output = Play.Start(TO_CAR_SELECT + TUTORIAL_RACE + "wait 3\nscreens\nshow");
+            string output = Play.Start(TO_CAR_SELECT + Logged.TUTORIAL_RACE + "wait 3\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_GAME_OVER\n", output);
-            Assert.Contains("_NameText: Travis Rophy\n_TimeText: 09.60\n_NameText: You\n_TimeText: 10.00\n_NameText: Max Edal\n_TimeText: 20.50\n", output);
+            Assert.Contains("_NameText: Travis Rophy\n_TimeText: 09.60\n_NameText: You\n_TimeText: 09.95\n_NameText: Max Edal\n_TimeText: 20.50\n", output);
             Assert.Contains("_WinPlaceText: 2<sup>ND</sup> PLACE\n", output);
             Assert.Contains("_WinCoinText: + 200 COINS\n", output);
             Assert.Contains("_CurrencyText: 203\n", output);
             OnlineProfile profile = OnlineProfile.getInstance();
-            Assert.Equal(10f, profile.getBestTime("1-0", 1));
+            Assert.Equal(9.95f, profile.getBestTime("1-0", 1));
             Assert.True(File.Exists(Path.Combine(Engine.DataDir, "me", "1-0.tier.1.gst")));
             Assert.True(profile.hasCompletedLevel(false, "1-0"));
             Assert.False(profile.hasCompletedLevel(true, "1-0"));
@@ -255,7 +270,7 @@ public class RaceTests
     {
         Fresh.Run(() =>
         {
-            Play.Start(TO_CAR_SELECT + TUTORIAL_RACE);
+            Play.Start(TO_CAR_SELECT + Logged.TUTORIAL_RACE);
             OnlineProfile profile = OnlineProfile.getInstance();
             string ghostFile = Path.Combine(Engine.DataDir, "me", "1-0.tier.1.gst");
             byte[] ghost = File.ReadAllBytes(ghostFile);
@@ -264,7 +279,7 @@ public class RaceTests
             Play.Do(TO_FIRST_TRACK);
             Logged.Race();
             Assert.Contains("_WinPlaceText: 2<sup>ND</sup> PLACE\n", Play.Do("wait 30\nshow"));
-            Assert.Equal(10f, profile.getBestTime("1-0", 1));
+            Assert.Equal(9.95f, profile.getBestTime("1-0", 1));
             Assert.Equal(ghost, File.ReadAllBytes(ghostFile));
             Assert.Equal(coins + 3, CurrencyController.getInstance().getSoftCurrency());
             Assert.Equal(2, profile.GetNumberOfLossesInARow());

@@ -8,7 +8,7 @@ public class ShopTests
 {
     /// <summary>First launch: the tutorial's car select over the HUD, 225 coins, one level unlocked.</summary>
     private const string TO_CAR_SELECT = Logged.PLAY;
-    /// <summary>From the car select: a race to the results.</summary>
+    /// <summary>From the car select of a level raced before (no tutorial): a race to the results.</summary>
     private const string RACE = "tap HandleNextClicked\nwait 3\nhold UpArrow 20\nwait 5\n";
 
     private static int Coins()
@@ -99,7 +99,7 @@ public class ShopTests
     {
         Fresh.Run(() =>
         {
-            string output = Play.Start(TO_CAR_SELECT + "screens\n" + RACE + "tap HandleRetry\nwait 5\nscreens");
+            string output = Play.Start(TO_CAR_SELECT + "screens\n" + Logged.TUTORIAL_RACE + "tap HandleRetry\nwait 5\nscreens");
             Assert.StartsWith("screens: ID_HUD ID_CAR_SELECT\n", output);
             Assert.Contains("screens: ID_HUD ID_CAR_SELECT ID_AGENT_OFFER", output);
 
@@ -165,7 +165,7 @@ public class ShopTests
     {
         Fresh.Run(() =>
         {
-            string output = Play.Start(TO_CAR_SELECT + RACE + "tap OnBragPressed\nwait 2\nscreens");
+            string output = Play.Start(TO_CAR_SELECT + Logged.TUTORIAL_RACE + "tap OnBragPressed\nwait 2\nscreens");
             Assert.Contains("screens: ID_HUD ID_GAME_OVER ID_SHARE", output);
 
             output = Logged.Do("tap OnSharePressed\nwait 1");
