@@ -161,6 +161,14 @@ namespace UnityEngine.StandIn
                 foreach (object e in (IList)v) n.Add(CopyValue(e, map));
                 return n;
             }
+            if (v is IDictionary dictionary)
+            {
+                // An engine component's own table (an animator's parameters) belongs to the copy alone.
+                IDictionary n = (IDictionary)Activator.CreateInstance(t);
+                map[v] = n;
+                foreach (DictionaryEntry e in dictionary) n.Add(CopyValue(e.Key, map), CopyValue(e.Value, map));
+                return n;
+            }
             if (Serial.IsPlainSerializable(t) && !t.IsValueType)
             {
                 object n = Serial.New(t);

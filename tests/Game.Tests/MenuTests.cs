@@ -81,6 +81,10 @@ public class MenuTests
             Assert.True(view.IsCeremonyActive());
             Play.Do("wait 5");
             Assert.False(view.IsCeremonyActive());
+            // Opened again (the rate prompt, now due, put off), each bonus button's animator holds its own state: no
+            // second ceremony.
+            Play.Do("key Escape\nwait 2\ntap desert1\nwait 3\ntap HandleLater\nwait 2");
+            Assert.Equal(0, Engine.ExceptionCount);
             Assert.EndsWith("screens: ID_HUD ID_CAR_SELECT\n", Play.Do("tap _Btn 3\nwait 8\nscreens"));
             Assert.Equal("1-3", CoreGameController.getInstance().getLevelId());
             Assert.Equal(0, Engine.ExceptionCount);
