@@ -124,9 +124,9 @@ public static class RaceParts
     }
 
     /// <summary>
-    /// The car select carousel: a scroll view whose content holds one image per car of the car
-    /// config (in Config.CAR_LIST's order, as CarScroller indexes them), each with its purchase
-    /// ceremony (an animator and the clip that ends it).
+    /// The car select carousel: a scroll view whose content holds one slot per car of the car
+    /// config (in Config.CAR_LIST's order, as CarScroller indexes them), each with the car's picture
+    /// and its purchase ceremony (an animator and the clip that ends it).
     /// </summary>
     public static void CarCarousel(GameObject prefab)
     {
@@ -143,7 +143,9 @@ public static class RaceParts
             GameObject item = MenuParts.Child(scrollRect.content.gameObject, car._CarID);
             CarImg carImg = item.AddComponent<CarImg>();
             carImg._RectTransform = item.GetComponent<RectTransform>();
-            carImg._CarImg = item.AddComponent<Image>();
+            // The picture is a child of its slot (CarImg scales the picture by the slot's own scale), so the
+            // selected car's zoom leaves the slot's width, which the carousel lays out and steps by, alone.
+            carImg._CarImg = MenuParts.Child<Image>(item, "_CarImg");
             GameObject ceremony = MenuParts.Child(item, "UnlockCeremony");
             carImg._UnlockCeremonyController = ceremony.AddComponent<CarSelectBuyCeremonyController>();
             carImg._UnlockCeremonyController._CeremonyAnims = new List<Animator> { ceremony.AddComponent<Animator>() };

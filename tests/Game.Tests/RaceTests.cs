@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -303,7 +304,8 @@ public class RaceTests
     /// <summary>
     /// Job 11: short of coins, buying the next car opens the upsell and leaves car and coins as
     /// they were; with coins bought (billing paid), buying takes the price, owns and selects the
-    /// car, and once its unlock ceremony has played (the race waits for it) it can race.
+    /// car, and once its unlock ceremony has played (the race waits for it) it can race; started again, the
+    /// carousel opens on it and steps from it (job 7).
     /// </summary>
     [Fact]
     public void BuyingACarTakesItsPriceOrOpensTheUpsellWhenShort()
@@ -333,13 +335,18 @@ public class RaceTests
             Assert.Equal("car7", CoreGameController.getInstance().getCarId());
             Assert.Equal(0, Engine.ExceptionCount);
         });
-        // Started again on the same data, the car select shows the bought car selected and raceable.
+        // Started again on the same data, the car select shows the bought car selected and raceable; the carousel,
+        // opened on it, steps either way from it.
         Fresh.Run(dir, () =>
         {
-            Play.Start(TO_LEVEL_LATER);
+            Assert.Contains("_CarNameText: Hatchback\n", Play.Start(TO_LEVEL_LATER + "show"));
             Assert.Equal("car7", OnlineProfile.getInstance().getSelectedCarId());
             Assert.True(CarSelect()._RaceButton.gameObject.activeSelf);
             Assert.False(CarSelect()._BuyButton.gameObject.activeSelf);
+            string[] steps = { "NextCarBtn", "NextCarBtn", "PrevCarBtn", "PrevCarBtn", "NextCarBtn" };
+            string[] cars = steps.Select(step => Play.Do("tap " + step + "\nwait 2\nshow").Split('\n')
+                .First(line => line.StartsWith("_CarNameText: ")).Substring(14)).ToArray();
+            Assert.Equal(new[] { "Coupe", "Rally", "Coupe", "Hatchback", "Coupe" }, cars);
         });
     }
 
