@@ -149,6 +149,10 @@ public class AWSBridge : Singleton<AWSBridge>
 			((RefreshingAWSCredentials)this.credentials).ClearCredentials();
 			this.CUR_STATE = AWSBridgeState.INITIAL;
 			this._credentials = null;
+			this._s3Client = null;
+			this._syncManager = null;
+			this._lambdaClient = null;
+			this._snsClient = null;
 			this._userId = null;
 		}
 	}
@@ -233,20 +237,28 @@ public class AWSBridge : Singleton<AWSBridge>
 		}
 
 		EventHandler<SyncSuccessEvent> afterSync = null;
-		// The handler removes itself from each dataset, so a later sync does not decrement the
-		// shared counter again. The callback fires only after every dataset has succeeded.
-		afterSync = (sender, e) => { // need to be able to refer to this event handler
-			var dataset = sender as Dataset;
+		EventHandler<SyncFailureEvent> afterSyncFail = null;
+		// The handlers remove themselves from each dataset, so a later sync does not decrement the
+		// shared counter again. The callback fires only after every dataset has finished syncing.
+		Action<Dataset> onSyncDone = dataset => {
 			dataset.OnSyncSuccess -= afterSync;
+			dataset.OnSyncFailure -= afterSyncFail;
 			// multithread safe, because all callbacks are queued and run one at a time
 			--numDatasets;
 			if (0 == numDatasets) {
 				callCredentialsCallback(AWSBridgeState.REFRESHED);
 			}
 		};
+		afterSync = (sender, e) => { // need to be able to refer to this event handler
+			onSyncDone(sender as Dataset);
+		};
+		afterSyncFail = (sender, e) => {
+			onSyncDone(sender as Dataset);
+		};
 		foreach (var datasetType in this._datasetTypes) {
 			var dataset = OpenOrCreateDataset(datasetType);
 			dataset.OnSyncSuccess += afterSync;
+			dataset.OnSyncFailure += afterSyncFail;
 			dataset.Synchronize();
 		}
 	}
@@ -334,7 +346,7 @@ public class AWSBridge : Singleton<AWSBridge>
 			// grab the new identity
 			creds.GetIdentityIdAsync(identResponse => {
 				Debug.Log(string.Format("New identity connected to '{0}' is '{1}'", account, identResponse.Response));
-				callback();
+				SMUtils.CallCallback(ref callback);
 			});
 		});
 	}
@@ -385,6 +397,7 @@ public class AWSBridge : Singleton<AWSBridge>
 			};
 			this.s3Client.PostObjectAsync(request, result =>{
 				var wasSuccessful = null == result.Exception;
+				fileStream.Dispose();
 				callback(wasSuccessful);
 				// Clearing the reference makes any repeat invocation from this closure throw
 				// rather than report twice.
