@@ -104,27 +104,30 @@ public class AreaSelectScreenView : SMScreenView
 		var  newlyUnlocked = OnlineProfile.getInstance().getAreaNewlyUnlocked();
         for (var i = 0; i < _AreaBtns.Count; ++i)
         {
+			// Buttons after a removed area 5 sit one index below their area.
+			var area = (Defines.getInstance()._DisableArea5 && i >= 4) ? i + 1 : i;
+
 			// The newly unlocked area is skipped so it keeps its locked look and no award until
 			// the ceremony reveals it.
-			if (newlyUnlocked == 0 || newlyUnlocked - 1 != i) 
+			if (newlyUnlocked == 0 || newlyUnlocked - 1 != area) 
 			{
-				var isLocked = _AreaSelectScreen.isAreaLocked(i);
+				var isLocked = _AreaSelectScreen.isAreaLocked(area);
 				setAreaBtnLocked(i, isLocked);
 
 				if (!isLocked) 
 				{
-					ActivateAreaAward (i);
+					ActivateAreaAward (area);
 				}
 			}
 
 			// Already-seen completed areas get their label placed at the final offset the
 			// completion animation would move it to.
-			if (OnlineProfile.getInstance().isAreaComplete (i) 
-				&& !OnlineProfile.getInstance ().isAreaNewlyComplete (i)) 
+			if (OnlineProfile.getInstance().isAreaComplete (area) 
+				&& !OnlineProfile.getInstance ().isAreaNewlyComplete (area)) 
 			{
-				var pos = _AreaCompleteLabels [i].anchoredPosition;
+				var pos = _AreaCompleteLabels [area].anchoredPosition;
 				pos.y = pos.y - 27.2f;
-				_AreaCompleteLabels [i].anchoredPosition = pos;
+				_AreaCompleteLabels [area].anchoredPosition = pos;
 			}
         }
     }
@@ -212,14 +215,18 @@ public class AreaSelectScreenView : SMScreenView
                 pos.y = -ceremonyImg.rectTransform.rect.height * value;
                 trans.anchoredPosition = pos;
 
-                // This runs inside the particle loop, so awards and the popup fire once per
-                // particle system, and not at all with none.
+                // The final value stops each particle system.
                 if (value == 1f)
                 {
                     particles[i].Stop();
-                    ActivateAreaAward(panelIndex);
-                    PushAreaComplete();
                 }
+            }
+
+            // Awards and the popup fire once when the fill completes.
+            if (value == 1f)
+            {
+                ActivateAreaAward(panelIndex);
+                PushAreaComplete();
             }
         }, 1f, 2.5f);
 			

@@ -54,6 +54,15 @@ public class MenuTests
             Assert.Equal(CoreGameController.GameType.HardGhost, CoreGameController.getGameType());
             Assert.Equal(0, Engine.ExceptionCount);
         });
+        // With the hidden area 5 open, the last area's button, one place lower, stays locked.
+        Fresh.Run(Logged.LaunchedDataDir(), () =>
+        {
+            Play.Start(MENU);
+            OnlineProfile.getInstance().unlockLevel("5-0", false, true);
+            Play.Do("tap onSinglePlayPressed\nwait 3");
+            Assert.Throws<System.ArgumentException>(() => Play.Do("tap forest3"));
+            Assert.Equal("screens: ID_PREGAME_BG ID_AREA_SELECT\n", Play.Do("wait 2\nscreens"));
+        });
     }
 
     /// <summary>
