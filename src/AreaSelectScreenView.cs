@@ -135,29 +135,32 @@ public class AreaSelectScreenView : SMScreenView
         int newlyUnlockedArea = OnlineProfile.getInstance().getAreaNewlyUnlocked();
         for (int i = 0; i < _AreaBtns.Count; i++)
         {
+            // Buttons after a removed area 5 sit one index below their area.
+            int area = (Defines.getInstance()._DisableArea5 && i >= 4) ? i + 1 : i;
+
             // Skips the newly unlocked button (1-based). For example, 3 skips i = 2, leaving its
             // lock state and awards to the ceremony; 0 skips nothing.
-            if(newlyUnlockedArea == 0 || newlyUnlockedArea - 1 != i)
+            if(newlyUnlockedArea == 0 || newlyUnlockedArea - 1 != area)
             {
-                bool areaLocked = _AreaSelectScreen.isAreaLocked(i);
+                bool areaLocked = _AreaSelectScreen.isAreaLocked(area);
                 setAreaBtnLocked(i, areaLocked);
 
                 if (!areaLocked)
                 {
-                    ActivateAreaAward(i);
+                    ActivateAreaAward(area);
                 }
             }
 
             // Completions already shown get the label offset at once. A newly complete area keeps
             // its label up until OnAreaCompleteDismissed animates it.
-            if (OnlineProfile.getInstance().isAreaComplete(i) && !OnlineProfile.getInstance().isAreaNewlyComplete(i))
+            if (OnlineProfile.getInstance().isAreaComplete(area) && !OnlineProfile.getInstance().isAreaNewlyComplete(area))
             {
                 //move the AreaCompleteLabel to it's animated position.
-                Vector3 newPos = (Vector3)_AreaCompleteLabels[i].anchoredPosition;
+                Vector3 newPos = (Vector3)_AreaCompleteLabels[area].anchoredPosition;
                 // Same 27.2 as the tween in OnAreaCompleteDismissed, so both paths end in the same
                 // place.
                 newPos.y -= 27.2f;
-                _AreaCompleteLabels[i].anchoredPosition = newPos;
+                _AreaCompleteLabels[area].anchoredPosition = newPos;
             }
         }
     }
@@ -244,12 +247,15 @@ public class AreaSelectScreenView : SMScreenView
                 if(value == 1)
                 {
                     particles[i].Stop();
-
-                    //activate award objects
-                    ActivateAreaAward(panelIndex);
-                    
-                    PushAreaComplete();
                 }
+            }
+
+            if(value == 1)
+            {
+                //activate award objects
+                ActivateAreaAward(panelIndex);
+                
+                PushAreaComplete();
             }
         };
 
