@@ -99,7 +99,9 @@ public class AudioManager : MonoBehaviour
         if (enabled)
         {
             //restart music
-            foreach (string musicId in _MusicIdsPlaying)
+            List<string> musicIdsToRestart = new List<string>(_MusicIdsPlaying);
+            _MusicIdsPlaying.Clear();
+            foreach (string musicId in musicIdsToRestart)
             {
                 PlayMusic(musicId, false, true, false, 0, false);
             }
@@ -172,6 +174,11 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void FadeMusicForSfx(string sfxId, float fadeToValue = 0, float fadeOutTime = DEFAULT_FADE_OUT_TIME, float fadeInTime = DEFAULT_FADE_IN_TIME)
     {
+        if (_MusicIdsPlaying.Count == 0)
+        {
+            PlaySfx(sfxId);
+            return;
+        }
         for (int i = 0; i < _MusicIdsPlaying.Count; i++)
         {
             AudioSource audioSrc = getAudioSourceFromId(_MusicIdsPlaying[i]);
@@ -447,7 +454,11 @@ public class AudioManager : MonoBehaviour
         // the ids would be dropped, leaving nothing for ResumeAllAudio to restart.
         if (!_Paused)
         {
-            updateMusic();
+            // Music ids are kept while music is disabled so that re-enabling can restart them.
+            if (isMusicEnabled())
+            {
+                updateMusic();
+            }
             updateSfx();
         }
     }
@@ -500,7 +511,7 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// Play resumes a paused source from where it stopped. Ids added while paused are also played
-    /// from here.
+    /// from here. Music ids kept while music is disabled stay stopped.
     /// </summary>
     public void ResumeAllAudio()
     {
@@ -508,7 +519,7 @@ public class AudioManager : MonoBehaviour
         for (int i = 0; i < _MusicIdsPlaying.Count; i++)
         {
             audioSrc = getAudioSourceFromId(_MusicIdsPlaying[i]);
-            if (audioSrc != null)
+            if (audioSrc != null && isMusicEnabled())
             {
                 audioSrc.Play();
             }
@@ -562,13 +573,29 @@ public class AudioManager : MonoBehaviour
         for (int i = 0; i < _AudioSourcePool.Count; i++)
         {
             audioSource = _AudioSourcePool[i];
-            if (!audioSource.isPlaying)
+            if (!audioSource.isPlaying && !IsHeldForResume(audioSource))
             {
                 return audioSource;
             }
         }
         Debug.LogError("WARNING: AudioManager audio source pool overflow! Consider increasing default audio pool size.");
         return InstantiateAudioSource();
+    }
+
+    private bool IsHeldForResume(AudioSource audioSource)
+    {
+        if (!_Paused || audioSource.clip == null)
+        {
+            return false;
+        }
+        foreach (string musicId in _MusicIdsPlaying)
+        {
+            if (getAudioSourceFromId(musicId) == audioSource)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     private AudioSource InstantiateAudioSource()
