@@ -37,6 +37,11 @@ public class BoosterController : MonoBehaviour
     [Header("Coins")]
     public List<Sprite> _CoinSprites;
 
+    private int _MagnetBoostCount;
+    private float _MagnetOrignalDistance;
+    private float _MagnetOrignalSpeed;
+    private int _SpeedBoostCount;
+
     public void init(List<BoosterItem> items) {
         _BoosterItemList = items;
         
@@ -109,27 +114,37 @@ public class BoosterController : MonoBehaviour
 		CarModel carModelScript = car.GetComponent<CarModel>();
 		CarData carData = CarConfig.getInstance().getCarData(carModelScript._CarID);
         
-        float _MagnetOrignalDistance = carData._MagnetDistance;
-        float _MagnetOrignalSpeed = carData._MagnetSpeed;
+        if (_MagnetBoostCount == 0) {
+            _MagnetOrignalDistance = carData._MagnetDistance;
+            _MagnetOrignalSpeed = carData._MagnetSpeed;
+        }
+        _MagnetBoostCount++;
 
         carData._MagnetDistance = _MagnetOrignalDistance * 3.0f;
         carData._MagnetSpeed = _MagnetOrignalSpeed * 1.5f;
 
         yield return new WaitForSeconds(5f);
 
-        carData._MagnetDistance = _MagnetOrignalDistance;
-        carData._MagnetSpeed = _MagnetOrignalSpeed;
+        _MagnetBoostCount--;
+        if (_MagnetBoostCount == 0) {
+            carData._MagnetDistance = _MagnetOrignalDistance;
+            carData._MagnetSpeed = _MagnetOrignalSpeed;
+        }
     }
 
     // increase their speed a little bit
     IEnumerator SpeedBoost(Transform car) {
 		CoreGameController cgc = CoreGameController.getInstance();
 		
+        _SpeedBoostCount++;
         cgc.setCarSpeedBoost(true);
        
         yield return new WaitForSeconds(3f);
         
-        cgc.setCarSpeedBoost(false);
+        _SpeedBoostCount--;
+        if (_SpeedBoostCount == 0) {
+            cgc.setCarSpeedBoost(false);
+        }
     }
 
     void BombExplode(BoosterItem item) {
