@@ -27,6 +27,12 @@ public class BoosterController : MonoBehaviour
     private int _CurrentSequenceNumItemsTotal;
     private float _LastSequenceItemHitTime;
 
+    private int _MagnetBoostToken;
+    private bool _MagnetBoostActive;
+    private float _MagnetOrignalDistance;
+    private float _MagnetOrignalSpeed;
+    private int _SpeedBoostToken;
+
 	public void init(List<BoosterItem> items)
 	{
 		_BoosterItemList = items;
@@ -101,20 +107,34 @@ public class BoosterController : MonoBehaviour
 	{
         CarModel carModelScript = car.GetComponent<CarModel>();
         CarData carData = CarConfig.getInstance().getCarData(carModelScript._CarID);
-		float _MagnetOrignalDistance = carData._MagnetDistance;
-		float _MagnetOrignalSpeed = carData._MagnetSpeed;
+		if (!_MagnetBoostActive)
+		{
+			_MagnetOrignalDistance = carData._MagnetDistance;
+			_MagnetOrignalSpeed = carData._MagnetSpeed;
+			_MagnetBoostActive = true;
+		}
+		int token = ++_MagnetBoostToken;
 		carData._MagnetDistance = _MagnetOrignalDistance * 3.0f;
 		carData._MagnetSpeed = _MagnetOrignalSpeed * 1.5f;
 		yield return new WaitForSeconds(5.0f);
+		if (token != _MagnetBoostToken)
+		{
+			yield break;
+		}
+		_MagnetBoostActive = false;
 		carData._MagnetDistance = _MagnetOrignalDistance;
 		carData._MagnetSpeed = _MagnetOrignalSpeed;
 	}
 
     private IEnumerator SpeedBoost(Transform car)
     {
+        int token = ++_SpeedBoostToken;
         CoreGameController.getInstance().setCarSpeedBoost(true);
         yield return new WaitForSeconds(3.0f);
-        CoreGameController.getInstance().setCarSpeedBoost(false);
+        if (token == _SpeedBoostToken)
+        {
+            CoreGameController.getInstance().setCarSpeedBoost(false);
+        }
 	}
 
     private void BombExplode(BoosterItem item)
