@@ -418,7 +418,7 @@ public class CarSelectScreen : SMScreen
 				data._CarModel = _SelectedCarModel;
 				data._CarTier = _SelectedCarData._TierNum;
 				data._CurrencyEarnedNoBonus = 0;
-				data._LevelId = getLevelId();
+				data._LevelId = _Data != null ? getLevelId() : null;
 				return data;
 			}
 		}
