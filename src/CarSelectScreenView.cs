@@ -159,6 +159,7 @@ public class CarSelectScreenView : SMScreenView
 
         List<MissionData> unlockMissions = _CarSelectScreen.getUnlockMissions();
 		if(unlockMissions != null) {
+	        _ActiveCheckboxes.Clear();
 	        for(int i = 0; i < _UnlockMissionCheckboxItemPool.Count; ++i)
 	        {
 	            GameObject newObj = _UnlockMissionCheckboxItemPool[i].gameObject;
@@ -195,8 +196,8 @@ public class CarSelectScreenView : SMScreenView
 	                        }
 
 	                        // Kept so StopActiveMissionAnims can finish these ticks early. The
-	                        // list is never cleared here, so stopping also touches checkboxes from
-	                        // earlier cars.
+	                        // list is rebuilt on each refresh, so it only holds the current car's
+	                        // checkboxes.
 	                        _ActiveCheckboxes.Add(newObjCheckboxItem);
 	                    }
 	                    else
