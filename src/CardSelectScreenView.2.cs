@@ -32,7 +32,7 @@ public class CardSelectScreenView : SMScreenView
 		_CardSelectScreen = screen as CardSelectScreen;
 		_SnapScroll = false;
 		_BoughtCard = null;
-		_ExplosionParticle = Instantiate(_CardExplosionParticlePrefab);
+		_ExplosionParticle = Instantiate(_CardExplosionParticlePrefab, transform);
 		_DarkAlphaImg.enabled = false;
 		
 		_BuyButtonText.text = SMUtils.formatNumber(EconomyConfig.SKIN_PRICE, false);

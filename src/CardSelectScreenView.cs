@@ -52,7 +52,7 @@ public class CardSelectScreenView : SMScreenView
         _BoughtCard = null;
 
         // One particle system is made per view and reparented onto whichever card is bought.
-        _ExplosionParticle = Instantiate(_CardExplosionParticlePrefab);
+        _ExplosionParticle = Instantiate(_CardExplosionParticlePrefab, transform);
 
         _DarkAlphaImg.enabled = false;
 
