@@ -37,7 +37,7 @@ public class ComicText : MonoBehaviour
         // cut short.
         UpdateScale(0f);
 
-        Vector3 scale = new Vector3(_ScaleTo, _ScaleTo, this.transform.position.z);
+        Vector3 scale = new Vector3(_ScaleTo, _ScaleTo, 1f);
 
         // iTween calls OnScaleComplete by name through SendMessage, so renaming that method
         // silently breaks the chain.
