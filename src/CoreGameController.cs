@@ -1361,6 +1361,8 @@ public void setSlowMo(bool enabled, float slowMoFactor, float tweenTime, bool zo
         _SlowMoEnabled = true;
         
         // Tween to new time scale
+        iTween.StopByName(gameObject, SLOW_MO_OFF_TIME_SCALE_TWEEN_NAME);
+        iTween.StopByName(gameObject, SLOW_MO_OFF_FIXED_DELTA_TIME_TWEEN_NAME);
         iTween.StopByName(gameObject, SLOW_MO_ON_TIME_SCALE_TWEEN_NAME);
         iTween.StopByName(gameObject, SLOW_MO_ON_FIXED_DELTA_TIME_TWEEN_NAME);
         if (tweenTime > 0f)
