@@ -372,7 +372,7 @@ public class FRTextContainer : MasterTextContainer {
             {(int)TextID.TUTORIAL_TAP_RIGHT_TURN,           "Tap to turn right!"},
             {(int)TextID.TUTORIAL_LONG_TURN,                "Hold for longer turn!"},
             {(int)TextID.TUTORIAL_BOOSTERS_PICKUP,          "Pick up the boosters to charge your Turbo Boost."},
-            {(int)TextID.TUTORIAL_BOOSTERS_ACTIVATE,        "Pick up the boosters to charge your Turbo Boost."},
+            {(int)TextID.TUTORIAL_BOOSTERS_ACTIVATE,        "Your Turbo Boost is charged! Activate it now for a burst of speed."},
             {(int)TextID.TUTORIAL_SHORTCUT,                 "Great Job! Unfortunately the road up ahead is closed off. Don't worry we can go offroad to get around. Just continue straight ahead!"},
             {(int)TextID.TUTORIAL_CHECKPOINT,               "Good Job! You also went through a checkpoint. Going through these will give you extra time to reach the next checkpoint. Now let's try some harder turns!"},
 

@@ -108,6 +108,7 @@ public class RaceTests
 
             Assert.Equal("screens: ID_HUD ID_TUTORIAL\n", Play.Do("wait 8\nscreens"));
             Assert.Equal(TutorialController.TutorialStage.ActivateBoost, game.getTutorialStage());
+            Assert.Contains("_InfoText: Your Turbo Boost is charged!", Play.Do("show"));
             int speed = game.getSpeedMPH();
             Assert.Equal("screens: ID_HUD\n", Play.Do("tap CloseAndBoost\nwait 0.5\nscreens"));
             Assert.True(game.getSpeedMPH() > speed);
