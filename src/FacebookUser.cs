@@ -103,6 +103,7 @@ public class FacebookUser {
 		var www = new WWW(url);
 		yield return www;
 		this.texture = www.texture;
+		www.Dispose();
 
 		// run all registered callbacks
 		if (null != this.afterPictureLoadedEvent) {
@@ -143,7 +144,8 @@ public class FacebookUser {
 			Util.Log("APICallback");
 			if (null != fbResult.Error) {
 				Util.LogError(fbResult.Error);
-				// On error the callback is never invoked.
+				// On error the callback is invoked with false.
+				if (null != callback) callback(false);
 				return;
 			}
 			foreach (var friend in (SMUtils.DeserializeToDictionary(fbResult.Text)["friends"] as Dictionary<string, object>)["data"] as List<object>) {
