@@ -58,7 +58,7 @@ public class FlurryAnalyticsTest : MonoBehaviour {
 			testParams.Add("end_key0", "end_val0");
 			testParams.Add("end_key1", "end_val1");
 			testParams.Add("end_key2", "end_val2");
-			FlurryAnalytics.Instance().EndTimedEvent("TEST_EVENT_TIMED_WITH_PARAMS_" + postFix, testParams);
+			FlurryAnalytics.Instance().EndTimedEvent("TEST_EVENT_TIMED_" + postFix, testParams);
 		}
 	}
 	
