@@ -111,7 +111,11 @@ public class GameSparking : MonoBehaviour
 	}
 
 	private void doGSCall<T>(System.Action<System.Action<T>> send, System.Action<T> onSuccess) where T : GSTypedResponse {
-		string caller = new System.Diagnostics.StackFrame (1, true).GetMethod ().Name;
+		System.Diagnostics.StackFrame frame = new System.Diagnostics.StackFrame (1, true);
+		if (frame.GetMethod ().Name == "doGSCall") {
+			frame = new System.Diagnostics.StackFrame (2, true);
+		}
+		string caller = frame.GetMethod ().Name;
 		// Captured before sending so the id in the response can be compared with the one held
 		// beforehand.
 		string idBefore = GS.GSPlatform.UserId;
