@@ -134,6 +134,9 @@ public class GhostController
 
         _GhostOffset = _StartOffset;
 
+        if (_Tween != null)
+            _Tween.Kill();
+
         // OnComplete clears _Tween so later pause, resume and interpolation calls skip it.
         _Tween = DOTween.To(_offsetterSetter, _StartOffset, 0f, Math.Abs(START_OFFSET_TWEENTIME_PER_UNIT * (_StartOffset))).OnComplete(() => _Tween = null);
         _Tween.Pause();
@@ -153,6 +156,7 @@ public class GhostController
     {
         _GhostOffset = 0f;
         _PlayFreqFrameCounter = 0;
+        _GhostToPlayFinishedLevel = false;
         _TotalElapsedTime = 0;
         _GhostToPlay = ghost;
         _GhostType = ghostType;
@@ -453,12 +457,12 @@ public class GhostController
 
 
     /// <summary>
-    /// Stamps the change with the playback frame counter, not the recording counter.
+    /// Stamps the change with the recording frame counter.
     /// </summary>
     public void recordGhostVisibilityChange()
     {
         if (_GhostToSave != null)
-            _GhostToSave.recordVisibilityFrameChange(_PlayFreqFrameCounter);
+            _GhostToSave.recordVisibilityFrameChange(_RecordFreqFrameCounter);
     }
 
     /// <summary>

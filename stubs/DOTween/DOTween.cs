@@ -279,6 +279,7 @@ namespace DG.Tweening
         public static void Play(this Tween t) { if (t != null && t.active) t.playing = true; }
         public static void Pause(this Tween t) { if (t != null && t.active) t.playing = false; }
         public static void Complete(this Tween t) { if (t != null) t.Complete(); }
+        public static void Kill(this Tween t) { if (t != null) t.Kill(); }
         public static bool IsPlaying(this Tween t) { return t != null && t.active && t.playing; }
     }
 
