@@ -257,13 +257,14 @@ public class HUDScreen : SMScreen
 	public void onCountdownSecondFinish() {
 		_CountdownSecond--;
 		// When the player is driving badly as 0 is reached, "GO!" is skipped by going straight to
-		// -1, and onCountdownComplete is never called for this countdown.
-		if(_WasDrivingBadly && _CountdownSecond == 0) {
+		// -1, but onCountdownComplete is still called for this countdown.
+		bool skippedGo = _WasDrivingBadly && _CountdownSecond == 0;
+		if(skippedGo) {
 			_CountdownSecond--;
 		}
 		_HudView.onCountdownSecondFinishView(_CountdownSecond);
 		
-		if (_CountdownSecond == 0) {
+		if (_CountdownSecond == 0 || skippedGo) {
 			CoreGameController.getInstance().onCountdownComplete();
 		}
 	}
