@@ -344,7 +344,7 @@ public class HUDScreenView : SMScreenView
         int secs = (int) time;
         // Hundredths rounded to two places, e.g. 12.996 rounds to 1.00, gives splits 100 and is
         // carried over as 13.00.
-        int splits = (int)(System.Math.Round(time - secs, 2) * 100);
+        int splits = (int)System.Math.Round(System.Math.Round(time - secs, 2) * 100);
         if (splits >= 100)
         {
             secs++;
