@@ -94,7 +94,7 @@ public class Leaderboard: Singleton<Leaderboard> {
 		System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 		Dictionary<string,string> postHeaders = new Dictionary<string,string>();
 		postHeaders["Content-Type"] = "application/json";
-		postHeaders["Content-Length"] = jsonString.Length.ToString();
+		postHeaders["Content-Length"] = encoding.GetByteCount(jsonString).ToString();
 
 		Debug.Log("jsonString: " + jsonString);
 
