@@ -222,7 +222,7 @@ public class LeaderboardController : Singleton<LeaderboardController>
                 .SetSocial(true)
                 .Send((leadResponse) =>
                 {
-                    SetCount(levelId, carTier, leadResponse.HasErrors ? 0 : leadResponse.Data.Count(), true, true);
+                    SetCount(levelId, carTier, leadResponse.HasErrors ? 0 : leadResponse.Data.Count(), false, true);
                     onLeaderboardResponse(leadResponse.LeaderboardShortCode, leadResponse.HasErrors, leadResponse.Errors, leadResponse.Data, callback);
                 });
         });
@@ -268,12 +268,10 @@ public class LeaderboardController : Singleton<LeaderboardController>
 
     public void AroundTimeCountryLeaderboardQuery(string levelId, int carTier, float time, System.Action<IEnumerable<LeaderboardRow>> callback, int? entryCount = null)
     {
-        // The count check runs against the world board (byCountry false), while the request
-        // targets the country board.
         var lboardShortcode = GetShortCode(levelId, carTier, true, false);
 
         _GetCount(
-            levelId, carTier, false, true, callback,
+            levelId, carTier, true, false, callback,
             () =>
             {
                 new LogEventRequest_aroundTime()
