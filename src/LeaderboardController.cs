@@ -192,7 +192,7 @@ public class LeaderboardController : Singleton<LeaderboardController> {
 				.SetEntryCount(200)
 				.SetSocial(true)
 				.Send((AroundMeLeaderboardResponse_timeLeaderboard leadResponse) => {
-					SetCount(levelId, leadResponse.HasErrors ? 0 : leadResponse.Data.Count(), true, true);
+					SetCount(levelId, leadResponse.HasErrors ? 0 : leadResponse.Data.Count(), false, true);
 
 					onLeaderboardResponse(leadResponse.LeaderboardShortCode, leadResponse.HasErrors, leadResponse.Errors, leadResponse.Data, callback);
 				});
@@ -227,7 +227,7 @@ public class LeaderboardController : Singleton<LeaderboardController> {
 	public void AroundTimeCountryLeaderboardQuery(string levelId, float time, Action<IEnumerable<LeaderboardRow>> callback, int? entryCount = null) {
 		string lboardShortcode = GetShortCode(levelId, true, false);
 
-		_GetCount(levelId, false, true, callback, () => {
+		_GetCount(levelId, true, false, callback, () => {
 			new LogEventRequest_aroundTime()
 				.Set_leaderboardShortCode(lboardShortcode)
 				.Set_time(Singleton<LeaderboardController>.Instance.convertTimeToLBTime(time))
