@@ -292,9 +292,10 @@ public class LeaderboardPanelView : MonoBehaviour {
 		long previousTime = 0;
 		
 		// When paging upward the new rows precede the first cached row, so its time bounds the
-		// first gap; otherwise the last cached row's time does.
+		// first gap, unless the page starts at rank 1, which nothing precedes; otherwise the last
+		// cached row's time does.
 		if (!(_FreshLeaderboardRequest) && _ScrollingUp) {
-			if (_EntryObjs.Count > 0) {
+			if (_EntryObjs.Count > 0 && !data.Any(row => row._Rank == 1)) {
 				previousTime = _EntryObjs[0].GetComponent<LeaderboardEntry>().getTime();
 			}
 		}
