@@ -50,8 +50,8 @@ public class LeaderboardRow
 		row._LevelId = gs.GetString("level");
 		// Numeric fields arrive as GameSparks numbers and are cast; a missing key leaves them
 		// unset by this code.
-		row._CarTier = (int) gs.GetNumber("carTier");
-		row._Time = (long) gs.GetNumber("time");
+		row._CarTier = (int) gs.GetNumber("carTier").GetValueOrDefault(row._CarTier);
+		row._Time = (long) gs.GetNumber("time").GetValueOrDefault(row._Time);
 		
 		row._FbId = extIds.GetString("FB");
 		row._TwId = extIds.GetString("TW");
