@@ -120,7 +120,7 @@ public class LevelSaveData
     /// <summary>
     /// Keeps the smallest old best time, so {1: 42.5, 2: 39.0} gives 39.0; a null or empty
     /// dictionary gives 0, meaning no best time. The ghost flag becomes true when the old
-    /// dictionary has any entry. Both dictionaries are then set to null, so a second call would
+    /// dictionary has any true entry. Both dictionaries are then set to null, so a second call would
     /// reset _BestTime to 0 and _PrevPostedGhost to false; run it only once per record.
     /// </summary>
     public void migrateDataToVersion6()
@@ -133,7 +133,9 @@ public class LevelSaveData
             : 0.0f;
         _BestTimes = null;
 
-        _PrevPostedGhost = ( null != _PrevPostedGhosts && 0 < _PrevPostedGhosts.Keys.Count );
+        _PrevPostedGhost = ( null != _PrevPostedGhosts &&
+            System.Linq.Enumerable.Any<KeyValuePair<int,bool>>(
+                _PrevPostedGhosts, ( KeyValuePair<int,bool> kp ) => kp.Value ) );
         _PrevPostedGhosts = null;
     }
 }
