@@ -50,7 +50,7 @@ public class CarConfig : RuntimeConfig {
 	protected override void Awake() {
 		// Only the first instance survives scene loads; any later copy destroys its own
 		// GameObject.
-		if (_INSTANCE == null) {
+		if (_INSTANCE == null || _INSTANCE == this) {
 			_INSTANCE = this;
 			DontDestroyOnLoad(gameObject);
 			base.Awake();
@@ -128,12 +128,11 @@ public class CarConfig : RuntimeConfig {
 	}
 
 	/// <summary>
-	/// Creating a MonoBehaviour with new skips Awake, so this fallback never runs base.Awake or
-	/// registers as a scene object.
+	/// Before its Awake has run, the scene's CarConfig is found and kept.
 	/// </summary>
 	public static CarConfig getInstance() {
 		if (_INSTANCE == null) {
-			_INSTANCE = new CarConfig();
+			_INSTANCE = FindObjectOfType<CarConfig>();
 		}
 
 		return _INSTANCE;

@@ -38,7 +38,7 @@ public class LevelsConfig : MonoBehaviour {
 	{
 		// The first instance survives scene loads. Later copies are destroyed so that _INSTANCE
 		// keeps the first one and its LEVELS_DATA.
-		if(_INSTANCE == null)
+		if(_INSTANCE == null || _INSTANCE == this)
 		{
 			_INSTANCE = this;
 			DontDestroyOnLoad(this.gameObject);
@@ -58,7 +58,7 @@ public class LevelsConfig : MonoBehaviour {
 	{
 		if(_INSTANCE == null)
 		{
-			_INSTANCE = new LevelsConfig();
+			_INSTANCE = FindObjectOfType<LevelsConfig>();
 		}
 		return _INSTANCE;
 	}
