@@ -62,14 +62,25 @@ public class LoggerInnerCanvasScript : MonoBehaviour {
 
 	public void onLoginPressed()
 	{
-		// Each press adds another handler. Since all of them set the same flag, stacking them has
-		// no further effect.
-		logInnerInstance.OnLogin += (ISMLoggerInner _loggerInner) =>
-			{
-				_SetText = true;
-			};
+		// The handler is removed before it is added, so it stays attached only once however often
+		// the button is pressed.
+		logInnerInstance.OnLogin -= HandleLogin;
+		logInnerInstance.OnLogin += HandleLogin;
 
 		 logInnerInstance.Login ();
+	}
+
+	private void HandleLogin(ISMLoggerInner _loggerInner)
+	{
+		_SetText = true;
+	}
+
+	void OnDestroy()
+	{
+		if (logInnerInstance != null)
+		{
+			logInnerInstance.OnLogin -= HandleLogin;
+		}
 	}
 
 	public void onLogoutPressed()
