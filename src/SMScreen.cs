@@ -222,12 +222,14 @@ public class SMScreen : MonoBehaviour  {
     {
         // On success, loading is not cleared here; onFinished or the next screen must handle it.
         // The noNetworkCallback lambda clears it only on the no-network path.
-        _View.setLoading(true);
+        if(_View != null)
+            _View.setLoading(true);
 
         System.Action noNetworkCallback = () => 
         {
             Debug.Log("noNetworkCallback");
-            _View.setLoading(false);
+            if(_View != null)
+                _View.setLoading(false);
             ScreenManager.GetInstance().createNetworkErrorPopupScreen();
         };
 
