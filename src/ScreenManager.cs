@@ -155,11 +155,20 @@ public class ScreenManager
 	/////////////////////////////////////////////////////
 	public void PopAllScreens()
 	{						
-		// Relies on each removal shrinking the stack; if the top screen is transitioning,
-		// RemoveScreenAtIndex does nothing and this loop never ends.
+		// If the top screen is transitioning, RemoveScreenAtIndex does nothing, so that screen is
+		// destroyed here directly to keep the stack shrinking.
 		while(_ScreenStack.Count > 0)
 		{
-			RemoveScreenAtIndex(_ScreenStack.Count - 1);				
+			int count = _ScreenStack.Count;
+			RemoveScreenAtIndex(count - 1);				
+			if(_ScreenStack.Count == count)
+			{
+				SMScreen screen = _ScreenStack[count - 1];
+				screen.removeCamera();
+				GameObject.DestroyImmediate(screen.gameObject);
+				_ScreenDataStack.RemoveAt(count - 1);
+				_ScreenStack.RemoveAt(count - 1);
+			}
 		}
 	}
 
