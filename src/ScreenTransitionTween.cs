@@ -124,11 +124,11 @@ public class ScreenTransitionTween : ScreenTransitionBase
 		}
 
 		// Fades keep startPosition at zero and skip this; a slide whose start is exactly zero is
-		// also skipped. This sets the world position, which the anchored-position tween then
-		// overrides on update.
+		// also skipped. This sets the anchored position, which the anchored-position tween then
+		// continues from on update.
 		if (startPosition != Vector2.zero)
 		{
-			gameObject.transform.position = startPosition;
+			GetComponent<RectTransform>().anchoredPosition = startPosition;
 		}
 	}
 
