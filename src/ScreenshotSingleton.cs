@@ -147,8 +147,14 @@ public class ScreenshotSingleton : MonoBehaviour
 			// Waits for the end of the frame so the capture runs after the frame has finished
 			// rendering.
 			yield return new WaitForEndOfFrame ();
-			TakeScreenshotObj(s1, s2, minOrthoSize, mainCamera, overlayCamera);
-			_TakingScreenhot = false;
+			try
+			{
+				TakeScreenshotObj(s1, s2, minOrthoSize, mainCamera, overlayCamera);
+			}
+			finally
+			{
+				_TakingScreenhot = false;
+			}
 		}
 	}
 
