@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Keeps a fixed pool of trail renderers per ground type and reuses them round-robin. Road, ice and
@@ -35,6 +36,9 @@ public class SkidTrailController : MonoBehaviour
 
     private GameObject _SkidsContainer;
 
+    // Each trail's own time, kept from before its first reset, so overlapping resets restore it.
+    static readonly Dictionary<TrailRenderer, float> _TrailBaseTimes = new Dictionary<TrailRenderer, float>();
+
     /// <summary>
     /// The first call must pass restarting false. A restart reuses the container and the pooled
     /// objects created then.
@@ -43,6 +47,7 @@ public class SkidTrailController : MonoBehaviour
     {
         if (!restarting)
         {
+            _TrailBaseTimes.Clear();
             _SkidsContainer = new GameObject("SkidsContainer");
             _SkidsContainer.tag = "Skids";
         }
@@ -472,7 +477,12 @@ public class SkidTrailController : MonoBehaviour
     {
         trail.GetComponent<Renderer>().enabled = false;
 
-        float trailTime = trail.time;
+        float trailTime;
+        if (!_TrailBaseTimes.TryGetValue(trail, out trailTime))
+        {
+            trailTime = trail.time;
+            _TrailBaseTimes[trail] = trailTime;
+        }
         // Zero time drops the points already drawn, so the trail does not streak from its old
         // place. The saved time returns next frame.
         trail.time = 0;
