@@ -147,11 +147,10 @@ public class SkidsController : MonoBehaviour
         _UVBaseline = true;
         _ShowGroundTypeTrail = false;
 
-        // Color takes 0 to 1 floats, so these components go beyond 1, unlike the Color32 used for
-        // ice.
-        Color waterSkidColour = new Color(0, 135, 154, 0);
+        // Color32 takes 0 to 255 byte components and converts to a 0 to 1 Color, as for ice.
+        Color waterSkidColour = new Color32(0, 135, 154, 0);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_WATER, waterSkidColour);
-        Color muckSkidColour = new Color(81, 56, 29, 0);
+        Color muckSkidColour = new Color32(81, 56, 29, 0);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_MUCK, muckSkidColour);
         Color oilSkidColour = new Color(0, 0, 0, 0);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_OIL, oilSkidColour);
@@ -179,13 +178,12 @@ public class SkidsController : MonoBehaviour
 				Mesh skidMesh = skidToDestroy.GetComponent<MeshFilter>().mesh;
                 Color[] colors = skidMesh.colors;
               
-                // The fade amount comes from the first vertex, then is written to every vertex
-                // except the last.
+                // The fade amount comes from the first vertex, then is written to every vertex.
                 Color targetColor = colors[0];
                 if (targetColor.a >0.0f)
                 {
                     targetColor.a -= SKID_FADE_SPEED;
-                    for (int j=0; j< colors.Length-1; j++)
+                    for (int j=0; j< colors.Length; j++)
                     {
                         colors[j].a = targetColor.a;
                     }
@@ -195,6 +193,7 @@ public class SkidsController : MonoBehaviour
                 {
                     // Objects are destroyed once alpha reaches 0 or lower. Going backwards lets
                     // RemoveAt keep the indices valid.
+                    Destroy(skidMesh);
                     Destroy(skidToDestroy);
                     _SkidsToFade.RemoveAt(i);
                 }
@@ -309,6 +308,7 @@ public class SkidsController : MonoBehaviour
 
     public void startGroundTypeTrail(string groundID, float time)
     {
+        StopAllCoroutines();
         _ShowGroundTypeTrail = true;
         Color skidColour;
         // An unknown ground id leaves the colour as default, transparent black.
