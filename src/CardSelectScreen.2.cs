@@ -94,7 +94,7 @@ public class CardSelectScreen : SMScreen
 
 	public void OnSnapToItemComplete(float scrollPos)
 	{
-		int index = Mathf.RoundToInt(scrollPos / (1f / (getNumCardSkins() - 1)));
+		int index = Mathf.RoundToInt(scrollPos / (1f / Mathf.Max(1, getNumCardSkins() - 1)));
 		index = Mathf.Clamp(index, 0, getNumCardSkins() - 1);
 		_SelectedSkinIndex = index;
 		_CardSelectScreenView.updateButtons();

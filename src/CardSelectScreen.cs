@@ -130,7 +130,7 @@ public class CardSelectScreen : SMScreen
         // Turns the normalized scroll position into a card index by dividing by the spacing
         // between cards and rounding. With 5 skins the spacing is 0.25, so 0.52 gives 2.08 and
         // index 2. The clamp keeps a position past 0 or 1 on the first or last card.
-        int selectedIndex = Mathf.RoundToInt( scrollPos / ( 1f / (getNumCardSkins() - 1) ) );
+        int selectedIndex = Mathf.RoundToInt( scrollPos / ( 1f / Mathf.Max(1, getNumCardSkins() - 1) ) );
         selectedIndex = Mathf.Clamp(selectedIndex, 0, getNumCardSkins() - 1);
         _SelectedSkinIndex = selectedIndex;
         _CardSelectScreenView.updateButtons();

@@ -53,7 +53,7 @@ public class CardSelectScreenView : SMScreenView
 		padding.right = buffer;
 
 		int numCards = _CardSelectScreen.getNumCardSkins();
-		_ScrollInterval = 1f / (numCards - 1);
+		_ScrollInterval = 1f / Mathf.Max(1, numCards - 1);
 		StartCoroutine(setInitialScrollPos());
 	}
 
@@ -61,7 +61,7 @@ public class CardSelectScreenView : SMScreenView
 	{
 		yield return new WaitForEndOfFrame();
 
-		float scrollPos = (float)_CardSelectScreen.getSelectedSkinIndex() / (float)(_CardSelectScreen.getNumCardSkins() - 1);
+		float scrollPos = (float)_CardSelectScreen.getSelectedSkinIndex() / (float)Mathf.Max(1, _CardSelectScreen.getNumCardSkins() - 1);
 		_ScrollRect.horizontalNormalizedPosition = scrollPos;
 	}
 

@@ -81,7 +81,7 @@ public class CardSelectScreenView : SMScreenView
         int numCards = _CardSelectScreen.getNumCardSkins();
         // Normalized scroll distance between neighbouring cards: 5 cards give 0.25, so card i sits
         // at 0.25 * i.
-        _ScrollInterval = 1f / (numCards - 1);
+        _ScrollInterval = 1f / Mathf.Max(1, numCards - 1);
 
         StartCoroutine( setInitialScrollPos() );
     }
@@ -92,7 +92,7 @@ public class CardSelectScreenView : SMScreenView
         // position is applied; index 2 of 5 maps to 0.5.
         yield return new WaitForEndOfFrame();
 
-        float scrollPos = _CardSelectScreen.getSelectedSkinIndex() / (float) (_CardSelectScreen.getNumCardSkins() - 1);
+        float scrollPos = _CardSelectScreen.getSelectedSkinIndex() / (float) Mathf.Max(1, _CardSelectScreen.getNumCardSkins() - 1);
         _ScrollRect.horizontalNormalizedPosition = scrollPos;
     }
 

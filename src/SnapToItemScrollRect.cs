@@ -45,12 +45,16 @@ public class SnapToItemScrollRect : MonoBehaviour {
 		RectTransform viewRectTransform = _ScrollRect.GetComponent<RectTransform>();
 
 		// Spacing between items in normalized position, e.g. 5 items give 1/4 = 0.25. With one
-		// item this divides by zero, and with none it is -1.
-		_ScrollInterval = 1 / ((float) GetNumItems() - 1);
+		// item a single step of 1 is used, and with none it is -1.
+		float numSteps = (float) GetNumItems() - 1;
+		if (numSteps == 0) {
+			numSteps = 1;
+		}
+		_ScrollInterval = 1 / numSteps;
 
 		_CurrentIndex = 0;
 		float normalizedPos = _CurrentIndex;
-		float to = normalizedPos / ((float) GetNumItems() - 1);
+		float to = normalizedPos / numSteps;
 		_ScrollRect.horizontalNormalizedPosition = to;
 		OnSnapToItemComplete(to); 
 	}
