@@ -206,6 +206,10 @@ public class SocialHelper {
             loggerInner.OnInited += OnSMLogInnerInit;
             loggerInner.OnLogin += OnSMLogInnerLogin;
             loggerInner.OnLogout += OnSMLogInnerLogout;
+        });
+
+        iterLoggerInners((loggerInner) =>
+        {
             loggerInner.Init();
         });
     }
@@ -644,13 +648,17 @@ public class SocialHelper {
     }
 
     private static IEnumerator _LoadPicture( string url, Action<Texture2D> callback ) {
-        WWW www = new WWW(url);
-        yield return www;
-        try {
-            // On a failed download the texture from WWW is still passed on and cached.
-            callback(www.texture);
-        } catch (Exception ex) {
-            Debug.LogException(ex);
+        using (WWW www = new WWW(url)) {
+            yield return www;
+            try {
+                // On a failed download the texture from WWW is still passed on, but not kept cached.
+                callback(www.texture);
+            } catch (Exception ex) {
+                Debug.LogException(ex);
+            }
+            if (!string.IsNullOrEmpty(www.error)) {
+                getInstance()._CachedProfileTextures.Remove(url);
+            }
         }
     }
 
