@@ -59,6 +59,7 @@ public class TierSelectScreen : SMScreen
 		_TierSelectScreenView.setLoading(false);
 		Hashtable data = new Hashtable();
         data.Add("isMultiplayer", true);
+        data.Add("tier", tier);
 		ScreenManager.GetInstance().ChangeScreen("ID_AREA_SELECT", data);
 	}
 	
