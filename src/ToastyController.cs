@@ -83,6 +83,8 @@ public class ToastyController : MonoBehaviour
 
     public void ClearToasties()
     {
+        foreach (Toasty toast in _ActiveToastys)
+            Destroy(toast.gameObject);
         _ActiveToastys.Clear();
         _ActiveToasty = null;
     }
