@@ -90,9 +90,10 @@ public class TwitterUser {
 			}
 			catch (Exception)
 			{
-				// With initial true again, a request that keeps throwing while a token is held
-				// calls itself again each time.
-				getImageUrl(userId, callback, true);
+				// The token is dropped so the request fetches a new one; a request that was
+				// already a retry gives up instead of calling itself again.
+				_TwitterBearerToken = null;
+				getImageUrl(userId, callback, initial);
 			}
 		}
 	}
@@ -143,9 +144,9 @@ public class TwitterUser {
 	}
 	
 	private static void getTwitterUserImage(string userId, Action<string> callback) {
-		// Only one callback is kept per user id, so a second request before the lookup finishes
-		// replaces the first.
-		_CallbackMap[userId] = callback;
+		// Callbacks for the same user id are combined, so every request before the lookup
+		// finishes is answered.
+		_CallbackMap[userId] = _CallbackMap.ContainsKey(userId) ? _CallbackMap[userId] + callback : callback;
 		
 		SMUtils.StartCoroutine(getTwitterUser(userId));
 		
