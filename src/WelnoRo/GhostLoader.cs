@@ -54,7 +54,7 @@ namespace WelnoRo
 
         public Ghost getGhost(string userId, string _levelId, int carTier, long time, bool keepAfterLoad = true)
         {
-            var key = string.Format("{0}.tier.{1}", _levelId, carTier);
+            var key = GhostMeta.GetLocalPath(userId, _levelId, time);
             Ghost ghost = null;
             if (_ghosts.ContainsKey(key))
             {
