@@ -53,12 +53,13 @@ namespace WelnoRo{
 
 		public Ghost getGhost(string userId, string _levelId, int carTier, long time, bool keepAfterLoad = true) {
             string levelId = GetLeaderboardId(_levelId, carTier);
+			string ghostHashKey = GhostMeta.GetLocalPath(userId, levelId, time);
 			Ghost localGhost = null;
-			if (_ghosts.ContainsKey(levelId)) {
-                _ghosts[levelId].keepAfterLoad = keepAfterLoad;
-				localGhost = _ghosts[levelId].loadedGhost;
+			if (_ghosts.ContainsKey(ghostHashKey)) {
+                _ghosts[ghostHashKey].keepAfterLoad = keepAfterLoad;
+				localGhost = _ghosts[ghostHashKey].loadedGhost;
 				if (!keepAfterLoad && localGhost != null)
-					_ghosts.Remove (levelId);
+					_ghosts.Remove (ghostHashKey);
 			}
 			Debug.Log (String.Format ("ghost '{0}' - for level {1}", localGhost, levelId));
 			return localGhost;
