@@ -72,7 +72,7 @@ namespace WelnoRo  {
             var fileStruct = _files[filePath];
             fileStruct.invoke(obj);
 
-            if (!fileStruct.keepAfterLoad) {
+            if (!fileStruct.keepAfterLoad || obj == null) {
                 fileStruct = null;
                 obj = null;
                 _files.Remove(filePath);
