@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// What the race screens' prefabs hold beyond their screen and view (jobs 2, 3, 7-13): the car
+/// What the race screens' prefabs hold beyond their screen and view: the car
 /// select carousel, one image per car with its purchase ceremony, and the HUD's animator, racer
 /// banners and countdown clip.
 /// </summary>

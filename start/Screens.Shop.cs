@@ -3,7 +3,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 
 /// <summary>
-/// What the shop's and offers' screen prefabs hold beyond their screen and view (jobs 19-25): the
+/// What the shop's and offers' screen prefabs hold beyond their screen and view: the
 /// shop's item row and the loading widget its screen shows before the view wakes, the upsell's row
 /// (its button buys the pack), the wallet (coin count, a button that opens the shop) on the car and
 /// track selects, and the reward screen's sunburst animator.

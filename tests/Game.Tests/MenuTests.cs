@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>The menus' jobs: career (6), leaderboards (14), racing their ghosts (15), quickplay (16), challenges (17), posting (18).</summary>
+/// <summary>The menus: career, leaderboards, racing their ghosts, quickplay, challenges, posting.</summary>
 public class MenuTests
 {
     private const string MENU = Logged.PLAY;
@@ -30,7 +30,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 6: the career opens on the unlocked area (a locked one ignores the tap, area 5 is hidden, more is
+    /// The career opens on the unlocked area (a locked one ignores the tap, area 5 is hidden, more is
     /// "coming soon") and its unlocked track (a locked one ignores the tap), racing the easy ghost; once that
     /// track is won, it brings the hard ghost.
     /// </summary>
@@ -66,7 +66,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 6: winning the first area's three tracks against the hard ghosts (boosted) completes the area and
+    /// Winning the first area's three tracks against the hard ghosts (boosted) completes the area and
     /// unlocks its bonus track: the track select plays the unlock ceremony, and once it ends the bonus track's
     /// button starts it.
     /// </summary>
@@ -101,7 +101,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 14: a locked tier answers with a popup; the unlocked one leads through area and track to the
+    /// A locked tier answers with a popup; the unlocked one leads through area and track to the
     /// track's leaderboard, where a signed-out player's best time stands as their own row; the arrows step
     /// through the area's unlocked tracks (wrapping), the tier tabs and the Friends tab (asking to sign in).
     /// </summary>
@@ -131,7 +131,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 14's list: a signed-out player's best time takes its place among the other players' times (before an
+    /// The leaderboard's list: a signed-out player's best time takes its place among the other players' times (before an
     /// equal one), the rows after it one rank down; dragging the list to its end pages in the rest.
     /// </summary>
     [Fact]
@@ -162,7 +162,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Jobs 18, 15, 17, 24: signing in on the leaderboard posts the best time and uploads its ghost; a Friends
+    /// Signing in on the leaderboard posts the best time and uploads its ghost; a Friends
     /// list of the player alone offers the invite, which shares the link; the row's race button downloads that
     /// ghost and races it; from the results, the challenge's race button races the challenger again.
     /// </summary>
@@ -194,7 +194,7 @@ public class MenuTests
         });
     }
 
-    /// <summary>Job 17: the results of a track not yet won offer no challenge.</summary>
+    /// <summary>The results of a track not yet won offer no challenge.</summary>
     [Fact]
     public void ALostTrackOffersNoChallenge()
     {
@@ -211,7 +211,7 @@ public class MenuTests
     }
 
     /// <summary>
-    /// Job 16: quickplay with nobody on the leaderboards races a built-in ghost; once another player (on
+    /// Quickplay with nobody on the leaderboards races a built-in ghost; once another player (on
     /// another device, the same server) has posted, it races their downloaded ghost.
     /// </summary>
     [Fact]

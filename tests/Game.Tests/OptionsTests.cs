@@ -4,7 +4,7 @@ using Xunit;
 public class OptionsTests
 {
     /// <summary>
-    /// Job 26: from the menu's options, the music and sound toggles are kept on the device; credits
+    /// From the menu's options, the music and sound toggles are kept on the device; credits
     /// and back; more games and privacy open their pages.
     /// </summary>
     [Fact]
@@ -28,7 +28,7 @@ public class OptionsTests
     }
 
     /// <summary>
-    /// Job 26: the hidden debug screen opens only after build number, header, then the top-right,
+    /// The hidden debug screen opens only after build number, header, then the top-right,
     /// bottom-left and bottom-right corners, in that order; it shows the cloud identity.
     /// </summary>
     [Fact]

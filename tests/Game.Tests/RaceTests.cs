@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>Jobs 2, 3, 7-13: the splash's Play, the tutorial, the car select, the race and its results.</summary>
+/// <summary>The splash's Play, the tutorial, the car select, the race and its results.</summary>
 public class RaceTests
 {
     /// <summary>First launch: Play loads the tutorial level, whose car select shows over the HUD.</summary>
@@ -31,7 +31,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 2: the first launch races the tutorial; a later one passes the force-version check
+    /// The first launch races the tutorial; a later one passes the force-version check
     /// (the server config's force version is the build's) and opens the main menu.
     /// </summary>
     [Fact]
@@ -54,7 +54,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 2's gate: a server force version other than the build's blocks the main menu with the
+    /// The splash's gate: a server force version other than the build's blocks the main menu with the
     /// update popup, whose button opens the store and leads nowhere else.
     /// </summary>
     [Fact]
@@ -77,7 +77,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 3: in the tutorial race the first trigger box pushes the left-turn prompt (auto drive
+    /// In the tutorial race the first trigger box pushes the left-turn prompt (auto drive
     /// ends); its close handler pops it and the race plays on; the next three prompts close
     /// themselves, the boost pickup's showing the HUD's boost button; the last, the boost's, waits
     /// for its boost button, which closes it and boosts the car to the goal.
@@ -118,7 +118,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 7: the carousel steps to the next and previous car; a locked car shows its price and
+    /// The carousel steps to the next and previous car; a locked car shows its price and
     /// the buy button, not the race button; Next on an owned car starts the race after the countdown.
     /// </summary>
     [Fact]
@@ -129,7 +129,7 @@ public class RaceTests
             Assert.Contains("_CarNameText: Roadster\n", Play.Start(TO_CAR_SELECT + "show"));
             Assert.True(CarSelect()._RaceButton.gameObject.activeSelf);
             Assert.False(CarSelect()._BuyButton.gameObject.activeSelf);
-            // Job 13: Defines._DisableCarSkins (on) hides the skins button.
+            // Defines._DisableCarSkins (on) hides the skins button.
             Assert.False(CarSelect()._CardBtn.gameObject.activeSelf);
 
             string output = Play.Do("tap ButtonScrollToNextCar true\nwait 2\nshow");
@@ -152,7 +152,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 8, on the first level raced again (no longer the tutorial): the lane's coins are
+    /// On the first level raced again (no longer the tutorial): the lane's coins are
     /// picked up, the ghosts race ahead, the HUD timer runs; the boost button waits for a full
     /// meter, which the nitro sequence fills, and boost raises the speed past the car's top speed;
     /// a double tap drifts, steering left leaves the road into the wall: a crash, then the car
@@ -194,7 +194,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 9: the HUD's pause and Escape push the pause screen and stop the race, its close resumes
+    /// The HUD's pause and Escape push the pause screen and stop the race, its close resumes
     /// it; retry asks first (once), then restarts to the car select counting a loss; the pause
     /// screen's menu button returns to the "Main" scene's track select.
     /// </summary>
@@ -230,7 +230,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 10: crossing the tutorial's goal gives the results: the rows against both ghosts, the
+    /// Crossing the tutorial's goal gives the results: the rows against both ghosts, the
     /// place, the first-win bonus and the coin tally; the profile keeps the best time and ghost,
     /// the completed level, the next levels unlocked, the coins and the loss to the hard ghost.
     /// Next steps to the online panel, whose Menu leaves for the "Main" scene's track select.
@@ -262,7 +262,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 10's rules over three more runs of the level: a slower time keeps the best time and its
+    /// The results' rules over three more runs of the level: a slower time keeps the best time and its
     /// ghost, and a second basic win pays no bonus; a faster one (boosted) beats both ghosts: first
     /// place, the advanced bonus once, a new best time and ghost, the loss streak reset; a crash
     /// loses to the hard ghost again and counts a loss.
@@ -303,10 +303,10 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 11: short of coins, buying the next car opens the upsell and leaves car and coins as
+    /// Short of coins, buying the next car opens the upsell and leaves car and coins as
     /// they were; with coins bought (billing paid), buying takes the price, owns and selects the
     /// car, and once its unlock ceremony has played (the race waits for it) it can race; started again, the
-    /// carousel opens on it and steps from it (job 7).
+    /// carousel opens on it and steps from it.
     /// </summary>
     [Fact]
     public void BuyingACarTakesItsPriceOrOpensTheUpsellWhenShort()
@@ -352,7 +352,7 @@ public class RaceTests
     }
 
     /// <summary>
-    /// Job 12: the engine row's upgrade button takes its cost and raises the upgrade, the row shows
+    /// The engine row's upgrade button takes its cost and raises the upgrade, the row shows
     /// the next cost; its info button opens the top-speed info, the magnet row's the magnet info;
     /// short of coins, the upsell opens.
     /// </summary>

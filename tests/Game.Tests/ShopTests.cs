@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>Jobs 19-25: the coin shop, the upsell, rewarded videos, the offers, sharing, rating and likes.</summary>
+/// <summary>The coin shop, the upsell, rewarded videos, the offers, sharing, rating and likes.</summary>
 public class ShopTests
 {
     /// <summary>First launch: the tutorial's car select over the HUD, 225 coins, one level unlocked.</summary>
@@ -17,7 +17,7 @@ public class ShopTests
     }
 
     /// <summary>
-    /// Job 19: the wallet opens the shop, whose rows name their packs; an unpaid coin pack gives the error popup, a
+    /// The wallet opens the shop, whose rows name their packs; an unpaid coin pack gives the error popup, a
     /// paid one the coins.
     /// </summary>
     [Fact]
@@ -43,7 +43,7 @@ public class ShopTests
     }
 
     /// <summary>
-    /// Job 20: short of coins for a car, the upsell offers the cheapest pack that covers the
+    /// Short of coins for a car, the upsell offers the cheapest pack that covers the
     /// shortfall (1500 - 225 -> the 2500 pack); unpaid -> error popup; "go to shop" opens the shop.
     /// </summary>
     [Fact]
@@ -68,7 +68,7 @@ public class ShopTests
         });
     }
 
-    /// <summary>Job 21: the shop's video item pays its coins, then stays shut for its delay.</summary>
+    /// <summary>The shop's video item pays its coins, then stays shut for its delay.</summary>
     [Fact]
     public void ShopVideoPaysCoinsThenWaitsItsDelay()
     {
@@ -91,7 +91,7 @@ public class ShopTests
     }
 
     /// <summary>
-    /// Job 22: no agent offer with one level unlocked; after a race and a retry it shows, the
+    /// No agent offer with one level unlocked; after a race and a retry it shows, the
     /// video's reward lands on ID_REWARD_COMPLETE; a second retry within the delay shows none.
     /// </summary>
     [Fact]
@@ -129,7 +129,7 @@ public class ShopTests
     }
 
     /// <summary>
-    /// Job 23: the car select offers to max the car (the band of its cost to max: offer3) once the profile's play
+    /// The car select offers to max the car (the band of its cost to max: offer3) once the profile's play
     /// time has passed the offer's delay and seven races in a row were lost; not before the delay. Unpaid -> error
     /// popup and the car unchanged; paid -> the car maxed.
     /// </summary>
@@ -159,7 +159,7 @@ public class ShopTests
         });
     }
 
-    /// <summary>Job 24: brag -> share: the screenshot file, the share with it.</summary>
+    /// <summary>Brag -> share: the screenshot file, the share with it.</summary>
     [Fact]
     public void ShareWritesTheScreenshotAndSharesIt()
     {
@@ -178,7 +178,7 @@ public class ShopTests
     }
 
     /// <summary>
-    /// Job 25: the track select asks for a rating from the 4th level unlocked; "later" moves it 3
+    /// The track select asks for a rating from the 4th level unlocked; "later" moves it 3
     /// levels on; "never" stops it and lets the Facebook like show (from the 6th level), whose like
     /// pays coins; options' rate opens the store.
     /// </summary>

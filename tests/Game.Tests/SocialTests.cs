@@ -8,7 +8,7 @@ using Xunit;
 public class SocialTests
 {
     /// <summary>
-    /// Job 4: sign-in is offered only while signed out: from the splash (Twitter) it goes on to the main menu, from
+    /// Sign-in is offered only while signed out: from the splash (Twitter) it goes on to the main menu, from
     /// the options (Facebook) back to the menu, from a leaderboard's Friends tab (Google Play) back to the
     /// leaderboard, each signed in to the cloud identity and the backend player.
     /// </summary>
@@ -38,7 +38,7 @@ public class SocialTests
     }
 
     /// <summary>
-    /// Job 4 on a first launch: a new account (its cloud dataset empty) leaves the profile as it is, one launch
+    /// Sign-in on a first launch: a new account (its cloud dataset empty) leaves the profile as it is, one launch
     /// counted, so signing in at the splash goes on into the tutorial race as Play does.
     /// </summary>
     [Fact]
@@ -54,7 +54,7 @@ public class SocialTests
     }
 
     /// <summary>
-    /// Job 4, profile sync: a signed-in player's profile goes to the cloud dataset when the app is
+    /// Profile sync: a signed-in player's profile goes to the cloud dataset when the app is
     /// suspended; on a reinstall, signing in again brings it back.
     /// </summary>
     [Fact]
@@ -81,7 +81,7 @@ public class SocialTests
         });
     }
 
-    /// <summary>Job 5: signing out from the options leaves every login and offers sign-in again.</summary>
+    /// <summary>Signing out from the options leaves every login and offers sign-in again.</summary>
     [Fact]
     public void SignOutFromTheOptions()
     {
@@ -100,7 +100,7 @@ public class SocialTests
     }
 
     /// <summary>
-    /// Job 27: the menu shows no popup under the shipped config; when the server's forced version
+    /// The menu shows no popup under the shipped config; when the server's forced version
     /// differs from this build's, coming back to the app at the menu shows the update popup.
     /// </summary>
     [Fact]
@@ -115,7 +115,7 @@ public class SocialTests
         });
     }
 
-    /// <summary>Job 28: back on the splash and on the menu asks first; NOPE stays, YEAH quits.</summary>
+    /// <summary>Back on the splash and on the menu asks first; NOPE stays, YEAH quits.</summary>
     [Fact]
     public void BackAsksBeforeQuitting()
     {
@@ -133,7 +133,7 @@ public class SocialTests
     }
 
     /// <summary>
-    /// Job 29: the profile (the tutorial's result), the settings (music, sound) and the sign-in
+    /// The profile (the tutorial's result), the settings (music, sound) and the sign-in
     /// survive a restart on the same data, and a later launch goes to the menu.
     /// </summary>
     [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 public class StartUpTests
 {
     /// <summary>
-    /// Job 1: the first scene wakes and AppManager's start-up starts each service (ads,
+    /// The first scene wakes and AppManager's start-up starts each service (ads,
     /// analytics, the sign-ins, the cloud identity, the server config, notifications, billing)
     /// with no exception; the splash shows.
     /// </summary>
