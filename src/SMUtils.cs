@@ -78,8 +78,8 @@ public class SMUtils
     }
 
     /// <summary>
-    /// Copies ghostBytes whole, header included, and then appends gameBytes. The buffer is sized
-    /// with 8 extra bytes that are never written and stay zero at the end.
+    /// Copies ghostBytes whole, header included, and then gameBytes. The buffer is sized with 8
+    /// extra bytes that are never written and stay zero between the two.
     /// </summary>
     public static byte[] mixGhostAndGameData(byte[] ghostBytes, byte[] gameBytes)
     {
