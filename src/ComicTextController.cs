@@ -49,7 +49,6 @@ public class ComicText : MonoBehaviour
 
     public void OnScaleComplete()
     {
-        Vector3 scale = new Vector3(_ScaleTo, _ScaleTo, this.transform.position.z);
         // The second phase shrinks to zero, then OnScaleDownComplete hides the sprite and fires
         // the callback.
         iTween.ScaleTo(this.gameObject, iTween.Hash("scale", Vector3.zero, "time", _ScaleDownDuration, "OnComplete", "OnScaleDownComplete"));
