@@ -133,9 +133,7 @@ public class LevelSaveData
             : 0.0f;
         _BestTimes = null;
 
-        _PrevPostedGhost = ( null != _PrevPostedGhosts &&
-            System.Linq.Enumerable.Any<KeyValuePair<int,bool>>(
-                _PrevPostedGhosts, ( KeyValuePair<int,bool> kp ) => kp.Value ) );
+        _PrevPostedGhost = ( null != _PrevPostedGhosts && _PrevPostedGhosts.ContainsValue(true) );
         _PrevPostedGhosts = null;
     }
 }
