@@ -63,6 +63,14 @@ public class TutorialScreen : SMScreen
 		    case TutorialController.TutorialStage.ActivateBoost:
             	boostActivate();
 				break;
+			case TutorialController.TutorialStage.Checkpoint:
+				showCheckpoint();
+				StartCoroutine(closeDelay());
+				break;
+			case TutorialController.TutorialStage.Shortcut:
+				showShortCut();
+				StartCoroutine(closeDelay());
+				break;
 
             default:
                 break;

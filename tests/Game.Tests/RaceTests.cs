@@ -94,6 +94,10 @@ public class RaceTests
             Assert.Equal("screens: ID_HUD\n", Play.Do("tap HandleCloseScreen\nwait 1\nscreens"));
             Assert.True(game.isState(CoreGameController.State.Playing));
             Assert.True(game.getCarPosition().y > 11f);
+            // The level has no checkpoint box, so the car's trigger call is made here.
+            game.TutorialBoxHit(TutorialController.TutorialStage.Checkpoint, UnityEngine.Object.FindObjectOfType<TutorialController>()._TutorialBoxs[0]);
+            Assert.Contains("_InfoText: Good Job! You also went through a checkpoint.", Play.Do("wait 0.1\nshow"));
+            Assert.Equal("screens: ID_HUD\n", Play.Do("wait 3.5\nscreens"));
 
             output = Play.Do("wait 5.5\nscreens\nshow");
             Assert.Contains("screens: ID_HUD ID_TUTORIAL\n_InfoText: Tap to turn right!", output);
