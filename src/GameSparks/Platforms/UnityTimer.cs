@@ -55,9 +55,9 @@ namespace GameSparks.Platforms
                 elapsedTicks += ticks;
                 // Fires at most once per Update. Leftover ticks carry over, so a long frame delays
                 // later callbacks instead of firing a burst.
-                if (elapsedTicks > interval)
+                if (elapsedTicks > interval * TimeSpan.TicksPerMillisecond)
                 {
-                    elapsedTicks -= interval;
+                    elapsedTicks -= interval * TimeSpan.TicksPerMillisecond;
                     if (callback != null)
                         callback();
                 }
