@@ -148,11 +148,11 @@ public class SkidsController : MonoBehaviour
         _ShowGroundTypeTrail = false;
 
         // Color32 takes 0 to 255 byte components and converts to a 0 to 1 Color, as for ice.
-        Color waterSkidColour = new Color32(0, 135, 154, 0);
+        Color waterSkidColour = new Color32(0, 135, 154, 40);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_WATER, waterSkidColour);
-        Color muckSkidColour = new Color32(81, 56, 29, 0);
+        Color muckSkidColour = new Color32(81, 56, 29, 40);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_MUCK, muckSkidColour);
-        Color oilSkidColour = new Color(0, 0, 0, 0);
+        Color oilSkidColour = new Color32(0, 0, 0, 40);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_OIL, oilSkidColour);
         Color iceSkidColour = new Color32(62, 109, 144, 40);
         _GroundTypeSkidColours.Add(GroundNames.GROUND_ICE, iceSkidColour);
