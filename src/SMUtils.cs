@@ -27,7 +27,7 @@ public class SMUtils
         seconds = Mathf.Abs(seconds);
         float secs = (float)Math.Round(seconds % 60.0f, 3);
         int secsInt = (int)Math.Floor(secs);
-        // The milliseconds go into a "{0:00}" field, so 5 ms shows as "05" and 123 ms as "123".
+        // The milliseconds go into a "{0:000}" field, so 5 ms shows as "005" and 123 ms as "123".
         // Rounding such as 59.9996 gives secs of 60.0, so "60" can appear.
         int secsDec = (int)(Math.Round((secs - Math.Floor(secs)) * 1000, 1));
 
@@ -37,7 +37,7 @@ public class SMUtils
         int days = hours / 24;
         hours = hours % 24;
     
-        string seconds_and_ms_str = String.Format("{0:00}", secsInt) + "." + String.Format("{0:00}", secsDec);
+        string seconds_and_ms_str = String.Format("{0:00}", secsInt) + "." + String.Format("{0:000}", secsDec);
     
         switch (type)
         {
